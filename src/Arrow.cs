@@ -1,0 +1,7 @@
+/// <summary>
+/// Has no behaviour of its own beyond Projectile.
+/// </summary>
+public class Arrow : Projectile
+{
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour of its own beyond Projectile.
+/// </summary>
+public class Axe : Projectile
+{
+
+
+}

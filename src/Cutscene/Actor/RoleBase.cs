@@ -1,0 +1,75 @@
+using Gamelogic.Extensions;
+using System;
+using UnityEngine;
+
+namespace Cutscene.Actor
+{
+	public interface IInitiator
+	{
+		void Go();
+	}
+
+	public class Role<TOwner, TStates, TScenario> : ActorBase, IInitiator
+		where TOwner : UnityEngine.Component
+		where TStates : struct, IConvertible
+		where TScenario : ScenarioBase
+	{
+		protected TOwner owner;
+		protected TScenario scenario;
+
+		public virtual TStates Starting
+		{
+			get { return default(TStates); }
+		}
+
+		public TStates Finished
+		{ 
+			// Finished is the enum value -1, so every states enum must define a member equal to
+			// -1.
+			get { return (TStates)Enum.Parse(typeof(TStates), "-1"); } 
+		}
+
+		protected StateMachine<TStates> sm;
+
+		void Awake()
+		{
+			if (!typeof(TStates).IsEnum)
+				throw new TypeArgumentException("Actor role states must be of Enum type " + typeof(TStates));
+		}
+
+		public override void Setup()
+		{
+			// Setup must run while a scenario is active, and that scenario must be a TScenario or
+			// the cast throws.
+			scenario = (TScenario)ScenarioBase.Active;
+
+			sm = new StateMachine<TStates>();
+
+			SetupStateMachine();
+		}
+
+		protected virtual void SetupStateMachine()
+		{
+			// Entering Finished calls Stop, which sets the same state again.
+			sm.AddState(Finished, delegate
+			{ 
+				Stop();
+			});
+		}
+
+		public void Go()
+		{
+			sm.CurrentState = Starting;
+		}
+
+		public override void Stop()
+		{
+			sm.CurrentState = Finished;
+		}
+
+		protected virtual void Update()
+		{
+			sm.Update();
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Linq;
+using UnityEngine;
+
+using Cutscene.Actor;
+using Cutscene.Component;
+using Cutscene.Settings;
+
+namespace Cutscene.Scenario
+{
+	public class Story<TSettings> : ScenarioBase where TSettings : SettingsBase
+	{
+		[Tooltip("Should not be assigned if the scenario is multiple")]
+		public TSettings settings;
+		public TSettings[] allSettings;
+
+		protected override void Awake()
+		{
+		}
+
+		public override bool ShouldPlay(Timing timing)
+		{
+			if (!base.ShouldPlay(timing))
+				return false;
+
+			var param = GetSettings();
+
+			// Active is only ever set here, never cleared; a previous scenario left active also
+			// makes this return true.
+			if (param != null)
+				ScenarioBase.Active = this;
+
+			return ScenarioBase.Active != null;
+		}
+
+		protected virtual TSettings GetSettings()
+		{
+			// Throws if allSettings is unassigned; first settings that may play wins.
+			return allSettings.FirstOrDefault(p => p.ShouldPlay());
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace DiggyPurchasing
+{
+    /// <summary>
+    /// Anything exposing a read-only Count.
+    /// </summary>
+    public interface Countable{
+        int Count { get; }
+    }
+}

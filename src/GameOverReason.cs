@@ -1,0 +1,9 @@
+/// <summary>
+/// How a level session ended: failure, the player quitting, or a win.
+/// </summary>
+public enum GameOverReason
+{
+    Fail,
+    UserExit,
+    Win,
+}

@@ -1,0 +1,10 @@
+public enum LoadingStep
+{
+    /// <summary>
+    /// Startup services tracked while loading: Facebook, DynamoDB, Cognito and the purchaser.
+    /// </summary>
+    Facebook,
+    DynamoDB,
+    Cognito,
+    Purchaser
+}

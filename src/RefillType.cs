@@ -1,0 +1,10 @@
+public enum RefillType
+{
+	/// <summary>
+	/// Source of an energy refill: gold bars, ads, a gift, or infinite energy.
+	/// </summary>
+	GoldBars,
+	Ads,
+	Gift,
+	InfiniteEnergy
+}
