@@ -191,8 +191,8 @@ public class Accessory : MonoBehaviour
         #region Active
         sm.AddState(
            Phase.Active,
-           enter: () => { CurrentState = activeState; },
-           execute: () =>
+           onEnter: () => { CurrentState = activeState; },
+           onUpdate: () =>
            {
                if (!owner.ShouldActivelyCarry) sm.CurrentState = Phase.Passive;
            }
@@ -201,8 +201,8 @@ public class Accessory : MonoBehaviour
         #region Passive
         sm.AddState(
            Phase.Passive,
-           enter: () => { CurrentState = passiveState; },
-           execute: () =>
+           onEnter: () => { CurrentState = passiveState; },
+           onUpdate: () =>
            {
                if (owner.ShouldActivelyCarry) sm.CurrentState = Phase.Active;
            }
@@ -211,12 +211,12 @@ public class Accessory : MonoBehaviour
         #region Appearing
         sm.AddState(
            Phase.Appearing,
-           enter: () =>
+           onEnter: () =>
            {
                CurrentState.renderer.material = CurrentState.lerpMaterial;
                CurrentState.renderer.material.SetFloat("_LerpAmount", 0f);
            },
-           execute: () =>
+           onUpdate: () =>
            {
                float value = CurrentState.renderer.material.GetFloat("_LerpAmount");
                if (value < 1)
@@ -228,13 +228,13 @@ public class Accessory : MonoBehaviour
                }
                else { sm.CurrentState = owner.ShouldActivelyCarry ? Phase.Active : Phase.Passive; }
            },
-           exit: () => { CurrentState.renderer.material = CurrentState.mainMaterial; }
+           onExit: () => { CurrentState.renderer.material = CurrentState.mainMaterial; }
            );
         #endregion
         #region Disappearing
         sm.AddState(
            Phase.Disappearing,
-           enter: () =>
+           onEnter: () =>
            {
                CurrentState.renderer.material = CurrentState.lerpMaterial;
                CurrentState.renderer.material.SetFloat("_LerpAmount", 1f);
@@ -242,7 +242,7 @@ public class Accessory : MonoBehaviour
                // Requires disappearEffect to be assigned.
                Destroy(Instantiate(disappearEffect, CurrentState.obj.transform.position, Quaternion.identity), 1f);
            },
-           execute: () =>
+           onUpdate: () =>
            {
                float value = CurrentState.renderer.material.GetFloat("_LerpAmount");
                if (value > 0)
@@ -262,7 +262,7 @@ public class Accessory : MonoBehaviour
                scale *= 0.75f;
                CurrentState.obj.transform.localScale = scale;
            },
-           exit: () =>
+           onExit: () =>
            {
                Destroy(activeState.obj);
                Destroy(passiveState.obj);

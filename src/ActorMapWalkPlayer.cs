@@ -84,7 +84,7 @@ public class ActorMapWalkPlayer : ActorCharacter, ActorComponentPortal.IOwner, A
             onEnter:    () => 
             {
                 mainAnimator.SetBool(Strings.AnimatorParameters.Moving, true);
-                Mover.Go(targetPosition: Route.Target());
+                Mover.Go(next: Route.Target());
             },
             onUpdate:   () =>
             {

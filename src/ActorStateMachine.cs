@@ -19,19 +19,19 @@ public class ActorStateMachine
         this.actor = actor;
     }
 
-    public void AddState(int state, Action onStart, Action onUpdate, Action onStop)
+    public void AddState(int state, Action onEnter, Action onUpdate, Action onLeave)
     {
-        _machine.AddState(actor.GetStateID(state), onStart, onUpdate, onStop);
+        _machine.AddState(actor.GetStateID(state), onEnter, onUpdate, onLeave);
     }
 
-    public void AddState(int state, Action onStart, Action onUpdate)
+    public void AddState(int state, Action onEnter, Action onUpdate)
     {
-        _machine.AddState(actor.GetStateID(state), onStart, onUpdate);
+        _machine.AddState(actor.GetStateID(state), onEnter, onUpdate);
     }
 
-    public void AddState(int state, Action onStart)
+    public void AddState(int state, Action onEnter)
     {
-        _machine.AddState(actor.GetStateID(state), onStart);
+        _machine.AddState(actor.GetStateID(state), onEnter);
     }
 
     public void AddState(int state)

@@ -1,4 +1,3 @@
-using GamePack;
 using UnityEngine;
 
 /// <summary>

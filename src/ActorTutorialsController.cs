@@ -1,7 +1,3 @@
-using Talmezo;
-using Talmezo.Signaling;
-using Talmezo.Timing;
-using Talmezo.Tweening;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Audio;
+using static Audio;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -43,11 +43,11 @@ public class AdAudioHandler : ScriptableObject
     {
         if (value)
         {
-            Audio.Audio.SetMusicState(_initialMusicState, _mixer, 0f);
+            Audio.SetMusicState(_initialMusicState, _mixer, 0f);
         }
         else
         {
-            Audio.Audio.SetMusicState(AudioState.Off, _mixer, 0f);
+            Audio.SetMusicState(AudioState.Off, _mixer, 0f);
         }
     }
 
@@ -55,11 +55,11 @@ public class AdAudioHandler : ScriptableObject
     {
         if (value)
         {
-            Audio.Audio.SetSoundState(_initialFXState, _mixer);
+            Audio.SetSoundState(_initialFXState, _mixer);
         }
         else
         {
-            Audio.Audio.SetSoundState(AudioState.Off, _mixer);
+            Audio.SetSoundState(AudioState.Off, _mixer);
         }
     }
 

@@ -31,7 +31,7 @@ public class CognitoManager
     /// The listener is attached even when the player is not logged in, so it can stay registered
     /// and fire on a later sync.
     /// </summary>
-    public void Synchronize(Dataset dataset, bool shouldCallback)
+    public void Synchronize(Dataset dataset, bool shouldCallback = false)
     {
         if (shouldCallback)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Amazon.CognitoSync.SyncManager;
-using DataModel;
 using uCPf;
 using UnityEngine;
 using UnityEngine.Events;

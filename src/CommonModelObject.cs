@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.Model;
-using AmazonManager;
 using UnityEngine.Events;
-using DynamoDBManager = AmazonManager.DynamoDBManager;
 
 /// <summary>
 /// The base class for objects to be saved and retrieve to DynamoDB
@@ -40,7 +38,7 @@ public abstract class CommonModelObject
     {
         // The callback runs when the save finishes, so success or failure is announced later, not
         // before Insert returns.
-        DynamoDBManager.Context.SaveAsync(commonObject, result =>
+        AmazonManager.DynamoDBManager.Context.SaveAsync(commonObject, result =>
         {
             if (result.Exception == null)
             {
@@ -55,7 +53,7 @@ public abstract class CommonModelObject
 
     protected void Retrieve<T>(string id, HandleDynamoDBRetrieveDelegate<T> handleResult) where T : CommonModelObject
     {
-        DynamoDBManager.Context.LoadAsync<T>(id, result =>
+        AmazonManager.DynamoDBManager.Context.LoadAsync<T>(id, result =>
         {
             if (result.Exception == null)
             {
@@ -68,7 +66,7 @@ public abstract class CommonModelObject
 
     protected static void BatchInsert<T>(List<T> commonObjectList, DataInsertPurpose purpose) where T : CommonModelObject
     {
-        var itemsToWrite = DynamoDBManager.Context.CreateBatchWrite<T>();
+        var itemsToWrite = AmazonManager.DynamoDBManager.Context.CreateBatchWrite<T>();
         itemsToWrite.AddPutItems(commonObjectList);
 
         // Reports once for the whole batch: any exception marks the entire list as a failure, with

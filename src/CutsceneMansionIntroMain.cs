@@ -129,7 +129,7 @@ public class CutsceneMansionIntroMain : StoredCutscene, DialogueScenario.IOwner,
     /// </summary>
     public static bool IsStored()
     {
-        return WasPlayed(ScenarioOld.MansionIntroMain);
+        return WasPlayed(ScenarioOld.MansionIntroMain, (int)ID.MansionIntroMain);
     }
 
     #endregion

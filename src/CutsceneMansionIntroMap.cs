@@ -106,7 +106,7 @@ public class CutsceneMansionIntroMap : StoredCutscene, DialogueScenario.IOwner
 
     public static bool IsStored()
     {
-        return WasPlayed(ScenarioOld.MansionIntroOnMap);
+        return WasPlayed(ScenarioOld.MansionIntroOnMap, (int)ID.MansionIntroMap);
     }
 
     #endregion

@@ -25,7 +25,7 @@ public class CutsceneTravelLogIntroMain : StoredCutscene, DialogueScenario.IOwne
     public Settings[] settings;
     private Settings _active;
 
-    public override ScenarioOld Type
+    public ScenarioOld Type
     {
         get { return ScenarioOld.TravelLogIntroMain; }
     }

@@ -1,16 +1,15 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LCPrefabs;
 
 public class DragableSelectionGround : DragableSelection
 {
     public GameObject selectBG;
-    public GroundPrefab data;
+    public LCPrefabs.GroundPrefab data;
 
     internal LevelCreatorUIManager lcUIManager;
     private bool selected = false;
 
-    public void Init(GroundPrefab data, CreatorManager mngr)
+    public void Init(LCPrefabs.GroundPrefab data, CreatorManager mngr)
     {
         this.data = data;
         this.mngr = mngr;

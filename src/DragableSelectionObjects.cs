@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LCPrefabs;
+using static LCPrefabs;
 
 public class DragableSelectionObjects : DragableSelection
 {

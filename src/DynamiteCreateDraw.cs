@@ -9,7 +9,7 @@ using Model;
 /// </summary>
 public class DynamiteCreateDraw : MonoBehaviour {
 
-    private Dynamite myModel;
+    private Model.Dynamite myModel;
 
     private LevelCreatorUIManager mngr;
 
@@ -34,7 +34,7 @@ public class DynamiteCreateDraw : MonoBehaviour {
         mngr.ShouldAcceptInput = false;
     }
 
-    public void Init(Dynamite model) {
+    public void Init(Model.Dynamite model) {
         myModel = model;
         // Draws the initial range before lastRange is set, so Update does not redraw it.
         HandleRange(myModel.range);

@@ -1,5 +1,4 @@
 using Model;
-using EvreVia.Coordinates;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -104,15 +104,15 @@ public class GoldBarShop : MonoBehaviour
 
         for (int i = 0; i < items.Length; i++)
         {
-            if (items[i].Type.Equals(typeof(GoldBars)))
+            if (items[i].Type.Equals(typeof(DiggyPurchasing.GoldBars)))
             {
                 offerImages[i].sprite = goldBarImage;
             }
-            else if (items[i].Type.Equals(typeof(Hints)))
+            else if (items[i].Type.Equals(typeof(DiggyPurchasing.Hints)))
             {
                 offerImages[i].sprite = hintImage;
             }
-            else if (items[i].Type.Equals(typeof(TimeStop)))
+            else if (items[i].Type.Equals(typeof(DiggyPurchasing.TimeStop)))
             {
                 offerImages[i].sprite = timeStopImage;
             }

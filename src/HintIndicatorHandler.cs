@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Model.Level;
-using Strings;
+using static Model.Level;
+using static Strings;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -81,7 +81,7 @@ public class LevelCreator : MonoBehaviour {
 					if (i > hei)
 						hei = i;
 				}
-				if (instance.objectMatrix[f][i] != null && instance.objectMatrix[f][i].objectType != ObjectType.None)
+				if (instance.objectMatrix[f][i] != null && instance.objectMatrix[f][i].objectType != SpawnableObjectType.None)
 				{
 					if (f > wid)
 						wid = f;
@@ -268,7 +268,7 @@ public class LevelCreator : MonoBehaviour {
 		if (coor.x > 5) { return; }
 
 		if (instance.objectMatrix[coor.x][coor.y] == null) {
-			if (data.type != ObjectType.None) {
+			if (data.type != SpawnableObjectType.None) {
 				var obj = Model.Object.ObjectFromType(data.type);
 				obj.location = coor;
 				instance.Spawn (coor, data.levelCreationPrefab, obj as Inspectable);
@@ -276,7 +276,7 @@ public class LevelCreator : MonoBehaviour {
 		} else {
 			Destroy (instance.objectMatrix[coor.x][coor.y].gameObject);
 
-			if (data.type != ObjectType.None) {
+			if (data.type != SpawnableObjectType.None) {
 				var obj = Model.Object.ObjectFromType(data.type);
 				obj.location = coor;
 				instance.Spawn (coor, data.levelCreationPrefab, obj as Inspectable);
@@ -321,7 +321,7 @@ public class LevelCreator : MonoBehaviour {
 			groundMatrix[coor.x][coor.y] = b;
 			a.transform.position = coor.ToPos();
 			a.transform.parent = groundParent;
-		} else if (b.objectType != ObjectType.None) {
+		} else if (b.objectType != SpawnableObjectType.None) {
 			objectMatrix[coor.x][coor.y] = b;
 			a.transform.position = coor.ToPos();
 			a.transform.parent = spawnableObjectsParent;

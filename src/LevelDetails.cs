@@ -62,7 +62,7 @@ public class LevelDetails : MonoBehaviour
     [Header("Close Button")]
     public GameObject closeButton;
 
-    private Level selectedLevel;
+    private Model.Level selectedLevel;
     private int _level;
 
     private void Awake()

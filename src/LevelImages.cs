@@ -516,7 +516,7 @@ public class LevelImages : MonoBehaviour {
         GameObject instance = Instantiate(placeholderPrefab);
         LevelCreationPlaceholder lcp = instance.GetComponent<LevelCreationPlaceholder>();
         lcp.model = ins;
-        if (lcp.objectType != OpenLevel.ObjectType.Empty) {
+        if (lcp.objectType != SpawnableObjectType.None) {
             instance.transform.position = coor.ToPos();
 
             instance.transform.parent = objectsParent;

@@ -35,7 +35,7 @@ public class MenuUIManager : MonoBehaviour
         {
             // The spinner is hidden on any result; the button is refreshed only on success.
             loading.SetActive(false);
-            if (r == ActionResult.Sucess)
+            if (r == ActionResult.Success)
             {
                 SetFacebookButtonState();
             }

@@ -2,7 +2,7 @@ using UnityEngine.UI;
 using TMPro;
 using UnityEngine.EventSystems;
 using UnityEngine;
-using Audio;
+using static Audio;
 
 public class NoEnergyPopup : MonoBehaviour
 {

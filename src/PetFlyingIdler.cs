@@ -48,7 +48,7 @@ public class PetFlyingIdler : MonoBehaviour
     void SetupStateMachine()
     {
         sMachine.AddState(States.Idle, onEnter: () => { flyerAnim.SetBool("flying", false); },
-                                update: () => {
+                                onUpdate: () => {
                                     // Leaves Idle as soon as the character walks or the pet drifts
                                     // more than 0.1 units from IdlePoint.
                                     if (character.IsWalking || !ReachedTarget)
@@ -58,7 +58,7 @@ public class PetFlyingIdler : MonoBehaviour
                                 }
         );
         sMachine.AddState(States.Flying, onEnter: () => { flyerAnim.SetBool("flying", true); },
-                                update: () =>
+                                onUpdate: () =>
                                 {
                                     if (!character.IsWalking && ReachedTarget)
                                     {

@@ -15,7 +15,8 @@ public class PlayTimeScore : MonoBehaviour
         Trap,
         Enemy,
         BonusPickup,
-        Chest
+        Chest,
+        CoinBag
     }
 
     [System.Serializable]

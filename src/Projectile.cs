@@ -19,7 +19,7 @@ public class Projectile : MonoBehaviour {
         // If the cell just ahead is already blocked, the projectile dies on its first frame.
         var c = myCoor;
         c.x += ToLeft ? -1 : 1;
-        if (BlockingManager.IsBlocked(c, (ToLeft ? ApproachDirection.LEFT : ApproachDirection.RIGHT), BlockingManager.BlockedObjectType.Projectile))
+        if (BlockingManager.IsBlocked(c, (ToLeft ? ApproachDirection.Left : ApproachDirection.Right), BlockingManager.BlockedObjectType.Projectile))
         {
             DestroyProjectile();
             ProjectileDestroyed.Invoke();
@@ -57,7 +57,7 @@ public class Projectile : MonoBehaviour {
 
         if (coord != myCoor)
         {    
-            if (BlockingManager.IsBlocked(coord, (ToLeft ? ApproachDirection.LEFT : ApproachDirection.RIGHT), BlockingManager.BlockedObjectType.Projectile))
+            if (BlockingManager.IsBlocked(coord, (ToLeft ? ApproachDirection.Left : ApproachDirection.Right), BlockingManager.BlockedObjectType.Projectile))
             {
                 wasBlocked = true;
                 // Stop half a unit short of the blocked cell's position, on the side it is

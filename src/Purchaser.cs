@@ -171,10 +171,10 @@ public class Purchaser : MonoBehaviour, IStoreListener
         });
         // ShopItem IDs must equal the generic IDs given to AddProduct, because ProcessPurchase
         // matches items to definition.id by ordinal comparison.
-        shopItems.Add(new ShopItem(kGoldBarPack1, new GoldBars(GOLD_BAR_PACK1_AMOUNT)));
-        shopItems.Add(new ShopItem(kGoldBarPack2, new GoldBars(GOLD_BAR_PACK2_AMOUNT)));
-        shopItems.Add(new ShopItem(kGoldBarPack3, new GoldBars(GOLD_BAR_PACK3_AMOUNT)));
-        shopItems.Add(new ShopItem(kGoldBarPack4, new GoldBars(GOLD_BAR_PACK4_AMOUNT)));
+        shopItems.Add(new ShopItem(kGoldBarPack1, new DiggyPurchasing.GoldBars(GOLD_BAR_PACK1_AMOUNT)));
+        shopItems.Add(new ShopItem(kGoldBarPack2, new DiggyPurchasing.GoldBars(GOLD_BAR_PACK2_AMOUNT)));
+        shopItems.Add(new ShopItem(kGoldBarPack3, new DiggyPurchasing.GoldBars(GOLD_BAR_PACK3_AMOUNT)));
+        shopItems.Add(new ShopItem(kGoldBarPack4, new DiggyPurchasing.GoldBars(GOLD_BAR_PACK4_AMOUNT)));
 
         UnityPurchasing.Initialize(this, builder);
     }

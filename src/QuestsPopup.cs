@@ -43,7 +43,7 @@ public class QuestsPopup : MonoBehaviour
     {
         trophiesPanel.SetActive(TrophyManager.Current != null);
         
-        Model.Quest[] questsFromLevel = ApplicationManager.Instance.CurrentLevel.quests;
+        Quest[] questsFromLevel = ApplicationManager.Instance.CurrentLevel.quests;
 
         // Sorts the level's own array in place, by type and then by required count ascending; for
         // example, two quests of one type needing 5 and 3 show 3 first.

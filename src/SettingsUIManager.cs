@@ -36,7 +36,7 @@ public class SettingsUIManager : MonoBehaviour
     {
         get
         {
-            if (_currentScene.Equals(Strings.Scenes.Menu))
+            if (_currentScene.Equals(Strings.Scenes.MENU))
             {
                 return 0 - 5;
             }
@@ -44,7 +44,7 @@ public class SettingsUIManager : MonoBehaviour
             {
                 return 0 - 5;
             }
-            else if (_currentScene.Equals(Strings.Scenes.Game))
+            else if (_currentScene.Equals(Strings.Scenes.GAME))
             {
                 return 0 - 8;
             }
@@ -160,26 +160,26 @@ public class SettingsUIManager : MonoBehaviour
 	{
 		_animationAndEffects.FadeComplete.RemoveListener(OnFadeComplete);
 
-		SceneManager.LoadScene(Strings.Scenes.Game);
+		SceneManager.LoadScene(Strings.Scenes.GAME);
 	}
 
     public void OpenCredits()
     {
         PlaySmallButtonSound();
 
-        if (_currentScene.Equals(Strings.Scenes.Menu))
+        if (_currentScene.Equals(Strings.Scenes.MENU))
         {
             MenuReferences.Instance.credits.SetActive(true);
         }
-        else if (_currentScene.Equals(Strings.Scenes.Map))
+        else if (_currentScene.Equals(Strings.Scenes.MAP))
         {
             MapReferences.Instance.credits.SetActive(true);
         }
-        else if (_currentScene.Equals(Strings.Scenes.Mansion))
+        else if (_currentScene.Equals(Strings.Scenes.MANSION))
         {
             MansionReferences.Instance.credits.SetActive(true);
         }
-        else if (_currentScene.Equals(Strings.Scenes.Game))
+        else if (_currentScene.Equals(Strings.Scenes.GAME))
         {
             // Only the game scene pauses for credits; this method doesn't restore timeScale.
             Time.timeScale = 0;
@@ -218,7 +218,7 @@ public class SettingsUIManager : MonoBehaviour
 
         // The exit works only after the given level of that seasonal map is passed; otherwise only
         // the click sound plays.
-        if ((_currentScene == Strings.Scenes.HalloweenMap && CognitoWrapper.HasLevelBeenPassed(-1)) || (_currentScene == Strings.Scenes.ChristmasMap && CognitoWrapper.HasLevelBeenPassed(-11)))
+        if ((_currentScene == Strings.Scenes.HALLOWEEN_MAP && CognitoWrapper.HasLevelBeenPassed(-1)) || (_currentScene == Strings.Scenes.XMAS_MAP && CognitoWrapper.HasLevelBeenPassed(-11)))
         {
             Invoke("LoadMapSceneDelayed", 0.5f);
         }
@@ -285,7 +285,7 @@ public class SettingsUIManager : MonoBehaviour
 
     private AudioMixer GetCurrentMixer()
     {
-        if (_currentScene.Equals(Strings.Scenes.Menu))
+        if (_currentScene.Equals(Strings.Scenes.MENU))
         {
             return MenuAudio.Instance.mixer;
         }
@@ -293,11 +293,11 @@ public class SettingsUIManager : MonoBehaviour
         {
             return MapAudio.Instance.mixer;
         }
-        else if (_currentScene.Equals(Strings.Scenes.Mansion))
+        else if (_currentScene.Equals(Strings.Scenes.MANSION))
         {
             return MansionAudio.Instance.mixer;
         }
-        else if(_currentScene.Equals(Strings.Scenes.Game))
+        else if(_currentScene.Equals(Strings.Scenes.GAME))
         {
             return GameAudio.Instance.mixer;
         }
@@ -311,7 +311,7 @@ public class SettingsUIManager : MonoBehaviour
     private void SetFacebookDisconnectButtonState()
     {
         // Outside Menu and map scenes the button's interactable state is left unchanged.
-        if (_currentScene.Equals(Strings.Scenes.Menu) || Strings.IsMapScene(_currentScene))
+        if (_currentScene.Equals(Strings.Scenes.MENU) || Strings.IsMapScene(_currentScene))
         {
             if (!AmazonManager.FacebookManager.IsLoggedIn)
             {
@@ -329,7 +329,7 @@ public class SettingsUIManager : MonoBehaviour
     /// </summary>
     private void PlaySmallButtonSound()
     {
-        if (_currentScene.Equals(Strings.Scenes.Menu))
+        if (_currentScene.Equals(Strings.Scenes.MENU))
         {
             MenuAudio.Instance.PlaySmallButton();
         }     
@@ -337,7 +337,7 @@ public class SettingsUIManager : MonoBehaviour
         {
             MapAudio.Instance.PlaySmallButton();
         }
-        else if (_currentScene.Equals(Strings.Scenes.Game))
+        else if (_currentScene.Equals(Strings.Scenes.GAME))
         {
             GameAudio.Instance.PlaySmallButton();
         }
@@ -345,7 +345,7 @@ public class SettingsUIManager : MonoBehaviour
 
     private void PlayOpeningSound()
     {
-        if (_currentScene.Equals(Strings.Scenes.Menu))
+        if (_currentScene.Equals(Strings.Scenes.MENU))
         {
             MenuAudio.Instance.PlaySettingsOpen();
         }
@@ -353,7 +353,7 @@ public class SettingsUIManager : MonoBehaviour
         {
             MapAudio.Instance.PlaySettingsOpen();
         }
-        else if (_currentScene.Equals(Strings.Scenes.Game))
+        else if (_currentScene.Equals(Strings.Scenes.GAME))
         {
             GameAudio.Instance.PlaySettingsOpen();
         }
@@ -361,7 +361,7 @@ public class SettingsUIManager : MonoBehaviour
 
     private void PlayClosingSound()
     {
-        if (_currentScene.Equals(Strings.Scenes.Menu))
+        if (_currentScene.Equals(Strings.Scenes.MENU))
         {
             MenuAudio.Instance.PlaySettingsClose();
         }
@@ -369,7 +369,7 @@ public class SettingsUIManager : MonoBehaviour
         {
             MapAudio.Instance.PlaySettingsClose();
         }
-        else if (_currentScene.Equals(Strings.Scenes.Game))
+        else if (_currentScene.Equals(Strings.Scenes.GAME))
         {
             GameAudio.Instance.PlaySettingsClose();
         }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using EvreVia.Coordinates;
-using EvreVias;
 using UnityEngine;
 
 public class SpecialGroundGraphics : MonoBehaviour

@@ -78,7 +78,7 @@ public class TrophyManager : MonoBehaviour {
 			CognitoWrapper.SetTrophy (Current.area, Current.style);
 
 			// A first trophy moves an unseen tutorial state straight to BeforeOpenedMap.
-			if (CognitoWrapper.TrophiesTutorialState == TrophiesTutorialState.Unseen) {
+			if (CognitoWrapper.TrophiesTutorialState == TrophiesTutorialState.BeforePickedUp) {
 				// New player, treat state as seen tutorial but not seen map
 				CognitoWrapper.TrophiesTutorialState = TrophiesTutorialState.BeforeOpenedMap;
 			}

@@ -1,4 +1,3 @@
-using Scripts.Level;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -176,7 +175,7 @@ public class UIManager : MonoBehaviour
             _friendsLeaderboard.Level = ApplicationManager.Instance.selectedLevelIndex.ToString();
             levelSuccess.SetActive(true);
         }
-        else if (reason == GameOverReason.Loss)
+        else if (reason == GameOverReason.Fail)
         {
             FadeOut();
         }

@@ -1,15 +1,6 @@
 using Gamelogic.Extensions;
 using UnityEngine;
 
-public interface IClimbingCharacter {
-    ClimbingCharacterComponent ClimbingComponent { get; }
-}
-
-public interface IPathfinderCharacter {
-    PathfinderCharacterComponent PathfinderComponent { get; }
-    bool ShouldStartFollowingPath { get; }
-}
-
 /// <summary>
 /// Pet that follows its leader by pathfinding, climbs ladders and floats down high falls on
 /// balloons.

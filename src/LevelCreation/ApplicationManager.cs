@@ -22,7 +22,7 @@ namespace LevelCreation
             {
                 GameObject.FindObjectOfType<GameManager>().GameFinished.AddListener(x =>
                 {
-                    if (x == GameOverReason.PlayerArrived) {
+                    if (x == GameOverReason.Win) {
                         SceneManager.LoadScene("Level Creation");
                     }
                 });

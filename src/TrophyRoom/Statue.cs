@@ -157,14 +157,14 @@ namespace TrophyRoom
         private void SetupStateMachine()
         {
             this.sm = new StateMachine<State>();
-            this.sm.AddState(stateType: State.None);
+            this.sm.AddState(label: State.None);
 
             List<StatuePiece> piecesToGlossOver = new List<StatuePiece>();
 
             this.sm.AddState(
-                stateType: State.Initializing,
-                action: () => {  },
-                stayAction: () => 
+                label: State.Initializing,
+                onEnter: () => {  },
+                onUpdate: () => 
                 {
                     // Walks backwards so RemoveAt does not skip the next piece.
                     for (int i = pendingPieces.Count - 1; 0 <= i ; i--)
@@ -181,7 +181,7 @@ namespace TrophyRoom
                     if (pendingPieces.Count == 0)
                         this.sm.CurrentState = State.Glossing;
                 },
-                exitAction: () =>
+                onExit: () =>
                 {
                     // Leaving this state clears pending trophies and syncs the dataset, so the
                     // light-up plays only once.
@@ -191,15 +191,15 @@ namespace TrophyRoom
             );
 
             this.sm.AddState(
-                stateType: State.Glossing,
-                action: () =>
+                label: State.Glossing,
+                onEnter: () =>
                 {
                     foreach (StatuePiece piece in piecesToGlossOver)
                     {
                         piece.shouldGloss = true;
                     }
                 },
-                stayAction: () =>
+                onUpdate: () =>
                 {
                     for (int i = piecesToGlossOver.Count - 1; 0 <= i; i--)
                     {
@@ -212,7 +212,7 @@ namespace TrophyRoom
                     if (piecesToGlossOver.Count == 0)
                         this.sm.CurrentState = allPiecesCollected ? State.Assembling : State.None;
                 },
-                exitAction: () =>
+                onExit: () =>
                 {
                     this.status = Status.Initialized;
                 }
@@ -226,8 +226,8 @@ namespace TrophyRoom
             float churnAccelerationFactor = 50;
 
             this.sm.AddState(
-                stateType: State.Assembling,
-                action: () =>
+                label: State.Assembling,
+                onEnter: () =>
                 {
                     this.mainAnimator.SetTrigger(Strings.AnimatorParameters.Swirl);
 
@@ -240,7 +240,7 @@ namespace TrophyRoom
                             trail.gameObject.SetActive(true);
                     }
                 },
-                stayAction: () =>
+                onUpdate: () =>
                 {   
                     if (!inPlace)
                     {
@@ -300,7 +300,7 @@ namespace TrophyRoom
                         }
                     }
                 },
-                exitAction: () =>
+                onExit: () =>
                 {
                 }
             );
@@ -309,13 +309,13 @@ namespace TrophyRoom
             bool deactivated = false;
 
             this.sm.AddState(
-                stateType: State.Activating,
-                action: () =>
+                label: State.Activating,
+                onEnter: () =>
                 {
                     // wait after the collision to create the final shape
                     waitFusion += Time.time;
                 },
-                stayAction: () =>
+                onUpdate: () =>
                 {
                     if (Time.time > waitFusion)
                     {
@@ -342,7 +342,7 @@ namespace TrophyRoom
                         }
                     }
                 },
-                exitAction: () =>
+                onExit: () =>
                 {
                     Glitter();
                     this.status = Status.Final;

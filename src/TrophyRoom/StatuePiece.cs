@@ -31,6 +31,40 @@ namespace TrophyRoom
 
 		private StateMachine<State> sm;
 
+		/// <summary>
+		/// The piece's place in the prefab is where it ends up; it starts at startingPosition, turned
+		/// by axisRotation. Pieces not yet lit up share one dark-tinted copy of the material per
+		/// statue, made by the first of them.
+		/// </summary>
+		internal void Setup (Transform initialPosition, Status status, ref Material material)
+		{
+			transform = initialPosition;
+			this.status = status;
+			components = new ObjectComponents (transform);
+			mainRenderer = components.main.GetComponent<Renderer> ();
+			mainAnimator = components.main.GetComponent<Animator> ();
+			defaultScale = transform.localScale;
+
+			finalPosition = transform.localPosition;
+			finalRotation = transform.localRotation;
+			transform.localPosition = startingPosition;
+			transform.localRotation = Quaternion.Euler (0, 0, axisRotation);
+			startingRotation = transform.rotation;
+
+			if (status != Status.Initialized)
+			{
+				if (material == null)
+				{
+					material = UnityEngine.Object.Instantiate (mainRenderer.material);
+					material.SetColor ("_TintColor", startTint);
+				}
+
+				mainRenderer.material = material;
+			}
+
+			SetupStateMachine ();
+		}
+
 		public void Update ()
 		{
 			sm.Update ();

@@ -1,0 +1,8 @@
+/// <summary>
+/// Outcome of an asynchronous cloud or database call.
+/// </summary>
+public enum ActionResult
+{
+    Success,
+    Failure
+}
