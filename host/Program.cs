@@ -77,11 +77,29 @@ namespace Host
 					InputState.Key(key, false);
 					Engine.Frame();
 					break;
+				case "scene":
+					SceneManager.LoadScene(rest);
+					Engine.Frame();
+					break;
+				case "type":
+					GameObject box = Find(words[1]);
+					string typed = rest.Substring(words[1].Length).Trim();
+					if (box?.GetComponent<UnityEngine.UI.InputField>() is UnityEngine.UI.InputField field)
+					{
+						field.text = typed;
+						field.onEndEdit.Invoke(typed);
+					}
+					else if (box?.GetComponent<UnityEngine.UI.Dropdown>() is UnityEngine.UI.Dropdown dropdown)
+						dropdown.value = dropdown.options.FindIndex(o => o.text == typed);
+					else
+						Console.WriteLine("! no text field or dropdown named " + words[1]);
+					Engine.Frame();
+					break;
 				case "screen":
 					Console.Write(Screen());
 					break;
 				default:
-					Console.WriteLine("! commands: run S, click NAME, tap X Y, drag X1 Y1 X2 Y2, key NAME, screen, quit");
+					Console.WriteLine("! commands: run S, click NAME, tap X Y, drag X1 Y1 X2 Y2, key NAME, type NAME TEXT, scene NAME, screen, quit");
 					break;
 			}
 		}

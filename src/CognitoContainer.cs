@@ -467,6 +467,8 @@ public class CognitoContainer {
     public static void UpdateDataset() {
         // Every save serializes the whole Container. The store is chosen by ShouldUseLocalPrefs at
         // the moment of saving, so switching mode does not copy data between device and cloud.
+        // The shared Container is loaded with the first instance, which may not exist yet.
+        if (_instance == null) _instance = new CognitoContainer();
         JsonData = SerializerFree.Serializer.Serialize(Container);
 
         //if we are keeping the user local, just save to PlayerPrefs, otherwise save remotely

@@ -72,7 +72,7 @@ public class FyberService : AdProviderService
   {
     FyberManager.RewardedVideoAdFinished -= VideoAdCallback;
 
-    if (result.AdFormat == FyberPlugin.AdFormat.VIDEO)
+    if (result.AdFormat == FyberPlugin.AdFormat.REWARDED_VIDEO)
     {
       // Same completion rule as the rewarded video in WatchAnAd: RESULT_OK and "CLOSE_FINISHED".
       if (result.Status == FyberPlugin.AdStatus.RESULT_OK

@@ -176,6 +176,7 @@ public class LevelCreatorUIManager : MonoBehaviour, CreatorManager
         }
         // Saved before any scene change.
         LevelCreator.Save();
+        ApplicationManager.Instance.PlayLevel(LevelCreator.level, 1);
 
         if (!didLoadCognito)
         {
@@ -184,7 +185,6 @@ public class LevelCreatorUIManager : MonoBehaviour, CreatorManager
         }
         else
         {
-            ApplicationManager.Instance.PlayLevel(LevelCreator.level, 1);
             SceneManager.LoadScene("Game LC");
         }
     }

@@ -107,7 +107,8 @@ public class LoadingScene : MonoBehaviour, LoadingBar.IProgressComponent
     {
         // When LoadLevelHelper is enabled the async loader is skipped and a game scene opens
         // directly, ignoring sceneName.
-        if (GetComponent<LoadLevelHelper>().enabled)
+        LoadLevelHelper helper = GetComponent<LoadLevelHelper>();
+        if (helper.enabled)
         {
             if (LevelCreator.isCreating)
             {
@@ -115,6 +116,8 @@ public class LoadingScene : MonoBehaviour, LoadingBar.IProgressComponent
                 return;
             }
 
+            ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(helper.levelIndex)), helper.levelIndex);
+            ApplicationManager.Instance.LevelGraphics = Resources.Load<GraphicsSet>("Graphic Sets/" + helper.graphicsSet);
             SceneManager.LoadScene("Game");
             return;
         }

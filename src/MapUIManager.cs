@@ -87,6 +87,7 @@ public class MapUIManager : MonoBehaviour
 
     private void Start()
     {
+        Map.Populate();
         SelectedLevel = 1;
 
         // When player data arrives, ValueChanged is raised again so the displays pick up the

@@ -183,6 +183,7 @@ public class UIManager : MonoBehaviour
 
     private void FadeIn()
     {
+        _animAndEff.FadeInComplete.AddListener(OnFadeInComplete);
         StartCoroutine(_animAndEff.Fade(_fadeEffectImage, AnimationsAndEffects.FadeDirection.In));
     }
         
@@ -202,6 +203,7 @@ public class UIManager : MonoBehaviour
 
     private void OnFadeInComplete()
     {
+        isFadingIn = false;
         _animAndEff.FadeInComplete.RemoveListener(OpenQuestMenu);
     }
 

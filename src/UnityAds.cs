@@ -13,6 +13,7 @@ public class UnityAds : MonoBehaviour
 	public GoldbarAdButton popupGoldBarButton = new GoldbarAdButton();
 
 	private static Action successCallback;
+	private static bool musicWasOn, soundWasOn;
 	private const string WATCH_AN_AD_PREF = "AdLastWatched";
 
     public static UnityAds Instance { get; private set; }
@@ -67,8 +68,10 @@ public class UnityAds : MonoBehaviour
     {
         if (Advertisement.IsReady())
         {
-            // Audio is muted for the ad's duration and restored in HandleAdResult from the saved
-            // settings, not from the state before the ad.
+            // Audio is muted for the ad's duration and restored in HandleAdResult to the state
+            // before the ad; muting overwrites the saved settings.
+            musicWasOn = CognitoWrapper.MusicState == Audio.AudioState.On;
+            soundWasOn = CognitoWrapper.SoundState == Audio.AudioState.On;
             SettingsUIManager.Instance.ToggleMusic(false);
             SettingsUIManager.Instance.ToggleSound(false);
 
@@ -87,8 +90,8 @@ public class UnityAds : MonoBehaviour
 			successCallback();
 		}
 
-        SettingsUIManager.Instance.ToggleMusic(CognitoWrapper.MusicState == Audio.AudioState.On);
-        SettingsUIManager.Instance.ToggleSound(CognitoWrapper.SoundState == Audio.AudioState.On);
+        SettingsUIManager.Instance.ToggleMusic(musicWasOn);
+        SettingsUIManager.Instance.ToggleSound(soundWasOn);
 
         successCallback = null;
 	}

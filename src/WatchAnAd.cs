@@ -40,7 +40,7 @@ public class WatchAnAd : MonoBehaviour
         // Gold is granted only for a video that returned RESULT_OK with "CLOSE_FINISHED". Any
         // other result grants nothing.
         if (result != null
-            && result.AdFormat == FyberPlugin.AdFormat.VIDEO
+            && result.AdFormat == FyberPlugin.AdFormat.REWARDED_VIDEO
             && result.Status == FyberPlugin.AdStatus.RESULT_OK
             && result.Message == "CLOSE_FINISHED")
         {

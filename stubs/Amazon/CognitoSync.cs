@@ -117,7 +117,8 @@ namespace Amazon.CognitoSync.SyncManager
 		/// (OnSyncFailure with no network). A record changed on both sides keeps the later change.</summary>
 		public void SynchronizeAsync(object options = null)
 		{
-			AwsStore.Run(Merge, error =>
+			// A sync takes several round trips: it answers a frame after the other calls of its frame.
+			UnityEngine.StandIn.Engine.Post(() => AwsStore.Run(Merge, error =>
 			{
 				if (error == null)
 				{
@@ -125,7 +126,7 @@ namespace Amazon.CognitoSync.SyncManager
 				}
 				else if (OnSyncFailure != null)
 					OnSyncFailure(this, new SyncFailureEventArgs(error));
-			});
+			}));
 		}
 
 		void Merge()

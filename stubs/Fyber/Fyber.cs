@@ -18,9 +18,10 @@ namespace FyberPlugin
 		public Settings Start() { return new Settings(); }
 	}
 
-	/// <summary>Not cleared on reset: FyberManager subscribes once per process, guarded by its own static Settings.</summary>
 	public static class FyberCallback
 	{
+		static FyberCallback() { UnityEngine.StandIn.Engine.Resetting += () => { NativeError = null; AdAvailable = null; AdNotAvailable = null; AdFinished = null; }; }
+
 		public static event Action<string> NativeError;
 		public static event Action<Ad> AdAvailable;
 		public static event Action<AdFormat> AdNotAvailable;

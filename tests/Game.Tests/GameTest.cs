@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -21,7 +22,25 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
 			Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
 			Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", null);
+			ResetGameStatics();
 			Engine.Reset();
+		}
+
+		/// <summary>As in a new process: the game's static state that outlives its scenes (saved data, the store,
+		/// the current scene, the ad SDK's start) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
+		static void ResetGameStatics()
+		{
+			Clear(typeof(CognitoContainer), "_instance", "<Container>k__BackingField", "<JsonData>k__BackingField");
+			Clear(typeof(Purchaser), "m_StoreController", "m_StoreExtensionProvider");
+			Clear(typeof(SceneLoader), "_currentScene");
+			Clear(typeof(FyberManager), "<Settings>k__BackingField", "_interstitial", "_rewardVideo");
+			typeof(Purchaser).GetField("InitComplete").SetValue(null, new UnityEngine.Events.UnityEvent());
+		}
+
+		static void Clear(Type type, params string[] fields)
+		{
+			foreach (string name in fields)
+				type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		/// <summary>Starts the game as the host does: scenes registered, "Loading" loaded.</summary>

@@ -1,15 +1,70 @@
+using System.Reflection;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
 	public class StartUpTests : GameTest
 	{
+		/// <summary>Runs frames until the Loading scene gives way; returns the loading bar's last fill.</summary>
+		static float RunLoading()
+		{
+			Image bar = GameObject.Find("Bar").GetComponent<Image>();
+			float fill = 0;
+			for (int frame = 0; frame < 1200 && Engine.ActiveSceneName == "Loading"; frame++)
+			{
+				fill = bar.fillAmount;
+				Engine.Frame();
+			}
+			return fill;
+		}
+
 		[Fact]
-		public void StartLoadsTheLoadingScene()
+		public void SignedOutStartReachesTheMenuWithTheBarFull()
 		{
 			StartGame();
-			Assert.False(Engine.QuitRequested);
+			float fill = RunLoading();
+
+			Assert.Equal("Menu", Engine.ActiveSceneName);
+			Assert.Equal(1f, fill, 3);
+			Assert.True(GameObject.Find("Connect").activeInHierarchy);
+		}
+
+		[Fact]
+		public void SignedInStartPassesThroughLoginAndSync()
+		{
+			// The device keeps the Facebook session from an earlier run.
+			System.Environment.SetEnvironmentVariable("FACEBOOK_USER", "42:Ann Lee");
+			Engine.Reset();
+			// A new process starts with no store: the billing statics of an earlier test's Purchaser go.
+			foreach (string store in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+				typeof(Purchaser).GetField(store, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Host.Scenes.Register();
+			FB.LogInWithReadPermissions(null, null);
+			SceneManager.LoadScene("Loading");
+			RunLoading();
+			Engine.Frame();
+
+			Assert.Equal("Menu", Engine.ActiveSceneName);
+			Assert.True(AmazonManager.FacebookManager.IsLoggedIn);
+			Assert.Equal("Ann", AmazonManager.FacebookManager.ThisUser.FirstName);
+			Assert.True(LoadingHelper.Instance.DidFinishLoading);
+			Assert.True(CognitoWrapper.HasConnectedToFacebook);
+			Assert.False(MenuUIManager.Instance.facebookButton.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheBarMovesAtMostOnePerSecondTowardsTheWeightedProgress()
+		{
+			StartGame();
+			Engine.Frame();
+			// Signed out: the download (done) and the scene load (held at 0.9, counted as done) weigh 5 each.
+			Assert.Equal(1f, LoadingScene.Instance.Progress, 3);
+			Assert.Equal(2f / 60f, GameObject.Find("Bar").GetComponent<Image>().fillAmount, 3);
 		}
 	}
 }

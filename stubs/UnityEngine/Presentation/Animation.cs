@@ -20,6 +20,9 @@ namespace UnityEngine
 		}
 
 		[SerializeField] internal List<StateBehaviour> behaviours = new List<StateBehaviour>();
+		// The float parameters' default values, as a controller defines them.
+		[SerializeField] internal List<string> floatNames = new List<string>();
+		[SerializeField] internal List<float> floatDefaults = new List<float>();
 		[NonSerialized] bool _ownBehaviours;
 		readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
 		readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
@@ -46,7 +49,14 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { SetBool(name, false); }
 		public void ResetTrigger(int id) { SetBool(id, false); }
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public float GetFloat(int id) { float value; _floats.TryGetValue(id, out value); return value; }
+		public float GetFloat(int id)
+		{
+			float value;
+			if (!_floats.TryGetValue(id, out value))
+				for (int i = 0; i < floatNames.Count; i++)
+					if (StringToHash(floatNames[i]) == id) value = floatDefaults[i];
+			return value;
+		}
 		public void SetFloat(string name, float value) { _floats[StringToHash(name)] = value; }
 		public void SetFloat(int id, float value) { _floats[id] = value; }
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }

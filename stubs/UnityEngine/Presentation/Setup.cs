@@ -12,5 +12,12 @@ namespace UnityEngine.StandIn
 		{
 			animator.behaviours.Add(new Animator.StateBehaviour { state = state, behaviour = behaviour });
 		}
+
+		// Gives the animator's float parameter the default value a controller would define (0 otherwise).
+		public static void SetParameter(Animator animator, string name, float value)
+		{
+			animator.floatNames.Add(name);
+			animator.floatDefaults.Add(value);
+		}
 	}
 }

@@ -1,0 +1,156 @@
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>The scene "Game", as its scene file would hold it.</summary>
+	public static class GameBuilder
+	{
+		public static void Register()
+		{
+			GameAssets.Register();
+			Engine.RegisterScene("Game", Build);
+		}
+
+		static void Build()
+		{
+			GameReferences references = Make.Add<GameReferences>("Game References");
+			Make.Add<GameManager>("Game Manager");
+
+			Level level = Make.Add<Level>("Level");
+			foreach (string part in new[] { "Grounds", "Objects", "Ground Holes", "Front Misc Images", "Static Misc Images", "Special Ground" })
+				Make.Object(part, level.transform);
+			level.groundHolesParent = level.transform.Find("Ground Holes");
+			level.frontMiscImagesParent = level.transform.Find("Front Misc Images");
+			level.staticMiscImagesParent = level.transform.Find("Static Misc Images");
+			level.specialGround = level.transform.Find("Special Ground");
+			level.groundRenderer = Make.Add<SpriteRenderer>("Ground Renderer", level.transform);
+			level.prefabs = GameAssets.AllPrefabs;
+			level.groundHolePrefab = GameAssets.HolePrefab;
+			level.playtimeScorePrefab = GameAssets.PlaytimeScorePrefab;
+			level.graphicsSet = (GraphicsSet)Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt);
+
+			Make.Add<PetManager>("Pet Manager").pets = new PetPrefab[0];
+			Make.Add<TimeTracker>("Time Tracker");
+			Make.Add<UnityStopwatch>("Stopwatch");
+			Make.Add<CutsceneManagerGame>("Cutscene Manager");
+			HintSystem hints = Make.Add<HintSystem>("Hint System");
+			hints.hintIndicatorPrefab = GameAssets.HintIndicatorPrefab;
+			Audio();
+
+			Transform canvas = Make.Canvas();
+			references.uiAnimator = canvas.gameObject.AddComponent<Animator>();
+			UIManager ui = canvas.gameObject.AddComponent<UIManager>();
+			ui.scoreText = Make.Text("Score", canvas, "0");
+			ui.stars = new[] { Make.Image("Star 1", canvas).gameObject, Make.Image("Star 2", canvas).gameObject, Make.Image("Star 3", canvas).gameObject };
+			ui.skipButton = Make.Button("Skip", canvas).gameObject;
+			ui.trophyFoundPopup = Make.Object("Trophy Found", canvas, false);
+
+			Button hint = Make.Button("Hint", canvas, hints.ActivateHintSystem);
+			references.HintsAnimator = hint.gameObject.AddComponent<Animator>();
+			GameSideBars sideBars = canvas.gameObject.AddComponent<GameSideBars>();
+			sideBars.hintsNumber = Make.Object("Hints Number", hint.transform);
+			sideBars.hintsNumberText = Make.Text("Hints Count", sideBars.hintsNumber.transform);
+			sideBars.timeStopsNumber = Make.Object("Time Stops Number", canvas);
+			sideBars.timeStopsNumberText = Make.Text("Time Stops Count", sideBars.timeStopsNumber.transform);
+			Quantities quantities = Make.Add<Quantities>("Quantities", canvas);
+			quantities.gameObject.AddComponent<Animator>();
+			quantities.goldBarsQuantity = Make.Text("Gold Bars", quantities.transform);
+			quantities.hintsQuantity = Make.Text("Hints", quantities.transform);
+			quantities.timeStopsQuantity = Make.Text("Time Stops", quantities.transform);
+
+			ui.settingsButton = Settings(canvas, ui);
+
+			// The quests panel the ui animator opens after the scroll; its button starts the game.
+			ui.questsMenu = Make.Object("Quests", canvas);
+			Make.Button("Start Digging", ui.questsMenu.transform, ui.CloseQuestsMenu);
+
+			references.loading = Make.Object("Loading", canvas, false);
+			references.noInternet = Make.Object("No Internet", canvas, false);
+			references.boostShop = Make.Object("Boost Shop", canvas, false);
+			references.credits = Make.Object("Credits", canvas, false);
+			references.deathCloudEffect = GameAssets.DigEffectPrefab;
+			references.groundEndFallEffect = GameAssets.DigEffectPrefab;
+
+			ui.levelSuccess = LevelPassed(canvas, ui);
+			ui.levelSuccessLeaderboard = ui.levelSuccess.GetComponentInChildren<FriendsLeaderboard>(true).gameObject;
+			LevelFailed(canvas);
+
+			references.fadeEffect = Make.Image("Fade", canvas).gameObject;
+
+			Make.Add<PlayerController>("Player Controller").digEffect = GameAssets.DigEffectPrefab;
+			GameCamera camera = Make.Camera(5.5f, new Vector3(2.5f, 0)).gameObject.AddComponent<GameCamera>();
+			camera.maxShakeAmplitude = new Vector2(0.05f, 0.05f);
+			camera.shakeSpeed = 1f;
+			references.camera = camera;
+		}
+
+		/// <summary>The game's sounds: one source for each of GameAudio's source fields, and the music kept across loads.</summary>
+		static void Audio()
+		{
+			GameAudio audio = Make.Add<GameAudio>("Game Audio");
+			audio.mixer = new AudioMixer();
+			foreach (FieldInfo field in typeof(GameAudio).GetFields())
+				if (field.FieldType == typeof(AudioSource))
+					field.SetValue(audio, Make.Add<AudioSource>(field.Name, audio.transform));
+			audio.digClips = new[] { new AudioClip() };
+			audio.stoneFallClips = new[] { new AudioClip() };
+		}
+
+		static GameObject Settings(Transform canvas, UIManager ui)
+		{
+			SettingsUIManager settings = Make.Add<SettingsUIManager>("Settings Menu", canvas);
+			settings.gameObject.AddComponent<Animator>();
+			settings.settingsToggle = Make.Toggle("Settings", settings.transform);
+			settings.settingsSuboptions = Make.Object("Suboptions", settings.transform);
+			settings.musicToggle = Make.Toggle("Music", settings.settingsSuboptions.transform);
+			settings.soundToggle = Make.Toggle("Sound", settings.settingsSuboptions.transform);
+			settings.disconnectFromFacebookButton = Make.Button("Disconnect", settings.settingsSuboptions.transform);
+			settings.returnToMapButton = Make.Button("Return To Map", settings.settingsSuboptions.transform, settings.GoToMap).gameObject;
+			settings.returnToMenuButton = Make.Button("Return To Menu", settings.settingsSuboptions.transform, settings.GoToMenu).gameObject;
+			Make.Button("Restart", settings.settingsSuboptions.transform, settings.RestartLevel);
+			return settings.settingsToggle.gameObject;
+		}
+
+		static GameObject LevelPassed(Transform canvas, UIManager ui)
+		{
+			LevelPassed passed = Make.Add<LevelPassed>("Level Passed", canvas);
+			passed.gameObject.AddComponent<Animator>();
+			passed.score = Make.Text("Passed Score", passed.transform);
+			passed.nextButton = Make.Button("Next", passed.transform, passed.PlayNextLevel);
+			passed.nextButtonText = Make.Text("Next Text", passed.nextButton.transform, "Next").gameObject;
+			passed.closeButton = Make.Button("Close", passed.transform, ui.CloseLevelPassedPopup);
+			Make.Button("Replay", passed.transform, passed.ReplayThisLevel);
+			passed.energyTab = Make.Object("Energy", passed.transform);
+			passed.currentEnergy = Make.Text("Current Energy", passed.energyTab.transform);
+			passed.previousEnergy = Make.Text("Previous Energy", passed.energyTab.transform);
+
+			FriendsLeaderboard board = Make.Add<FriendsLeaderboard>("Friends Leaderboard", passed.transform);
+			board.leaderboard = Make.Object("Leaderboard", board.transform);
+			board.cellContent = Make.Add<RectTransform>("Cells", board.leaderboard.transform);
+			board.cellPrefab = Engine.Prefab(new GameObject("Leaderboard Cell"));
+			board.inviteFriendsCellPrefab = Engine.Prefab(new GameObject("Invite Friends Cell"));
+			board.sendGiftsButton = Make.Button("Send Gifts", board.leaderboard.transform, board.SendGiftsToAllFriends);
+			board.connectToFacebook = Make.Object("Connect To Facebook", board.transform);
+			board.connectToFacebookText = Make.Text("Connect Text", board.connectToFacebook.transform);
+			Make.Button("Connect", board.connectToFacebook.transform, passed.ConnectToFacebook);
+			board.temporarilyUnavailable = Make.Object("Temporarily Unavailable", board.transform, false);
+
+			passed.gameObject.SetActive(false);
+			return passed.gameObject;
+		}
+
+		static void LevelFailed(Transform canvas)
+		{
+			LevelFailed failed = Make.Add<LevelFailed>("Level Failed", canvas);
+			failed.title = Make.Text("Failed Title", failed.transform);
+			failed.loading = Make.Object("Failed Loading", failed.transform, false);
+			Make.Button("Try Again", failed.transform, failed.RestartLevel);
+			failed.gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,246 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace Host
+{
+	/// <summary>The Game scene's assets: the Level's AllPrefabs, the areas' graphics sets and the small prefabs, blank art.</summary>
+	public static class GameAssets
+	{
+		/// <summary>The areas whose graphics set is registered as Resources "Graphic Sets/&lt;area&gt;".</summary>
+		public static readonly Area.Type[] Areas = { Area.Type.Egypt, Area.Type.Templars };
+
+		public static AllPrefabs AllPrefabs;
+		public static GameObject HolePrefab, PlaytimeScorePrefab, DigEffectPrefab, HintIndicatorPrefab;
+
+		public static void Register()
+		{
+			Engine.Build(() =>
+			{
+				HolePrefab = Prefab("Ground Hole", typeof(SpriteRenderer));
+				DigEffectPrefab = Prefab("Dig Effect", typeof(SpriteRenderer));
+				HintIndicatorPrefab = Prefab("Hint Indicator", typeof(SpriteRenderer), typeof(HintIndicatorHandler));
+				PlaytimeScorePrefab = PlaytimeScore();
+				AllPrefabs = Prefabs();
+				foreach (Area.Type area in Areas)
+					Engine.RegisterAsset("Graphic Sets/" + area, Graphics(area));
+			});
+		}
+
+		static GameObject Prefab(string name, params System.Type[] components)
+		{
+			var go = new GameObject(name);
+			foreach (System.Type type in components)
+				go.AddComponent(type);
+			return Engine.Prefab(go);
+		}
+
+		static GameObject PlaytimeScore()
+		{
+			var go = new GameObject("Playtime Score");
+			Make.Add<TextMeshPro>("Text", go.transform);
+			PlayTimeScore score = go.AddComponent<PlayTimeScore>();
+			score.scoreSettings = new List<PlayTimeScore.ScoreSettings>();
+			var points = new Dictionary<PlayTimeScore.Types, int>
+			{
+				{ PlayTimeScore.Types.Dig, 10 }, { PlayTimeScore.Types.Coin, Model.Level.COIN_VALUE }, { PlayTimeScore.Types.Trap, 250 },
+				{ PlayTimeScore.Types.Enemy, 500 }, { PlayTimeScore.Types.BonusPickup, Model.Level.SCARAB_VALUE },
+				{ PlayTimeScore.Types.Chest, Model.Level.CHEST_VALUE }, { PlayTimeScore.Types.CoinBag, 5 * Model.Level.COIN_VALUE }
+			};
+			foreach (var p in points)
+				score.scoreSettings.Add(new PlayTimeScore.ScoreSettings { type = p.Key, score = p.Value, gradient = ScriptableObject.CreateInstance<TMP_ColorGradient>() });
+			return Engine.Prefab(go);
+		}
+
+		/// <summary>A grid object: its component, a sprite child, and a trigger of the given tag where the player's code checks one.</summary>
+		static GameObject Piece<T>(string name, string triggerTag = null, float size = 0.8f) where T : Component
+		{
+			var go = new GameObject(name);
+			Make.Add<SpriteRenderer>("Sprite", go.transform).sprite = Make.Sprite(name);
+			if (triggerTag != null)
+			{
+				go.tag = triggerTag;
+				BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+				box.size = new Vector2(size, size);
+				box.isTrigger = true;
+			}
+			go.AddComponent<T>();
+			return go;
+		}
+
+		static AllPrefabs Prefabs()
+		{
+			AllPrefabs all = ScriptableObject.CreateInstance<AllPrefabs>();
+			var grounds = new List<GroundTypeData>
+			{
+				Ground<Ground>(GroundType.Regular),
+				Ground<UndestructableGround>(GroundType.Undestructable),
+				Ground<CrackedGround>(GroundType.Cracked),
+				Ground<GasTrapGround>(GroundType.GasTrap),
+			};
+			// The gas beside the skull: a trigger on the trap's row, one cell each way, that the player's trigger code checks.
+			GameObject gasTrap = grounds[3].prefab;
+			GameObject gas = Make.Object("Gas", gasTrap.transform);
+			gas.tag = "Area Effect";
+			BoxCollider2D gasArea = gas.AddComponent<BoxCollider2D>();
+			gasArea.size = new Vector2(3f, 0.6f);
+			gasArea.isTrigger = true;
+			gas.AddComponent<AudioSource>();
+			Make.Add<ParticleSystem>("Puff", gas.transform);
+			gas.AddComponent<Gas>();
+			all.groundTypes = grounds.ToArray();
+
+			var objects = new List<ObjectTypeData>
+			{
+				Object(SpawnableObjectType.Player, PlayerPrefab()),
+				Object(SpawnableObjectType.Coin, Coin()),
+				Object(SpawnableObjectType.Chest, Pickup<Chest>("Chest", Model.Level.CHEST_VALUE)),
+				Object(SpawnableObjectType.LevelEnd, Gate()),
+				Object(SpawnableObjectType.PatrollingEnemy, Enemy()),
+			};
+			foreach (ObjectTypeData data in objects)
+				Engine.Prefab(data.prefab);
+			all.objectTypes = objects.ToArray();
+			return all;
+		}
+
+		static GroundTypeData Ground<T>(GroundType type) where T : Ground
+		{
+			var go = new GameObject(type + " Ground");
+			go.AddComponent<SpriteRenderer>().sprite = Make.Sprite(type + " Ground");
+			go.AddComponent<T>();
+			return new GroundTypeData { type = type, prefab = Engine.Prefab(go) };
+		}
+
+		static ObjectTypeData Object(SpawnableObjectType type, GameObject prefab)
+		{
+			return new ObjectTypeData { type = type, prefab = prefab };
+		}
+
+		static GameObject Pickup<T>(string name, int points) where T : PickUpItem
+		{
+			GameObject go = Piece<T>(name, "Pick Up", 0.5f);
+			go.GetComponent<T>().pointsCount = points;
+			return go;
+		}
+
+		static GameObject Coin()
+		{
+			GameObject go = Pickup<Coin>("Coin", Model.Level.COIN_VALUE);
+			go.GetComponent<Coin>().coinWorth = 1;
+			return go;
+		}
+
+		/// <summary>A character's model: the animator with one sprite child per sprite state.</summary>
+		static Animator CharacterModel(string name, Transform parent)
+		{
+			Animator animator = Make.Add<Animator>(name, parent);
+			ModelSprites sprites = animator.gameObject.AddComponent<ModelSprites>();
+			var states = new List<GameObject>();
+			foreach (Sprites.State state in System.Enum.GetValues(typeof(Sprites.State)))
+			{
+				SpriteRenderer sprite = Make.Add<SpriteRenderer>(state.ToString(), animator.transform);
+				sprite.sprite = Make.Sprite(name + " " + state);
+				sprite.gameObject.SetActive(states.Count == 0);
+				states.Add(sprite.gameObject);
+			}
+			sprites.spriteStates = states.ToArray();
+			sprites.activeSpriteState = states[0];
+			Presentation.SetParameter(animator, "speed", 1f);
+			return animator;
+		}
+
+		static GameObject PlayerPrefab()
+		{
+			var go = new GameObject("Player");
+			Animator main = CharacterModel("Model", go.transform);
+			Animator ladder = Make.Add<Animator>("Ladder Model", go.transform);
+			Animator squashed = Make.Add<Animator>("Squashed Model", go.transform);
+			ladder.gameObject.SetActive(false);
+			squashed.gameObject.SetActive(false);
+			GameObject fire = Make.Object("Fire Death", go.transform, false);
+			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			go.AddComponent<Rigidbody2D>();
+			Effects effects = go.AddComponent<Effects>();
+			effects.fallDeathDust = Prefab("Fall Death Dust", typeof(SpriteRenderer));
+			effects.drowsyStars = Prefab("Drowsy Stars", typeof(SpriteRenderer));
+			effects.rumbleCloud = Prefab("Rumble Cloud", typeof(SpriteRenderer));
+			effects.rumbleCloudDestroy = Prefab("Rumble Cloud Destroy", typeof(SpriteRenderer));
+			effects.playerFireDeath = fire;
+			effects.materialLerpFrom = new Material((Shader)null) { name = "Player" };
+			effects.materialLerpTo = new Material((Shader)null) { name = "Player Faded" };
+			Player player = go.AddComponent<Player>();
+			player.mainAnimator = main;
+			player.ladderAnimator = ladder;
+			player.squashedAnimator = squashed;
+			player.horizontalSpeed = 1.5f;
+			player.climbingSettings = new ClimbingCharacterComponent.Settings { climbSpeed = 2f };
+			player.groundSmashingSettings = new GroundSmashingCharacterComponent.Settings();
+			player.accessoryCarryingSettings = new Accessory.Settings[0];
+			return go;
+		}
+
+		static GameObject Enemy()
+		{
+			var go = new GameObject("Patrolling Enemy");
+			Animator main = CharacterModel("Model", go.transform);
+			go.tag = "Enemy";
+			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			PatrollingEnemy enemy = go.AddComponent<PatrollingEnemy>();
+			enemy.mainAnimator = main;
+			enemy.horizontalSpeed = 1f;
+			return go;
+		}
+
+		/// <summary>The level's end: its Update runs only while the player stands in it, so it starts disabled.</summary>
+		static GameObject Gate()
+		{
+			GameObject go = Piece<EndGameGate>("End Game Gate", "Area Effect");
+			go.GetComponent<EndGameGate>().enabled = false;
+			return go;
+		}
+
+		/// <summary>The gate the EndGameGate builds in: closed, open, left and right, in that child order.</summary>
+		static GameObject GateGraphic()
+		{
+			var go = new GameObject("Gate");
+			foreach (string part in new[] { "Closed", "Open", "Left", "Right" })
+				Make.Add<SpriteRenderer>(part, go.transform).sprite = Make.Sprite("Gate " + part);
+			return Engine.Prefab(go);
+		}
+
+		/// <summary>The button and trap grounds' graphics carry the animator their code presses.</summary>
+		static GroundPrefab Graphic(GroundType type)
+		{
+			var go = new GameObject(type + " Graphic");
+			go.AddComponent<SpriteRenderer>().sprite = Make.Sprite(type + " Graphic");
+			go.AddComponent<Animator>();
+			return new GroundPrefab { type = type, prefab = Engine.Prefab(go) };
+		}
+
+		static GraphicsSet Graphics(Area.Type area)
+		{
+			GraphicsSet set = ScriptableObject.CreateInstance<GraphicsSet>();
+			set.name = area.ToString();
+			set.area = area;
+			set.groundPrefabs = new[] { Graphic(GroundType.GasTrap), Graphic(GroundType.FireTrap), Graphic(GroundType.ProjectileTrap), Graphic(GroundType.PunchTrigger), Graphic(GroundType.CipherToggle), Graphic(GroundType.CipherGate), Graphic(GroundType.FluidOutflowTrigger) };
+			set.fallingGroundObjects = new GraphicsSet.FallingGroundPrefab[0];
+			set.suspendedBridges = new GameObject[0];
+			set.objectSprites = new[] { SpawnableObjectType.Coin, SpawnableObjectType.Chest, SpawnableObjectType.Scarab, SpawnableObjectType.Hearth }
+				.Select(t => new GraphicsSet.ObjectImage { type = t, sprite = Make.Sprite(area + " " + t) }).ToArray();
+			set.endGameGate = GateGraphic();
+			set.teleportStyles = new GameObject[0];
+			set.accessories = new GameObject[0];
+			set.enemies = new GraphicsSet.Enemies { longRange = new GameObject[0], pushing = new GameObject[0] };
+			set.trophiesCreator = new Sprite[0];
+			set.miscImages = new Sprite[0];
+			set.miscPrefabs = new GameObject[0];
+			set.questSprites = new[] { QuestType.CollectChests, QuestType.DisableTraps, QuestType.KillEnemies }
+				.Select(q => new QuestsPopup.QuestSpriteCombo { questType = q, sprite = Make.Sprite(area + " " + q) }).ToArray();
+			set.gameMusic = new AudioClip { name = area + " Music" };
+			return set;
+		}
+	}
+}

@@ -1,0 +1,269 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>The scene "Map", as its scene file would hold it, with the map zones and the area prefabs it loads.</summary>
+	public static class MapBuilder
+	{
+		// The regular zones and their areas, in map order.
+		static readonly (Zone.Type zone, Area.Type[] areas)[] Zones =
+		{
+			(Zone.Type.Zone1, new[] { Area.Type.Egypt, Area.Type.Templars, Area.Type.China, Area.Type.Aztec, Area.Type.Pompeii, Area.Type.Champa }),
+			(Zone.Type.Zone2, new[] { Area.Type.Goldmine, Area.Type.Vikings, Area.Type.Jurassic, Area.Type.IceAge, Area.Type.Atlantis }),
+			(Zone.Type.Zone3, new[] { Area.Type.Tortuga, Area.Type.Africa, Area.Type.Babylon, Area.Type.Celtic, Area.Type.RapaNui }),
+		};
+
+		// Height of one area on the map, in world units; its buttons climb two units apart.
+		const float AreaHeight = 44f;
+
+		public static void Register()
+		{
+			Engine.RegisterScene("Map", Build);
+			Engine.Build(() =>
+			{
+				foreach (var (zone, areas) in Zones)
+				{
+					MapZone mapZone = ScriptableObject.CreateInstance<MapZone>();
+					mapZone.name = zone.ToString();
+					mapZone.type = zone;
+					mapZone.areas = areas;
+					Engine.RegisterAsset("Map Zones/" + zone, mapZone);
+					for (int i = 0; i < areas.Length; i++)
+					{
+						GameObject prefab = AreaPrefab(areas[i], i, i == 0 && zone != Zone.Type.Zone1, i == areas.Length - 1 && zone != Zone.Type.Zone3 ? zone + 1 : Zone.Type.None);
+						MapAreaResource resource = ScriptableObject.CreateInstance<MapAreaResource>();
+						resource.name = "AreaPrefab" + areas[i];
+						resource.prefab = prefab;
+						Engine.RegisterAsset("Map Zones/" + zone + "/" + areas[i], prefab);
+						Engine.RegisterAsset("Map Zones/" + zone + "/AreaPrefab" + areas[i], resource);
+					}
+				}
+			});
+		}
+
+		/// <summary>One area of a zone: its level buttons in level order, the gate at its foot (or the zone's entrance),
+		/// the zone exit after the zone's last area, and the hotspot the camera may not scroll above.</summary>
+		static GameObject AreaPrefab(Area.Type area, int index, bool entrance, Zone.Type exitTo)
+		{
+			GameObject go = Engine.Prefab(Make.Object(area.ToString()));
+			RectTransform rt = go.AddComponent<RectTransform>();
+			rt.anchoredPosition = new Vector2(0, index * AreaHeight);
+			Transform maxY = Make.Object("Max Camera Y", go.transform).transform;
+			maxY.localPosition = new Vector3(0, AreaHeight - 2f, 0);
+			Transform buttons = Make.Object("Buttons", go.transform).transform;
+			int[] range = Area.LevelRange(area);
+			for (int level = range.Min(); level <= range.Max(); level++)
+			{
+				int step = level - range.Min();
+				Button button = Make.Button("Level " + level, buttons);
+				button.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(step % 2 == 0 ? -2f : 2f, 2f + 2f * step);
+				Make.Text("Number", button.transform);
+				GameObject stars = Make.Object("Stars", button.transform, false);
+				for (int s = 1; s <= 3; s++)
+					Make.Image("Star" + s, stars.transform);
+				GameObject friend = Make.Object("Friend", button.transform, false);
+				MapLevelButton mapButton = button.gameObject.AddComponent<MapLevelButton>();
+				mapButton.image = button.GetComponent<Image>();
+				mapButton.image.sprite = Make.Sprite("Level Button");
+				mapButton.stars = stars;
+				mapButton.picturePlaceholder = Make.Image("Picture", friend.transform);
+			}
+			Gate gate = null;
+			if (entrance)
+				gate = Portal(go.transform, "Zone Entrance", PortalGate.Types.ZoneEntrance, Zone.Type.None, 0.5f);
+			else if (index > 0)
+			{
+				gate = Make.Add<AreaGate>("Gate", go.transform);
+				gate.transform.localPosition = new Vector3(0, 0.5f, 0);
+				Make.Add<Animator>("Gate Animation", gate.transform);
+				Make.Button("Gate " + area, gate.transform);
+				GateHotspots(gate);
+			}
+			if (exitTo != Zone.Type.None)
+				Portal(go.transform, "Zone Exit", PortalGate.Types.ZoneExit, exitTo, AreaHeight - 1f);
+			MapArea mapArea = go.AddComponent<MapArea>();
+			mapArea.area = area;
+			mapArea.buttonsParent = buttons;
+			mapArea.hotspots = new MapArea.Hotspots { maxCameraY = maxY, lockGateHotspots = gate != null ? gate.transform : maxY };
+			return go;
+		}
+
+		static Gate Portal(Transform area, string name, PortalGate.Types type, Zone.Type outTo, float y)
+		{
+			ZoneGate gate = Make.Add<ZoneGate>(name, area);
+			gate.transform.localPosition = new Vector3(0, y, 0);
+			gate.Type = type;
+			gate.OutTo = outTo;
+			GateHotspots(gate);
+			return gate;
+		}
+
+		static void GateHotspots(Gate gate)
+		{
+			gate.overlay = Make.Object("Overlay", gate.transform, false);
+			gate.hotspots = new Gate.Hotspots
+			{
+				hotspot = Make.Object("Hotspot", gate.transform).transform,
+				gateIndicator = Make.Object("Indicator", gate.transform).transform
+			};
+		}
+
+		static void Build()
+		{
+			Camera cam = Make.Camera(9.6f, new Vector3(0, 9.6f, 0));
+			cam.gameObject.AddComponent<MapCamera>();
+
+			// The map: areas are placed under its first child; dragging it scrolls the camera.
+			MapCanvas mapCanvas = Make.Add<Canvas>("Map Canvas").gameObject.AddComponent<MapCanvas>();
+			Make.Object("Areas", mapCanvas.transform);
+			RectTransform character = Make.Object("Character", mapCanvas.transform).AddComponent<RectTransform>();
+			Make.Add<Animator>("Character Animation", character);
+
+			GameObject eventSystem = Make.Add<EventSystem>("EventSystem").gameObject;
+			Transform ui = Make.Add<Canvas>("UI").transform;
+			Animator uiAnimator = ui.gameObject.AddComponent<Animator>();
+			MenuBuilder.AddSettings(ui);
+			ShopBuilder.Add(ui);
+			ShopBuilder.AddMapAds(ui);
+
+			MapAnimator mapAnimator = Make.Add<MapAnimator>("Map Animator");
+			mapAnimator.mapCharacter = character;
+			mapAnimator.animatedStarsPrefab = Engine.Prefab(Make.Object("Animated Stars"));
+			mapAnimator.animatedStarsPrefab.AddComponent<Animator>();
+			mapAnimator.buttonPulsePrefab = Engine.Prefab(Make.Object("Button Pulse"));
+			mapAnimator.buttonPulsePrefab.AddComponent<RectTransform>();
+			mapAnimator.pointingHandPrefab = Engine.Prefab(Make.Object("Pointing Hand"));
+			mapAnimator.pointingHandPrefab.AddComponent<Animator>();
+
+			Make.Add<CutsceneManagerMap>("Cutscenes").gameObject.AddComponent<Canvas>();
+
+			MapAudio audio = Make.Add<MapAudio>("Map Audio");
+			audio.mixer = new AudioMixer();
+			audio.music = audio.gameObject.AddComponent<AudioSource>();
+			AudioSource sound = Make.Add<AudioSource>("Sounds", audio.transform);
+			sound.clip = new AudioClip();
+			audio.bigButtonSound = audio.smallButtonSound = audio.mapButtonSound = audio.closeButtonSound = sound;
+			audio.popupOpenSound = audio.popupCloseSound = audio.sendGiftSound = sound;
+
+			// The counts on the side of the map.
+			MapUIManager manager = ui.gameObject.AddComponent<MapUIManager>();
+			MapSideBars sideBars = Make.Add<MapSideBars>("Side Bars", ui);
+			Animator sideBarsAnimator = sideBars.gameObject.AddComponent<Animator>();
+			GameObject limited = Make.Object("Energy Limited", sideBars.transform);
+			GameObject unlimited = Make.Object("Energy Unlimited", sideBars.transform, false);
+			Make.Text("Unlimited Time", unlimited.transform).gameObject.AddComponent<InfiniteEnergyTimer>();
+			manager.infoTab = new MapUIManager.GameInfoDetailsUI
+			{
+				livesText = sideBars.energyAmount = Make.Text("Energy", limited.transform),
+				goldBarsText = sideBars.goldBarsAmount = Make.Text("Gold Bars", sideBars.transform),
+				livesLimitedObject = limited,
+				livesUnlimitedObject = unlimited
+			};
+			Make.Button("Add Energy", sideBars.transform, manager.LivesButtonPressed);
+			Make.Button("Add Gold Bars", sideBars.transform, manager.BuyCurrency);
+			sideBars.messagesButton = Make.Button("Messages", sideBars.transform, manager.OpenMessages);
+			GameObject notificationIcon = Make.Object("Messages Notification", sideBars.messagesButton.transform, false);
+			manager.mansionButton = Make.Button("Mansion", ui, manager.LoadMansionSceneDelayed).gameObject;
+			manager.mansionNotification = Make.Object("Mansion Notification", manager.mansionButton.transform, false);
+			manager.mansionNotificationText = Make.Text("Pending Trophies", manager.mansionNotification.transform);
+			Make.Button("Trophy Room", ui, manager.LoadTrophyRoom);
+			manager.travelLogButton = Make.Button("Travel Log", ui, manager.LoadTravelLog).gameObject;
+			manager.trophiesTutorial = Make.Object("Trophies Tutorial", ui, false);
+
+			// The level's details: title, stars, energy on the play button, and the friends' scores.
+			LevelDetails details = Make.Object("Level Details", ui, false).AddComponent<LevelDetails>();
+			details.title = Make.Text("Title", details.transform);
+			GameObject starsParent = Make.Object("Stars", details.transform);
+			details.stars = Enumerable.Range(1, 3).Select(s => Make.Image("Star" + s, starsParent.transform).gameObject).ToArray();
+			details.playButton = Make.Button("Play", details.transform, details.Play);
+			details.amount = Make.Text("Energy Cost", details.playButton.transform);
+			details.cupAnimator = Make.Add<Animator>("Cup", details.playButton.transform);
+			details.closeButton = Make.Button("Close", details.transform, manager.HideLevelDetails).gameObject;
+			details.closeButton.SetActive(false);
+			FriendsLeaderboard leaderboard = Make.Add<FriendsLeaderboard>("Friends Leaderboard", details.transform);
+			leaderboard.leaderboard = details.leaderboard = Make.Object("Leaderboard", leaderboard.transform, false);
+			leaderboard.cellContent = Make.Object("Cells", leaderboard.leaderboard.transform).AddComponent<RectTransform>();
+			leaderboard.sendGiftsButton = Make.Button("Send Gifts", leaderboard.leaderboard.transform, leaderboard.SendGiftsToAllFriends);
+			leaderboard.temporarilyUnavailable = Make.Object("Temporarily Unavailable", leaderboard.leaderboard.transform, false);
+			leaderboard.connectToFacebook = details.connectToFacebook = Make.Object("Connect To Facebook", leaderboard.transform, false);
+			leaderboard.connectToFacebookText = Make.Text("Connect Text", leaderboard.connectToFacebook.transform);
+			manager.friendsLeaderboard = leaderboard;
+			manager.levelDetails = new MapUIManager.LevelDetailsStruct { title = details.title, stars = details.stars };
+
+			// A gate's requirements and its unlock with gold bars.
+			UnlockZone unlock = Make.Object("Unlock Zone", ui, false).AddComponent<UnlockZone>();
+			unlock.notAllLevelsPassed = Make.Text("Not All Levels Passed", unlock.transform, "Pass all levels of the area first").gameObject;
+			unlock.notEnoughStars = Make.Text("Not Enough Stars", unlock.transform, "Not enough stars").gameObject;
+			unlock.numberOfStars = Make.Text("Stars Missing", unlock.notEnoughStars.transform);
+			unlock.conditionsFulfilled = Make.Object("Conditions Fulfilled", unlock.transform, false);
+			unlock.unlockButton = Make.Button("Unlock", unlock.transform);
+			unlock.unlockWithGoldBarsButton = Make.Button("Unlock With Gold Bars", unlock.transform, unlock.UnlockWithGoldBars);
+			unlock.unlockWithGoldBarsText = Make.Text("Gold Bars Price", unlock.unlockWithGoldBarsButton.transform);
+			Make.Button("Close Unlock Zone", unlock.transform, manager.HideUnlockZone);
+
+			// Out of energy: refill or unlimited energy for gold bars, and the time to the next energy.
+			NoEnergyPopup noEnergy = Make.Object("No Energy", ui, false).AddComponent<NoEnergyPopup>();
+			noEnergy.quantitiesBarAnimator = noEnergy.gameObject.AddComponent<Animator>();
+			noEnergy.goldBars = Make.Text("Popup Gold Bars", noEnergy.transform);
+			noEnergy.energy = Make.Text("Popup Energy", noEnergy.transform);
+			noEnergy.timeLeftText = Make.Text("Time Left Label", noEnergy.transform);
+			noEnergy.timeLeftPanel = Make.Object("Time Left", noEnergy.transform);
+			noEnergy.timeLeftForRefill = Make.Text("Refill In", noEnergy.timeLeftPanel.transform);
+			noEnergy.fullRefilButton = Make.Button("Full Refill", noEnergy.transform, noEnergy.FullRefillPressed);
+			noEnergy.fullRefillPrice = Make.Text("Refill Price", noEnergy.fullRefilButton.transform);
+			noEnergy.infiniteEnergy3HButton = Make.Button("Infinite Energy 3H", noEnergy.transform, () => noEnergy.BuyInfiniteEnergyPressed(3));
+			noEnergy.infiniteEnergy3HPriceText = Make.Text("Price 3H", noEnergy.infiniteEnergy3HButton.transform);
+			noEnergy.infiniteEnergy3HDuration = Make.Text("Duration 3H", noEnergy.infiniteEnergy3HButton.transform);
+			noEnergy.infiniteEnergy6HButton = Make.Button("Infinite Energy 6H", noEnergy.transform, () => noEnergy.BuyInfiniteEnergyPressed(6));
+			noEnergy.infiniteEnergy6HPriceText = Make.Text("Price 6H", noEnergy.infiniteEnergy6HButton.transform);
+			noEnergy.infiniteEnergy6HDuration = Make.Text("Duration 6H", noEnergy.infiniteEnergy6HButton.transform);
+			noEnergy.restorePurchasesButton = Make.Button("Restore Purchases", noEnergy.transform, noEnergy.RestorePurchasesPressed);
+			noEnergy.vungleButton = Make.Button("Watch Ad", noEnergy.transform);
+			Make.Button("Close No Energy", noEnergy.transform, manager.HideEnergyPanel);
+
+			GameObject messages = Make.Object("Messages Panel", ui, false);
+			Make.Button("Close Messages", messages.transform, manager.HideMessages);
+			GameObject endMessage = Make.Object("End Message", ui, false);
+			manager.endMessageText = Make.Text("End Text", endMessage.transform);
+			Make.Button("Close End Message", endMessage.transform, manager.HideEndMessage);
+
+			Make.Popups(uiAnimator,
+				(Strings.AnimatorParameters.LevelDetails, details.gameObject),
+				(Strings.AnimatorParameters.UnlockZone, unlock.gameObject),
+				(Strings.AnimatorParameters.BuyEnergy, noEnergy.gameObject),
+				(Strings.AnimatorParameters.Messages, messages),
+				(Strings.AnimatorParameters.EndMessage, endMessage));
+
+			MapReferences references = Make.Add<MapReferences>("Map References");
+			references.uiAnimator = uiAnimator;
+			references.sideBarsDisplayAnimator = sideBarsAnimator;
+			references.eventSystem = eventSystem;
+			references.loading = Make.Object("Loading", ui, false);
+			references.noInternet = Make.Object("No Internet", ui, false);
+			references.credits = Make.Object("Credits", ui, false);
+			references.messagesNotificationIcon = notificationIcon;
+			references.messagesNotificationText = Make.Text("Pending Gifts", notificationIcon.transform);
+			references.levelDetails = details;
+			references.buttonSprites = new MapReferences.ButtonSprites
+			{
+				defaultLocked = Make.Sprite("Level Button Locked"),
+				specialLocked = Make.Sprite("Special Button Locked"),
+				trophyLocked = Make.Sprite("Trophy Button Locked"),
+				trophyUnlocked = Make.Sprite("Trophy Button")
+			};
+
+			// Leaving the map: the loading screen while the level's graphics and the Game scene load.
+			MapToGameLoader loader = Make.Add<MapToGameLoader>("Scene Loader");
+			loader.deleteBeforeLoad = new GameObject[0];
+			loader.loadingCanvas = Make.Object("Loading Canvas", loader.transform, false);
+			loader.bar = Make.Add<LoadingBar>("Loading Bar", loader.transform);
+			loader.bar.barImage = loader.bar.gameObject.AddComponent<Image>();
+		}
+	}
+}

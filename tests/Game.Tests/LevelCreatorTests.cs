@@ -1,0 +1,142 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The level editors save level files, so each test edits a copy of Assets.</summary>
+	public abstract class LevelFilesTest : GameTest, IDisposable
+	{
+		readonly string assets = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "Assets");
+
+		protected LevelFilesTest(string scene)
+		{
+			Directory.CreateDirectory(Path.Combine(assets, "Resources", "Levels"));
+			foreach (string file in Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "Levels")))
+				File.Copy(file, Path.Combine(assets, "Resources", "Levels", Path.GetFileName(file)));
+			Environment.SetEnvironmentVariable("GAME_ASSETS", assets);
+			StartGame();
+			Program.Execute("scene " + scene);
+		}
+
+		public new void Dispose()
+		{
+			Environment.SetEnvironmentVariable("GAME_ASSETS", null);
+			LevelCreator.isCreating = false;
+			LevelImages.isCreating = false;
+			base.Dispose();
+			Directory.Delete(Path.GetDirectoryName(assets), true);
+		}
+	}
+
+	public class LevelCreatorTests : LevelFilesTest
+	{
+		public LevelCreatorTests() : base("Level Creation")
+		{
+		}
+
+		static void RightClick(float x, float y)
+		{
+			InputState.Mouse(Camera.main.WorldToScreenPoint(new Vector3(x, y)));
+			InputState.MouseButton(1, true);
+			Engine.Frame();
+			InputState.MouseButton(1, false);
+			Engine.Frame();
+		}
+
+		[Fact]
+		public void LoadEditAndSaveKeepsTheNewItems()
+		{
+			Model.Level level = ApplicationManager.GetLevelEditor(1);
+			int top = level.Height;
+			Program.Execute("click Ground Palette/Regular");
+			Program.Tap(new Vector2(1, top));
+			Program.Execute("click Object Palette/Coin");
+			Program.Tap(new Vector2(2, top));
+			Program.Execute("click Object Palette/PatrollingEnemy");
+			Program.Tap(new Vector2(3, top));
+			Program.Execute("click Object Tab");
+			Program.Execute("click Inspect");
+			Program.Tap(new Vector2(3, top));
+			Program.Execute("type Value1 2");
+			Program.Execute("click Confirm");
+			Program.Execute("type AddQuest Kill Enemies");
+			Program.Execute("type LevelNumber 99");
+			Program.Execute("click Save");
+
+			Model.Level saved = ApplicationManager.GetLevelEditor(99);
+			Assert.Contains(saved.ground, g => g.Type == GroundType.Regular && g.location == new Coordinates(1, top));
+			Assert.Contains(saved.objects, o => o.Type == SpawnableObjectType.Coin && o.location == new Coordinates(2, top));
+			Assert.Equal(2, saved.objects.OfType<Model.PatrollingEnemy>().Single().style);
+			Assert.Equal(level.objects.Length + 2, saved.objects.Length);
+			Assert.Equal(level.quests.Select(q => q.Type).Append(QuestType.KillEnemies).OrderBy(t => t), saved.quests.Select(q => q.Type).OrderBy(t => t));
+		}
+
+		[Fact]
+		public void ANewLevelIsPlayTestedAndTheEditorComesBack()
+		{
+			Program.Execute("type LevelNumber 99");
+			Program.Execute("click Load");
+			Program.Execute("click Ground Palette/Undestructable");
+			for (int x = 0; x <= 5; x++)
+				Program.Tap(new Vector2(x, 0));
+			Program.Execute("click Ground Palette/Regular");
+			Program.Tap(new Vector2(2, 1));
+			Program.Execute("click Object Palette/Player");
+			Program.Tap(new Vector2(0, 1));
+			Program.Execute("click Object Palette/LevelEnd");
+			Program.Tap(new Vector2(5, 1));
+			Program.Execute("click Object Tab");
+			Program.Execute("click Inspect");
+			Program.Tap(new Vector2(0, 1));
+			Program.Execute("type Value1 1");
+			Program.Execute("click Confirm");
+			Program.Execute("click Play");
+			Engine.Run(1);
+
+			Assert.Equal("Game LC", SceneManager.GetActiveScene().name);
+			Assert.Equal(7, Level.Instance.model.ground.Length);
+			Assert.Equal(1, Level.Instance.model.objects.OfType<Model.Player>().Single().toRight);
+			Program.Tap(new Vector2(2, 1));
+			Engine.Run(5);
+			Assert.True(Object.FindObjectOfType<Player>().transform.position.x > 4);
+			Assert.False(GameManager.instance.DidGameStart);
+			Program.Execute("click Go Back");
+			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void ALevelWithoutPlayerShowsTheErrorsAndIsNotPlayed()
+		{
+			string before = File.ReadAllText(LevelCreator.GetPath(1));
+			Coordinates player = ApplicationManager.GetLevelEditor(1).objects.OfType<Model.Player>().Single().location;
+			Program.Execute("click Object Tab");
+			RightClick(player.x, player.y);
+			Program.Execute("click Play");
+
+			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
+			Assert.Contains("Missing Player Character", Program.Screen());
+			Assert.Equal(before, File.ReadAllText(LevelCreator.GetPath(1)));
+		}
+
+		[Fact]
+		public void RightClickRemovesAGroundFromTheSavedLevel()
+		{
+			Model.Level level = ApplicationManager.GetLevelEditor(1);
+			Coordinates regular = level.ground.First(g => g.Type == GroundType.Regular).location;
+			Program.Execute("click Ground Tab");
+			RightClick(regular.x, regular.y);
+			Program.Execute("type LevelNumber 1");
+			Program.Execute("click Save");
+
+			Model.Level saved = ApplicationManager.GetLevelEditor(1);
+			Assert.DoesNotContain(saved.ground, g => g.location == regular);
+			Assert.Equal(level.ground.Length - 1, saved.ground.Length);
+		}
+	}
+}

@@ -1,0 +1,110 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class TravelLogTests : GameTest
+	{
+		/// <summary>Starts the game, waits for the menu, then opens the travel log with these zones visited too.</summary>
+		void OpenTravelLog(params Zone.Type[] visited)
+		{
+			StartGame();
+			Engine.Run(5);
+			Assert.Equal("Menu", Engine.ActiveSceneName);
+			CognitoWrapper.ZonesInfoReset();
+			foreach (Zone.Type zone in visited)
+				Zone.SetStoredInfo(zone, 0);
+			SceneLoader.Load("TravelLog");
+			Engine.Run(3);
+			Assert.Equal("TravelLog", Engine.ActiveSceneName);
+		}
+
+		/// <summary>A finger moved dx pixels across the carousel over ten frames, the scroll getting the drag frame by
+		/// frame as Unity's event system sends it (the host's drag sends it all at once, leaving the scroll no speed),
+		/// then the carousel left three seconds to settle.</summary>
+		static void Swipe(float dx)
+		{
+			ScrollRect scroll = TravelLog.Instance.GetComponentInChildren<ScrollRect>();
+			IDragHandler[] handlers = scroll.GetComponents<IDragHandler>();
+			var data = new PointerEventData(EventSystem.current) { position = new Vector2(540, 960) };
+			foreach (IDragHandler h in handlers)
+				((IBeginDragHandler)h).OnBeginDrag(data);
+			for (int i = 0; i <= 10; i++)
+			{
+				data.delta = new Vector2(i == 0 ? 0 : dx / 10, 0);
+				data.position += data.delta;
+				foreach (IDragHandler h in handlers)
+					h.OnDrag(data);
+				InputState.Touch(data.position, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+				Engine.Frame();
+			}
+			foreach (IDragHandler h in handlers)
+				((IEndDragHandler)h).OnEndDrag(data);
+			InputState.Touch(data.position, TouchPhase.Ended);
+			Engine.Frame();
+			Engine.Run(3);
+		}
+
+		/// <summary>The card shown in the title, after checking that its item sits in the carousel's centre.</summary>
+		static string Centred()
+		{
+			TravelLog log = TravelLog.Instance;
+			string title = log.cardTitle.text;
+			string asset = title == "Locked" ? "Locked" : "Zone" + title.Substring(5);
+			Assert.InRange(Resources.Load<TravelLogCardSettings>("Travel Log Cards/" + asset).parent.position.x, log.transform.position.x - 1, log.transform.position.x + 1);
+			return title;
+		}
+
+		[Fact]
+		public void SwipingCentresTheNextAndPreviousCardsWithWrapAround()
+		{
+			OpenTravelLog(Zone.Type.Zone2, Zone.Type.Zone3);
+			Assert.Equal("Zone 1", Centred());
+			Assert.Equal("You are here", TravelLog.Instance.message.text);
+
+			Swipe(-500);
+			Assert.Equal("Zone 2", Centred());
+			Swipe(500);
+			Swipe(500);
+			Assert.Equal("Locked", Centred());
+			Swipe(500);
+			Assert.Equal("Zone 3", Centred());
+			Swipe(-500);
+			Assert.Equal("Locked", Centred());
+		}
+
+		[Fact]
+		public void VisitingACardGoesToItsPlace()
+		{
+			OpenTravelLog(Zone.Type.Zone2);
+			Assert.Null(Host.Program.Find("Travel"));
+
+			Host.Program.Execute("drag 1 0 -2 0");
+			Assert.Equal("Zone 2", TravelLog.Instance.cardTitle.text);
+			Host.Program.Execute("click Travel");
+			Engine.Run(3);
+
+			Assert.Equal(Zone.Type.Zone2, Zone.Loaded);
+			Assert.Equal(Zone.Type.Zone1, Zone.ReturnTo);
+			Assert.Equal("Map", Engine.ActiveSceneName);
+		}
+
+		[Fact]
+		public void ALockedCardCannotBeVisited()
+		{
+			OpenTravelLog();
+			Swipe(500);
+			Assert.Equal("Locked", Centred());
+			Assert.Null(Host.Program.Find("Travel"));
+
+			TravelLog.Instance.Visit();
+			Engine.Run(3);
+
+			Assert.Equal("TravelLog", Engine.ActiveSceneName);
+			Assert.Equal(Zone.Type.Zone1, Zone.Loaded);
+		}
+	}
+}
