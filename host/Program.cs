@@ -128,24 +128,29 @@ namespace Host
 			Engine.Frame();
 		}
 
-		/// <summary>A finger moved between two world points: touches and mouse for the code that polls input, and
-		/// pointer drag events for the topmost active drag handler.</summary>
+		/// <summary>A finger moved between two world points, a frame a step: touches and mouse for the code that polls
+		/// input, and pointer drag events for the topmost active drag handler.</summary>
 		public static void Drag(Vector2 fromWorld, Vector2 toWorld)
 		{
 			const int steps = 10;
 			Vector2 from = ToScreen(fromWorld), to = ToScreen(toWorld);
+			InputState.Mouse(from);
+			InputState.Touch(from, TouchPhase.Began);
+			InputState.MouseButton(0, true);
+			Engine.Frame();
+			int step = 0;
+			Action move = () =>
+			{
+				Vector2 at = Vector2.Lerp(from, to, ++step / (float)steps);
+				InputState.Mouse(at);
+				InputState.Touch(at, TouchPhase.Moved);
+				Engine.Frame();
+			};
 			GameObject handler = Engine.AllGameObjects(false).LastOrDefault(go => go.GetComponent<IDragHandler>() != null);
 			if (handler != null)
-				Pointer.Drag(handler, from, to, steps);
-			for (int i = 0; i <= steps; i++)
-			{
-				Vector2 at = Vector2.Lerp(from, to, i / (float)steps);
-				InputState.Mouse(at);
-				InputState.Touch(at, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
-				if (i == 0)
-					InputState.MouseButton(0, true);
-				Engine.Frame();
-			}
+				Pointer.Drag(handler, from, to, steps, 0, move);
+			while (step < steps)
+				move();
 			InputState.Touch(to, TouchPhase.Ended);
 			InputState.MouseButton(0, false);
 			Engine.Frame();

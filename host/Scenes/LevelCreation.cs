@@ -29,7 +29,7 @@ namespace Host
 
 		/// <summary>The creator's palette asset: a placeholder prefab and a palette cell for every ground and object
 		/// type the level models know.</summary>
-		public static LCPrefabs Palette()
+		static LCPrefabs Palette()
 		{
 			LCPrefabs prefabs = ScriptableObject.CreateInstance<LCPrefabs>();
 			prefabs.name = "LCPrefabs";
@@ -88,7 +88,7 @@ namespace Host
 
 			Transform canvas = Make.Canvas();
 			CanvasGroup group = canvas.gameObject.AddComponent<CanvasGroup>();
-			MouseCoordinates mouse = Make.Add<Text>("Mouse", canvas).gameObject.AddComponent<MouseCoordinates>();
+			Make.Add<Text>("Mouse", canvas).gameObject.AddComponent<MouseCoordinates>();
 
 			LevelCreatorUIManager ui = Make.Add<LevelCreatorUIManager>("LevelCreatorUIManager", canvas);
 			ui.prefabs = prefabs;
@@ -178,7 +178,7 @@ namespace Host
 			loading.AddComponent<LoadLevelHelper>().enabled = false;
 			loading.AddComponent<LoadingScene>().sceneLoadingBar = bar;
 		}
-	
+
 		/// <summary>What "Game LC" holds beyond the Game scene: the button back to the creator, the quest stars of the
 		/// played level and the marks on its cracked ground.</summary>
 		static void AddGameLCParts()

@@ -27,8 +27,6 @@ namespace Game.Tests
 		public new void Dispose()
 		{
 			Environment.SetEnvironmentVariable("GAME_ASSETS", null);
-			LevelCreator.isCreating = false;
-			LevelImages.isCreating = false;
 			base.Dispose();
 			Directory.Delete(Path.GetDirectoryName(assets), true);
 		}
@@ -104,7 +102,7 @@ namespace Game.Tests
 			Assert.Equal(1, Level.Instance.model.objects.OfType<Model.Player>().Single().toRight);
 			Program.Tap(new Vector2(2, 1));
 			Engine.Run(5);
-			Assert.True(Object.FindObjectOfType<Player>().transform.position.x > 4);
+			Assert.True(UnityEngine.Object.FindObjectOfType<Player>().transform.position.x > 4);
 			Assert.False(GameManager.instance.DidGameStart);
 			Program.Execute("click Go Back");
 			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);

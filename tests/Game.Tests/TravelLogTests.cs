@@ -22,29 +22,10 @@ namespace Game.Tests
 			Assert.Equal("TravelLog", Engine.ActiveSceneName);
 		}
 
-		/// <summary>A finger moved dx pixels across the carousel over ten frames, the scroll getting the drag frame by
-		/// frame as Unity's event system sends it (the host's drag sends it all at once, leaving the scroll no speed),
-		/// then the carousel left three seconds to settle.</summary>
+		/// <summary>A finger moved dx pixels across the carousel (the host's drag), then three seconds to settle.</summary>
 		static void Swipe(float dx)
 		{
-			ScrollRect scroll = TravelLog.Instance.GetComponentInChildren<ScrollRect>();
-			IDragHandler[] handlers = scroll.GetComponents<IDragHandler>();
-			var data = new PointerEventData(EventSystem.current) { position = new Vector2(540, 960) };
-			foreach (IDragHandler h in handlers)
-				((IBeginDragHandler)h).OnBeginDrag(data);
-			for (int i = 0; i <= 10; i++)
-			{
-				data.delta = new Vector2(i == 0 ? 0 : dx / 10, 0);
-				data.position += data.delta;
-				foreach (IDragHandler h in handlers)
-					h.OnDrag(data);
-				InputState.Touch(data.position, i == 0 ? TouchPhase.Began : TouchPhase.Moved);
-				Engine.Frame();
-			}
-			foreach (IDragHandler h in handlers)
-				((IEndDragHandler)h).OnEndDrag(data);
-			InputState.Touch(data.position, TouchPhase.Ended);
-			Engine.Frame();
+			Host.Program.Execute("drag 0 0 " + (dx / 192f).ToString(System.Globalization.CultureInfo.InvariantCulture) + " 0");
 			Engine.Run(3);
 		}
 
@@ -83,6 +64,7 @@ namespace Game.Tests
 			Assert.Null(Host.Program.Find("Travel"));
 
 			Host.Program.Execute("drag 1 0 -2 0");
+			Engine.Run(3);
 			Assert.Equal("Zone 2", TravelLog.Instance.cardTitle.text);
 			Host.Program.Execute("click Travel");
 			Engine.Run(3);

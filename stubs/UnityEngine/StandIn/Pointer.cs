@@ -26,12 +26,12 @@ namespace UnityEngine.StandIn
 				var data = Press(target, target.transform.position, pointerId);
 				GameObject press = Down(target, data);
 				Release(target, press, data);
-				return press != null;
+				return !ReferenceEquals(press, null); // a click that loads a scene has destroyed its handler by now
 			});
 		}
 
-		// Press at fromScreen, move to toScreen in steps, release; returns whether anything handled it.
-		public static bool Drag(GameObject target, Vector2 fromScreen, Vector2 toScreen, int steps = 5, int pointerId = 0)
+		// Press at fromScreen, move to toScreen in steps (eachStep runs after each, e.g. a frame), release; returns whether anything handled it.
+		public static bool Drag(GameObject target, Vector2 fromScreen, Vector2 toScreen, int steps = 5, int pointerId = 0, Action eachStep = null)
 		{
 			if (target == null || !target.activeInHierarchy) return false;
 			return OnUI(() =>
@@ -57,6 +57,7 @@ namespace UnityEngine.StandIn
 					data.delta = p - data.position;
 					data.position = p;
 					Execute<IDragHandler>(drag, h => h.OnDrag(data));
+					eachStep?.Invoke();
 				}
 				Execute<IPointerUpHandler>(press, h => h.OnPointerUp(data));
 				Execute<IEndDragHandler>(drag, h => h.OnEndDrag(data));
