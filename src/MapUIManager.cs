@@ -122,13 +122,14 @@ public class MapUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Energy and GoldBars events are static and outlive this scene, so these handlers are removed
+    /// Energy, GoldBars and Facebook logout events are static and outlive this scene, so these handlers are removed
     /// here.
     /// </summary>
     public void OnDestroy()
     {
         Energy.ValueChanged.RemoveListener(UpdateEnergyDisplay);
         GoldBars.ValueChanged.RemoveListener(UpdateGoldBarDisplay);
+        AmazonManager.FacebookManager.Disconnected.RemoveListener(OnFacebookLogout);
         Instance = null;
     }
 

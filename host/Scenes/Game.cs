@@ -2,6 +2,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -38,6 +39,7 @@ namespace Host
 			Make.Add<TimeTracker>("Time Tracker");
 			Make.Add<UnityStopwatch>("Stopwatch");
 			Make.Add<CutsceneManagerGame>("Cutscene Manager");
+			Make.Add<GameTutorialManager>("Game Tutorial Manager");
 			HintSystem hints = Make.Add<HintSystem>("Hint System");
 			hints.hintIndicatorPrefab = GameAssets.HintIndicatorPrefab;
 			Audio();
@@ -52,6 +54,15 @@ namespace Host
 
 			Button hint = Make.Button("Hint", canvas, hints.ActivateHintSystem);
 			references.HintsAnimator = hint.gameObject.AddComponent<Animator>();
+			// Power ups: the time stop button, and the bomb dragged from its button onto the ground.
+			PressForTimeStop timeStop = Make.Add<PressForTimeStop>("Time Stop Power Up", canvas);
+			timeStop.timeStopGraphics = Make.Object("Time Stop Graphics", canvas, false);
+			Make.Button("Time Stop", timeStop.transform, timeStop.OnClick);
+			DragForBomb bomb = Make.Add<DragForBomb>("Bomb", canvas);
+			bomb.gameObject.AddComponent<EventTrigger>();
+			bomb.bombRadiusUI = Make.Object("Bomb Radius", null, false).transform;
+			bomb.bombEffect = GameAssets.DigEffectPrefab;
+
 			GameSideBars sideBars = canvas.gameObject.AddComponent<GameSideBars>();
 			sideBars.hintsNumber = Make.Object("Hints Number", hint.transform);
 			sideBars.hintsNumberText = Make.Text("Hints Count", sideBars.hintsNumber.transform);
@@ -81,6 +92,13 @@ namespace Host
 			LevelFailed(canvas);
 
 			references.fadeEffect = Make.Image("Fade", canvas).gameObject;
+
+			// Leaving for the map loads the map's area resources first.
+			SceneLoader loader = canvas.gameObject.AddComponent<MapSceneLoader>();
+			loader.deleteBeforeLoad = new GameObject[0];
+			loader.loadingCanvas = Make.Object("Loading Canvas", canvas, false);
+			loader.bar = Make.Add<LoadingBar>("Loading Bar", loader.loadingCanvas.transform);
+			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
 
 			Make.Add<PlayerController>("Player Controller").digEffect = GameAssets.DigEffectPrefab;
 			GameCamera camera = Make.Camera(5.5f, new Vector3(2.5f, 0)).gameObject.AddComponent<GameCamera>();

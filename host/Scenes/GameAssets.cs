@@ -21,7 +21,7 @@ namespace Host
 			{
 				HolePrefab = Prefab("Ground Hole", typeof(SpriteRenderer));
 				DigEffectPrefab = Prefab("Dig Effect", typeof(SpriteRenderer));
-				HintIndicatorPrefab = Prefab("Hint Indicator", typeof(SpriteRenderer), typeof(HintIndicatorHandler));
+				HintIndicatorPrefab = Prefab("Hint Indicator", typeof(SpriteRenderer), typeof(ParticleSystem), typeof(Animator), typeof(TrailRenderer), typeof(HintIndicatorHandler));
 				PlaytimeScorePrefab = PlaytimeScore();
 				AllPrefabs = Prefabs();
 				foreach (Area.Type area in Areas)
@@ -79,6 +79,16 @@ namespace Host
 				Ground<UndestructableGround>(GroundType.Undestructable),
 				Ground<CrackedGround>(GroundType.Cracked),
 				Ground<GasTrapGround>(GroundType.GasTrap),
+				Ground<TrapGround>(GroundType.FireTrap),
+				Ground<TrapGround>(GroundType.ProjectileTrap),
+				Ground<TrapGround>(GroundType.PunchTrigger),
+				Ground<FallingGround>(GroundType.Falling, "Ground"),
+				Ground<RollingGround>(GroundType.Rolling, "Ground"),
+				Ground<SuspendedBridgeGround>(GroundType.SuspendedBridge),
+				Ground<ThorHammerGround>(GroundType.ThorsHammer),
+				Ground<CipherToggleGround>(GroundType.CipherToggle),
+				Ground<CipherGateGround>(GroundType.CipherGate),
+				Ground<FluidOutflowTriggerGround>(GroundType.FluidOutflowTrigger),
 			};
 			// The gas beside the skull: a trigger on the trap's row, one cell each way, that the player's trigger code checks.
 			GameObject gasTrap = grounds[3].prefab;
@@ -99,6 +109,8 @@ namespace Host
 				Object(SpawnableObjectType.Chest, Pickup<Chest>("Chest", Model.Level.CHEST_VALUE)),
 				Object(SpawnableObjectType.LevelEnd, Gate()),
 				Object(SpawnableObjectType.PatrollingEnemy, Enemy()),
+				Object(SpawnableObjectType.Hearth, Pickup<Hearth>("Hearth", 0)),
+				Object(SpawnableObjectType.Ladder, Ladder()),
 			};
 			foreach (ObjectTypeData data in objects)
 				Engine.Prefab(data.prefab);
@@ -106,10 +118,16 @@ namespace Host
 			return all;
 		}
 
-		static GroundTypeData Ground<T>(GroundType type) where T : Ground
+		/// <summary>A ground tile; moving grounds carry the solid collider tagged "Ground" that the characters' collision code checks.</summary>
+		static GroundTypeData Ground<T>(GroundType type, string colliderTag = null) where T : Ground
 		{
 			var go = new GameObject(type + " Ground");
 			go.AddComponent<SpriteRenderer>().sprite = Make.Sprite(type + " Ground");
+			if (colliderTag != null)
+			{
+				go.tag = colliderTag;
+				go.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+			}
 			go.AddComponent<T>();
 			return new GroundTypeData { type = type, prefab = Engine.Prefab(go) };
 		}
@@ -123,6 +141,18 @@ namespace Host
 		{
 			GameObject go = Piece<T>(name, "Pick Up", 0.5f);
 			go.GetComponent<T>().pointsCount = points;
+			return go;
+		}
+
+		static GameObject Ladder()
+		{
+			var go = new GameObject("Ladder");
+			go.tag = "Area Effect";
+			go.AddComponent<SpriteRenderer>();
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(0.5f, 1f);
+			box.isTrigger = true;
+			go.AddComponent<Ladder>();
 			return go;
 		}
 
@@ -228,7 +258,7 @@ namespace Host
 			set.groundPrefabs = new[] { Graphic(GroundType.GasTrap), Graphic(GroundType.FireTrap), Graphic(GroundType.ProjectileTrap), Graphic(GroundType.PunchTrigger), Graphic(GroundType.CipherToggle), Graphic(GroundType.CipherGate), Graphic(GroundType.FluidOutflowTrigger) };
 			set.fallingGroundObjects = new GraphicsSet.FallingGroundPrefab[0];
 			set.suspendedBridges = new GameObject[0];
-			set.objectSprites = new[] { SpawnableObjectType.Coin, SpawnableObjectType.Chest, SpawnableObjectType.Scarab, SpawnableObjectType.Hearth }
+			set.objectSprites = new[] { SpawnableObjectType.Coin, SpawnableObjectType.Chest, SpawnableObjectType.Scarab, SpawnableObjectType.Hearth, SpawnableObjectType.Ladder }
 				.Select(t => new GraphicsSet.ObjectImage { type = t, sprite = Make.Sprite(area + " " + t) }).ToArray();
 			set.endGameGate = GateGraphic();
 			set.teleportStyles = new GameObject[0];

@@ -193,6 +193,9 @@ namespace Host
 			leaderboard.temporarilyUnavailable = Make.Object("Temporarily Unavailable", leaderboard.leaderboard.transform, false);
 			leaderboard.connectToFacebook = details.connectToFacebook = Make.Object("Connect To Facebook", leaderboard.transform, false);
 			leaderboard.connectToFacebookText = Make.Text("Connect Text", leaderboard.connectToFacebook.transform);
+			Make.Button("Connect", leaderboard.connectToFacebook.transform, leaderboard.ConnectToFacebook);
+			leaderboard.cellPrefab = LeaderboardCell();
+			AddInviteFriendsCell(leaderboard.leaderboard.transform);
 			manager.friendsLeaderboard = leaderboard;
 			manager.levelDetails = new MapUIManager.LevelDetailsStruct { title = details.title, stars = details.stars };
 
@@ -229,6 +232,7 @@ namespace Host
 
 			GameObject messages = Make.Object("Messages Panel", ui, false);
 			Make.Button("Close Messages", messages.transform, manager.HideMessages);
+			AddMessages(messages);
 			GameObject endMessage = Make.Object("End Message", ui, false);
 			manager.endMessageText = Make.Text("End Text", endMessage.transform);
 			Make.Button("Close End Message", endMessage.transform, manager.HideEndMessage);
@@ -264,6 +268,52 @@ namespace Host
 			loader.loadingCanvas = Make.Object("Loading Canvas", loader.transform, false);
 			loader.bar = Make.Add<LoadingBar>("Loading Bar", loader.transform);
 			loader.bar.barImage = loader.bar.gameObject.AddComponent<Image>();
+		}
+
+		/// <summary>A friend's row on a level's leaderboard: picture, rank, name, score and the gift button.</summary>
+		static GameObject LeaderboardCell()
+		{
+			GameObject go = Engine.Prefab(Make.Object("Leaderboard Cell"));
+			go.AddComponent<RectTransform>();
+			CellData cell = go.AddComponent<CellData>();
+			cell.image = Make.Image("Picture", go.transform);
+			cell.number = Make.Add<Text>("Rank", go.transform);
+			cell.friendName = Make.Add<Text>("Name", go.transform);
+			cell.score = Make.Add<Text>("Score", go.transform);
+			cell.sendGiftButton = Make.Button("Send Gift", go.transform, cell.SendGift);
+			return go;
+		}
+
+		/// <summary>The invite row under the friends' scores, with its one-time gold bar reward.</summary>
+		static void AddInviteFriendsCell(Transform leaderboard)
+		{
+			InviteFriendsCell invite = Make.Add<InviteFriendsCell>("Invite Friends Cell", leaderboard);
+			invite.goldBarImage = Make.Image("Invite Reward", invite.transform).gameObject;
+			invite.rewardAmount = Make.Add<Text>("Reward Amount", invite.goldBarImage.transform);
+			Button button = Make.Button("Invite Friends", invite.transform, invite.InviteFriends);
+			button.onClick.AddListener(invite.PlayButtonSound);
+		}
+
+		/// <summary>The gifts friends sent: a cell each with its claim button, and claim-all.</summary>
+		static void AddMessages(GameObject panel)
+		{
+			Messages messages = panel.AddComponent<Messages>();
+			messages.giftCellContent = Make.Object("Gift Cells", panel.transform).AddComponent<RectTransform>();
+			messages.claimAllButton = Make.Button("Claim All", panel.transform, messages.ClaimAllGifts);
+
+			GameObject go = Engine.Prefab(Make.Object("Gift Cell"));
+			go.AddComponent<RectTransform>();
+			GiftCellData gift = go.AddComponent<GiftCellData>();
+			gift.giftText = Make.Text("Gift Text", go.transform);
+			gift.friendImagePlaceholder = Make.Image("Friend Picture", go.transform);
+			gift.giftImagePlaceholder = Make.Image("Gift Picture", go.transform);
+			gift.claimButton = Make.Button("Claim", go.transform, gift.ClaimGift);
+			gift.claimButtonText = Make.Text("Claim Text", gift.claimButton.transform, "Claim");
+			gift.hotChocolateMug = Make.Sprite("Hot Chocolate Mug");
+			gift.goldBarImage = Make.Sprite("Gold Bar");
+			gift.hintImage = Make.Sprite("Hint");
+			gift.timeStopImage = Make.Sprite("Time Stop");
+			messages.giftCellPrefab = go;
 		}
 	}
 }

@@ -77,6 +77,7 @@ namespace Amazon.CognitoSync.SyncManager
 	{
 		readonly CognitoSyncManager _manager;
 		readonly string _name;
+		bool _syncing;
 
 		internal Dataset(CognitoSyncManager manager, string name)
 		{
@@ -114,12 +115,17 @@ namespace Amazon.CognitoSync.SyncManager
 		}
 
 		/// <summary>On a later frame: pulls the service's newer records, pushes the local changes, then raises OnSyncSuccess
-		/// (OnSyncFailure with no network). A record changed on both sides keeps the later change.</summary>
+		/// (OnSyncFailure with no network). A record changed on both sides keeps the later change. A call while a sync of
+		/// the dataset is on its way joins that sync (it carries the records as they are when it runs): one answer.</summary>
 		public void SynchronizeAsync(object options = null)
 		{
+			if (_syncing)
+				return;
+			_syncing = true;
 			// A sync takes several round trips: it answers a frame after the other calls of its frame.
 			UnityEngine.StandIn.Engine.Post(() => AwsStore.Run(Merge, error =>
 			{
+				_syncing = false;
 				if (error == null)
 				{
 					if (OnSyncSuccess != null) OnSyncSuccess(this, new SyncSuccessEventArgs());

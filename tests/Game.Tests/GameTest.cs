@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>As in a new process: the game's static state that outlives its scenes (saved data, the store,
-		/// the current scene, the ad SDK's start) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
+		/// the current scene, the ad SDK's start, the loaded cloud tables) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
 		static void ResetGameStatics()
 		{
 			Clear(typeof(CognitoContainer), "_instance", "<Container>k__BackingField", "<JsonData>k__BackingField");
@@ -35,6 +35,9 @@ namespace Game.Tests
 			Clear(typeof(SceneLoader), "_currentScene");
 			Clear(typeof(FyberManager), "<Settings>k__BackingField", "_interstitial", "_rewardVideo");
 			typeof(Purchaser).GetField("InitComplete").SetValue(null, new UnityEngine.Events.UnityEvent());
+			DynamoDBWrapper.TablesLoaded = 0;
+			DynamoDBWrapper.Scores?.Clear();
+			DynamoDBWrapper.PendingGifts?.Clear();
 		}
 
 		static void Clear(Type type, params string[] fields)

@@ -1,43 +1,32 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
 using Host;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Game.Tests
 {
 	public class PlayLevelTests : GameTest
 	{
-		readonly ITestOutputHelper _out;
-
-		public PlayLevelTests(ITestOutputHelper output)
+		/// <summary>Starts the game, waits for the menu, then opens level n as the map does: the level handed over, then the Game scene.</summary>
+		static void Play(int n)
 		{
-			_out = output;
-		}
-
-		/// <summary>Starts the game and opens level n the way the map does: the level handed over, then the Game scene.</summary>
-		void Play(int n)
-		{
-			StartGame();
-			for (int i = 0; i < 100 && Engine.ActiveSceneName != "Menu"; i++)
-				Engine.Run(0.1f);
+			// The game's statics outlive the engine's reset between tests: a fresh start plays, not creates, and has no hints on.
+			LevelCreator.isCreating = false;
+			LevelImages.isCreating = false;
+			HintSystem.shouldShowHints = false;
+			Host.Program.Start();
+			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
 			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(n)), n);
 			SceneLoader.Load("Game");
+			RunUntil(() => Engine.ActiveSceneName == "Game");
+			// The fade in ends before a tap can dig.
 			Engine.Run(1);
 		}
 
-		// Read apart from the test bodies: the cloud wrapper's statics need the started game.
-		static int StoredStars(int level) => Stars.GetForLevel(level);
-		static int StoredScore(int level) => Score.GetForLevel(level);
-
-		void Log(string what)
-		{
-			var p = Object.FindObjectOfType<Player>();
-			_out.WriteLine(what + " " + Engine.ActiveSceneName + " " + (p == null ? "none" : p.transform.position + " " + p.Location + " dead " + p.IsDead) + " score " + Level.Instance?.score.Value + " coins " + Level.Instance?.coins.Value + " over " + GameManager.instance?.GameOver);
-		}
-
-		/// <summary>Runs up to the given seconds until the condition holds.</summary>
 		static bool RunUntil(System.Func<bool> done, float seconds = 15f)
 		{
 			for (float t = 0; t < seconds && !done(); t += 0.1f)
@@ -45,27 +34,161 @@ namespace Game.Tests
 			return done();
 		}
 
+		static void Tap(int x, int y)
+		{
+			Host.Program.Tap(new Vector2(x, y));
+		}
+
+		/// <summary>Level 1's way down: into the pit at column 1, then onto the corridor's floor, then along it to the gate.</summary>
+		static void WalkLevel1ToTheGate()
+		{
+			Tap(1, 4);
+			Assert.True(RunUntil(() => Player.instance.Location.y == 4));
+			Tap(1, 3);
+			Assert.True(RunUntil(() => Player.instance.isCelebrating));
+		}
+
+		/// <summary>The player reaches "Enter Gate" only through its animator controller, which does not exist here: the test
+		/// plays that state itself, as the controller would after the "celebrate" trigger.</summary>
+		static void ControllerReachesEnterGate()
+		{
+			Player.instance.mainAnimator.Play("Enter Gate");
+			Engine.Run(1);
+		}
+
+		// Read apart from the test bodies: the cloud wrapper's statics need the started game.
+		static int StoredStars(int level) => Stars.GetForLevel(level);
+		static int StoredScore(int level) => Score.GetForLevel(level);
+		static void StoreResult(int level, int score, int stars) => CognitoWrapper.SetLevelScoreAndStars(level, score, stars);
+
 		[Fact]
-		public void Debug()
+		public void WinningALevelStoresScoreAndStarsAndNextGoesToTheMap()
 		{
 			Play(1);
-			Engine.Run(1);
-			Program.Tap(new Vector2(1, 4));
-			Log("tapped 1 4");
-			RunUntil(() => Player.instance.Location.y == 4);
-			Log("fell");
-			Engine.Run(0.5f);
-			Program.Tap(new Vector2(1, 3));
-			RunUntil(() => Player.instance.isCelebrating);
-			Log("celebrating");
-			Player.instance.mainAnimator.Play("Enter Gate");
+			WalkLevel1ToTheGate();
+			// Three digs, two coins and the chest; completing the chest quest doubles the score.
+			Assert.Equal(2, Level.Instance.coins.Value);
+			Assert.Equal((2 * 10 + 2 * 100 + 300) * 2, Level.Instance.score.Value);
+			Assert.Equal(1, GameManager.instance.CurrentLevelStars);
+
+			ControllerReachesEnterGate();
+
+			Assert.True(GameManager.instance.GameOver);
+			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
+			int score = Level.Instance.score.Value;
+			Assert.True(score > 1040 + 1000);
+			// The popup counts up to the score, a second per star.
 			Engine.Run(2);
-			Log("entered");
-			_out.WriteLine(Program.Screen());
-			Program.Execute("click Next");
-			Engine.Run(5);
-			_out.WriteLine(Program.Screen());
-			_out.WriteLine("stars " + StoredStars(1) + " score " + StoredScore(1));
+			Assert.Contains("text Passed Score: " + score, Host.Program.Screen());
+			Assert.Equal(score, StoredScore(1));
+			Assert.Equal(1, StoredStars(1));
+
+			Host.Program.Execute("click Next");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map"));
+		}
+
+		[Fact]
+		public void AWorseReplayKeepsTheBetterScoreAndStars()
+		{
+			Play(1);
+			StoreResult(1, 100000, 3);
+			WalkLevel1ToTheGate();
+			ControllerReachesEnterGate();
+
+			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
+			Assert.True(GameManager.instance.ShowLevelPassedButtons);
+			Assert.Equal(100000, StoredScore(1));
+			Assert.Equal(3, StoredStars(1));
+		}
+
+		[Fact]
+		public void FallingTwoRowsKillsThePlayerAndTheLevelRestarts()
+		{
+			Play(1);
+			// The corridor lies under column 2: the player drops two rows at once.
+			Tap(2, 4);
+			Assert.True(RunUntil(() => Player.instance.IsDead));
+			Assert.True(RunUntil(() => GameManager.instance.GameOver));
+			Assert.False(UIManager.Instance.levelSuccess.activeSelf);
+
+			// The loss fades out and loads the level again, as a second try.
+			Assert.True(RunUntil(() => ApplicationManager.TimesPlayedThisLevel == 2));
+			Engine.Run(1);
+			Assert.False(GameManager.instance.GameOver);
+			Assert.False(Player.instance.IsDead);
+			Assert.Equal(1, TimeTracker.Instance.NumberOfTries);
+		}
+
+		[Fact]
+		public void TheGasTrapKillsAPlayerWhoDropsBesideIt()
+		{
+			Play(2);
+			// Column 4 lies in the gas of the skull at (5,4), which the player has not yet stepped on.
+			Tap(4, 4);
+			Assert.True(RunUntil(() => Player.instance.IsDead, 5));
+			Assert.Equal(4, Player.instance.Location.y);
+			Assert.True(RunUntil(() => GameManager.instance.GameOver));
+		}
+
+		[Fact]
+		public void SteppingOnTheTrapDisablesItForItsQuestAndScore()
+		{
+			Play(2);
+			Assert.True(RunUntil(() => Player.instance.Location.x == 5));
+			Engine.Run(1);
+			Assert.True(ApplicationManager.Instance.CurrentLevel.quests.OfType<DisableTrapsQuest>().Single().IsComplete);
+			// The quest completes (doubling the score, still 0) before the trap's 250 is added.
+			Assert.Equal(250, Level.Instance.score.Value);
+
+			// Now the drop beside the skull is safe.
+			Tap(4, 4);
+			Assert.True(RunUntil(() => Player.instance.Location.y == 4));
+			Engine.Run(2);
+			Assert.False(Player.instance.IsDead);
+		}
+
+		[Fact]
+		public void TheEnemyKillsAPlayerWhoDropsIntoItsPocket()
+		{
+			Play(3);
+			Tap(4, 4);
+			Assert.True(RunUntil(() => Player.instance.IsDead));
+			Assert.Equal(4, Player.instance.Location.x);
+			Assert.True(RunUntil(() => GameManager.instance.GameOver));
+		}
+
+		[Fact]
+		public void OnlyDigableGroundDigsIntoAHole()
+		{
+			Play(3);
+			Ground wall = Level.Ground(3, 3);
+			Assert.Equal(GroundType.Undestructable, wall.Type);
+			Assert.False(wall.DigAttempt());
+			Assert.NotNull(Level.Ground(3, 3));
+
+			Ground top = Level.Ground(0, 4);
+			Assert.True(top.DigAttempt());
+			Assert.Null(Level.Ground(0, 4));
+			Assert.True(top.HasBeenDugOut);
+			Assert.Equal(10, Level.Instance.score.Value);
+		}
+
+		[Fact]
+		public void ALevelFileSurvivesTheRoundTrip()
+		{
+			Model.Level level = ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(2));
+			var serializer = new XmlSerializer(typeof(Model.Level));
+			var text = new StringWriter();
+			serializer.Serialize(text, level);
+			Model.Level again = (Model.Level)serializer.Deserialize(new StringReader(text.ToString()));
+
+			Assert.Equal(level.ground.Select(g => g.Type + " " + g.location), again.ground.Select(g => g.Type + " " + g.location));
+			Assert.Equal(1, ((Model.GasTrapGround)again.ground.Single(g => g.Type == GroundType.GasTrap)).rightRange);
+			Assert.Equal(level.objects.Select(o => o.Type), again.objects.Select(o => o.Type));
+			Assert.Equal(new[] { QuestType.CollectChests, QuestType.DisableTraps }, again.quests.Select(q => q.Type));
+			Assert.Equal(1, again.quests[0].HowManyForQuest);
+			Assert.Equal(6, again.Width);
+			Assert.Equal(5, again.SurfaceAltitude + 1);
 		}
 	}
 }
