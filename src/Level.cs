@@ -236,6 +236,15 @@ public class Level : MonoBehaviour {
         }
     }
     
+    // The quests listen to static pickup events; a level left behind stops counting for the next one.
+    void OnDestroy() {
+        if (model != null && model.quests != null) {
+            foreach (var iQuest in model.quests) {
+                iQuest.Shutdown();
+            }
+        }
+    }
+
     private void ApplyImageModel(SpriteRenderer img, Model.MiscImage imgModel) {
         Color color = Color.white;
         // The model stores the colour without its leading '#'.

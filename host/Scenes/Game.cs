@@ -17,7 +17,7 @@ namespace Host
 			Engine.RegisterScene("Game", Build);
 		}
 
-		static void Build()
+		internal static void Build()
 		{
 			GameReferences references = Make.Add<GameReferences>("Game References");
 			Make.Add<GameManager>("Game Manager");
@@ -33,7 +33,7 @@ namespace Host
 			level.prefabs = GameAssets.AllPrefabs;
 			level.groundHolePrefab = GameAssets.HolePrefab;
 			level.playtimeScorePrefab = GameAssets.PlaytimeScorePrefab;
-			level.graphicsSet = (GraphicsSet)Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt);
+			level.graphicsSet = Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt);
 
 			Make.Add<PetManager>("Pet Manager").pets = new PetPrefab[0];
 			Make.Add<TimeTracker>("Time Tracker");
@@ -46,6 +46,7 @@ namespace Host
 
 			Transform canvas = Make.Canvas();
 			references.uiAnimator = canvas.gameObject.AddComponent<Animator>();
+			ShopBuilder.Add(canvas);
 			UIManager ui = canvas.gameObject.AddComponent<UIManager>();
 			ui.scoreText = Make.Text("Score", canvas, "0");
 			ui.stars = new[] { Make.Image("Star 1", canvas).gameObject, Make.Image("Star 2", canvas).gameObject, Make.Image("Star 3", canvas).gameObject };

@@ -13,6 +13,7 @@ namespace Host
 		{
 			Engine.RegisterScene("Level Creation", BuildLevelCreation);
 			Engine.RegisterScene("Loading LC", BuildLoadingLC);
+			Engine.RegisterScene("Game LC", () => { GameBuilder.Build(); AddGameLCParts(); });
 			Engine.RegisterScene("Level Images", BuildLevelImages);
 		}
 

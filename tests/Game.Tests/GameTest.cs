@@ -27,7 +27,7 @@ namespace Game.Tests
 		}
 
 		/// <summary>As in a new process: the game's static state that outlives its scenes (saved data, the store,
-		/// the current scene, the ad SDK's start, the loaded cloud tables) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
+		/// the current scene, the ad SDK's start, the loaded cloud tables, the creator and hint modes) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
 		static void ResetGameStatics()
 		{
 			Clear(typeof(CognitoContainer), "_instance", "<Container>k__BackingField", "<JsonData>k__BackingField");
@@ -38,6 +38,9 @@ namespace Game.Tests
 			DynamoDBWrapper.TablesLoaded = 0;
 			DynamoDBWrapper.Scores?.Clear();
 			DynamoDBWrapper.PendingGifts?.Clear();
+			LevelCreator.isCreating = false;
+			LevelImages.isCreating = false;
+			HintSystem.shouldShowHints = false;
 		}
 
 		static void Clear(Type type, params string[] fields)
@@ -54,6 +57,9 @@ namespace Game.Tests
 
 		public void Dispose()
 		{
+			// The engine's reset sends no messages: the level is left first, so its quests stop listening to the static pickup events.
+			if (Level.Instance != null)
+				UnityEngine.Object.DestroyImmediate(Level.Instance.gameObject);
 			Engine.Reset();
 			try { Directory.Delete(DataFolder, true); } catch (IOException) { }
 		}

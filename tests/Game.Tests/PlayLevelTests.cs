@@ -13,10 +13,6 @@ namespace Game.Tests
 		/// <summary>Starts the game, waits for the menu, then opens level n as the map does: the level handed over, then the Game scene.</summary>
 		static void Play(int n)
 		{
-			// The game's statics outlive the engine's reset between tests: a fresh start plays, not creates, and has no hints on.
-			LevelCreator.isCreating = false;
-			LevelImages.isCreating = false;
-			HintSystem.shouldShowHints = false;
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
@@ -91,13 +87,13 @@ namespace Game.Tests
 		public void AWorseReplayKeepsTheBetterScoreAndStars()
 		{
 			Play(1);
-			StoreResult(1, 100000, 3);
+			StoreResult(1, 10000000, 3);
 			WalkLevel1ToTheGate();
 			ControllerReachesEnterGate();
 
 			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
 			Assert.True(GameManager.instance.ShowLevelPassedButtons);
-			Assert.Equal(100000, StoredScore(1));
+			Assert.Equal(10000000, StoredScore(1));
 			Assert.Equal(3, StoredStars(1));
 		}
 

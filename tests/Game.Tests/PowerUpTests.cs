@@ -18,10 +18,6 @@ namespace Game.Tests
 		/// quests panel.</summary>
 		static void Play(int n)
 		{
-			// The game's statics outlive the engine's reset between tests: a fresh start plays, not creates, and has no hints on.
-			LevelCreator.isCreating = false;
-			LevelImages.isCreating = false;
-			HintSystem.shouldShowHints = false;
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
@@ -53,7 +49,6 @@ namespace Game.Tests
 			Host.Program.Tap(new Vector2(3, 4));
 			Assert.Null(Level.Ground(3, 4));
 			Assert.Equal(1, Time.timeScale);
-			HintSystem.shouldShowHints = false;
 		}
 
 		[Fact]

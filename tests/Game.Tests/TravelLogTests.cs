@@ -63,8 +63,7 @@ namespace Game.Tests
 			OpenTravelLog(Zone.Type.Zone2);
 			Assert.Null(Host.Program.Find("Travel"));
 
-			Host.Program.Execute("drag 1 0 -2 0");
-			Engine.Run(3);
+			Swipe(-500);
 			Assert.Equal("Zone 2", TravelLog.Instance.cardTitle.text);
 			Host.Program.Execute("click Travel");
 			Engine.Run(3);
