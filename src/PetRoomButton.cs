@@ -144,7 +144,7 @@ public class PetRoomButton : MonoBehaviour
         // Turning the toggle off clears the pet everywhere, persisting None as its enum name.
         if (useToggle.isOn)
         {
-            if (Level.Instance != null) Level.Instance.prefabs.pet = type;
+            Level.Instance.prefabs.pet = type;
 
             MansionReferences.Instance.currentlyUsedPet.Value = type;
 
@@ -152,7 +152,7 @@ public class PetRoomButton : MonoBehaviour
         }
         else
         {
-            if (Level.Instance != null) Level.Instance.prefabs.pet = PetType.None;
+            Level.Instance.prefabs.pet = PetType.None;
 
             MansionReferences.Instance.currentlyUsedPet.Value = PetType.None;
 

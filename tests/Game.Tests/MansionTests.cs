@@ -27,7 +27,13 @@ namespace Game.Tests
 		[Fact]
 		public void PetBoughtAndUsedIsTakenIntoTheLevel()
 		{
-			OpenMansion();
+			// The mansion opens once levels have been played (the choice is also handed to the last level's prefabs).
+			OpenMansion(() =>
+			{
+				ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
+				SceneLoader.Load("Game");
+				Engine.Run(2f);
+			});
 			GoldBars.Current = 100;
 			Program.Execute("click Pets");
 			Program.Execute("drag 2 0 -2 0");

@@ -16,12 +16,13 @@ namespace Game.Tests
 
 		/// <summary>Opens level n from the menu as the map does, with the hint introduction level passed, and starts it from the
 		/// quests panel.</summary>
-		static void Play(int n)
+		static void Play(int n, System.Action before = null)
 		{
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
 			PassIntroductionLevel();
+			before?.Invoke();
 			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(n)), n);
 			SceneLoader.Load("Game");
 			RunUntil(() => Engine.ActiveSceneName == "Game");
@@ -31,6 +32,8 @@ namespace Game.Tests
 
 		static int HintsLeft() => Hints.Current;
 		static int TimeStopsLeft() => TimeStop.Current;
+		static int GoldBarsLeft() => GoldBars.Current;
+		static void SetCounts(int hints, int stops, int goldBars) { Hints.Current = hints; TimeStop.Current = stops; GoldBars.Current = goldBars; }
 		static void PassIntroductionLevel() => CognitoWrapper.SetLevelScoreAndStars(HintSystem.IntroductionLevel, 1000, 1);
 
 		[Fact]
@@ -83,6 +86,52 @@ namespace Game.Tests
 			Assert.Null(Level.Ground(4, 4));
 			Assert.Null(Level.Ground(5, 4));
 			Assert.NotNull(Level.Ground(2, 4));
+		}
+
+		/// <summary>With none left, the power up's button opens the shop at its section; then one pack is bought.</summary>
+		static void BuyWithNoneLeft(string button, string section, string pack, int goldBars)
+		{
+			Play(1, () => SetCounts(0, 0, goldBars));
+			Host.Program.Execute("click " + button);
+			Engine.Run(0.1f);
+			Assert.Equal(0, Time.timeScale);
+			Assert.True(Host.Program.Find("Shop/" + section).activeInHierarchy);
+			Host.Program.Execute("click " + pack);
+			Engine.Run(0.1f);
+		}
+
+		[Fact]
+		public void WithNoHintsTheHintButtonOpensTheShopWhereGoldBarsBuyAPack()
+		{
+			BuyWithNoneLeft("Hint", "Hint Shop", "Hint Pack 2", 150);
+			Assert.Equal(5, HintsLeft());
+			Assert.Equal(150 - 144, GoldBarsLeft());
+		}
+
+		[Fact]
+		public void AHintPackCostingMoreGoldBarsThanHeldBuysNothingAndTheShopStaysOpen()
+		{
+			BuyWithNoneLeft("Hint", "Hint Shop", "Hint Pack 1", 31);
+			Assert.Equal(0, HintsLeft());
+			Assert.Equal(31, GoldBarsLeft());
+			Assert.True(Host.Program.Find("Shop").activeInHierarchy);
+		}
+
+		[Fact]
+		public void WithNoTimeStopsTheTimeStopButtonOpensTheShopWhereGoldBarsBuyAPack()
+		{
+			BuyWithNoneLeft("Time Stop", "Time Stop Shop", "Time Stop Pack 1", 12);
+			Assert.Equal(1, TimeStopsLeft());
+			Assert.Equal(0, GoldBarsLeft());
+		}
+
+		[Fact]
+		public void ATimeStopPackCostingMoreGoldBarsThanHeldBuysNothingAndTheShopStaysOpen()
+		{
+			BuyWithNoneLeft("Time Stop", "Time Stop Shop", "Time Stop Pack 3", 152);
+			Assert.Equal(0, TimeStopsLeft());
+			Assert.Equal(152, GoldBarsLeft());
+			Assert.True(Host.Program.Find("Shop").activeInHierarchy);
 		}
 	}
 }
