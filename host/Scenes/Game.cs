@@ -14,6 +14,7 @@ namespace Host
 		public static void Register()
 		{
 			GameAssets.Register();
+			CutscenesBuilder.Register();
 			Engine.RegisterScene("Game", Build);
 		}
 
@@ -35,10 +36,10 @@ namespace Host
 			level.playtimeScorePrefab = GameAssets.PlaytimeScorePrefab;
 			level.graphicsSet = Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt);
 
-			Make.Add<PetManager>("Pet Manager").pets = new PetPrefab[0];
+			Make.Add<PetManager>("Pet Manager").pets = GameAssets.Pets;
 			Make.Add<TimeTracker>("Time Tracker");
 			Make.Add<UnityStopwatch>("Stopwatch");
-			Make.Add<CutsceneManagerGame>("Cutscene Manager");
+			CutsceneManagerGame cutscenes = Make.Add<CutsceneManagerGame>("Cutscene Manager");
 			Make.Add<GameTutorialManager>("Game Tutorial Manager");
 			HintSystem hints = Make.Add<HintSystem>("Hint System");
 			hints.hintIndicatorPrefab = GameAssets.HintIndicatorPrefab;
@@ -79,7 +80,8 @@ namespace Host
 
 			// The quests panel the ui animator opens after the scroll; its button starts the game.
 			ui.questsMenu = Make.Object("Quests", canvas);
-			Make.Button("Start Digging", ui.questsMenu.transform, ui.CloseQuestsMenu);
+			Button closeQuests = Make.Button("Start Digging", ui.questsMenu.transform, ui.CloseQuestsMenu);
+			Tutorial(cutscenes, Make.Button("Quest Log", canvas, ui.OpenQuestsMenuClick), closeQuests);
 
 			references.loading = Make.Object("Loading", canvas, false);
 			references.noInternet = Make.Object("No Internet", canvas, false);
@@ -106,6 +108,56 @@ namespace Host
 			camera.maxShakeAmplitude = new Vector2(0.05f, 0.05f);
 			camera.shakeSpeed = 1f;
 			references.camera = camera;
+		}
+
+		/// <summary>The tutorial cutscene of level 1 under the cutscene manager: its dialogue, the hand hint, the overlays
+		/// of its dialogue canvas and the quest log buttons it locks; its controller actor gates the digs.</summary>
+		static void Tutorial(CutsceneManagerGame cutscenes, Button questLog, Button closeQuests)
+		{
+			Transform dialogueCanvas = CutscenesBuilder.DialogueCanvas(cutscenes);
+			CutsceneGameTutorial tutorial = Make.Add<CutsceneGameTutorial>("Game Tutorial", cutscenes.transform);
+			tutorial.turnOffUi = false;
+			tutorial.hand = Engine.Prefab(Make.Object("Tutorial Hand"));
+			tutorial.hand.AddComponent<Animator>();
+			tutorial.regularQuestLog = questLog;
+			tutorial.regularQuestLogClose = closeQuests;
+			tutorial.canvasElements = new CutsceneOld.CanvasElements
+			{
+				height = new CutsceneOld.CanvasElements.MatchDimension { canvas = dialogueCanvas.gameObject, blocker = CutscenesBuilder.Overlay("Height Blocker", dialogueCanvas), darken = CutscenesBuilder.Overlay("Height Darken", dialogueCanvas) },
+				width = new CutsceneOld.CanvasElements.MatchDimension { canvas = dialogueCanvas.gameObject, blocker = CutscenesBuilder.Overlay("Width Blocker", dialogueCanvas), darken = CutscenesBuilder.Overlay("Width Darken", dialogueCanvas) },
+			};
+			tutorial.inputEventHolders = new[]
+			{
+				new CutsceneOld.InputEventHolderItem { holder = CutscenesBuilder.Overlay("Open Log", dialogueCanvas), type = CutsceneInputEventHolder.Types.OpenLog },
+				new CutsceneOld.InputEventHolderItem { holder = CutscenesBuilder.Overlay("Close Log", dialogueCanvas), type = CutsceneInputEventHolder.Types.CloseLog },
+			};
+			tutorial.cutsceneActors = new[]
+			{
+				new CutsceneOld.CutsceneActor { name = "Controller", gameObject = Make.Object("Tutorial Controller", tutorial.transform), role = ActorOld.Role.GameTutorialLevel1Controller, isInitiator = true },
+			};
+			// The controller moves on when the dialogue reaches lines 0, 2, 5, 7, 9 and 11, and frees the lines that wait for its events.
+			var professor = DialogueAvatar.Speaker.Professor;
+			tutorial.settings = new[]
+			{
+				new CutsceneGameTutorial.Settings
+				{
+					name = "Level 1 Tutorial", scene = SceneName.Game, timing = CutsceneOld.Timing.OnSceneLoaded, level = 1, id = CutsceneGameTutorial.ID.Level1,
+					dialogue = CutscenesBuilder.Dialogue("Game Tutorial Level 1", DialogueScenario.Type.ProfessorExplains,
+						(professor, "Tap the ground beside you to dig it.", false, false),
+						(professor, "Dig down and drop one square.", true, false),
+						(professor, "Ladders take you up and down.", false, false),
+						(professor, "Stand beside the falling block.", true, false),
+						(professor, "Dig under it to let it fall.", true, false),
+						(professor, "Gas ahead: stop here.", false, false),
+						(professor, "Dig to disable the trap.", true, false),
+						(professor, "You earned a quest star.", false, false),
+						(professor, "Open the quest log.", false, false),
+						(professor, "Close the quest log and go on.", false, true),
+						(professor, "An enemy waits below.", false, false),
+						(professor, "Drop a block on it.", true, false),
+						(professor, "Well done: on to the gate.", false, false))
+				}
+			};
 		}
 
 		/// <summary>The game's sounds: one source for each of GameAudio's source fields, and the music kept across loads.</summary>

@@ -14,6 +14,7 @@ namespace Host
 
 		public static AllPrefabs AllPrefabs;
 		public static GameObject HolePrefab, PlaytimeScorePrefab, DigEffectPrefab, HintIndicatorPrefab;
+		internal static PetPrefab[] Pets;
 
 		public static void Register()
 		{
@@ -24,6 +25,7 @@ namespace Host
 				HintIndicatorPrefab = Prefab("Hint Indicator", typeof(SpriteRenderer), typeof(ParticleSystem), typeof(Animator), typeof(TrailRenderer), typeof(HintIndicatorHandler));
 				PlaytimeScorePrefab = PlaytimeScore();
 				AllPrefabs = Prefabs();
+				Pets = PetPrefabs();
 				foreach (Area.Type area in Areas)
 					Engine.RegisterAsset("Graphic Sets/" + area, Graphics(area));
 			});
@@ -271,6 +273,73 @@ namespace Host
 				.Select(q => new QuestsPopup.QuestSpriteCombo { questType = q, sprite = Make.Sprite(area + " " + q) }).ToArray();
 			set.gameMusic = new AudioClip { name = area + " Music" };
 			return set;
+		}
+
+		// The pets the mansion sells: small fliers buzz about the player, larger ones rest beside it, the rest walk.
+		static PetPrefab[] PetPrefabs()
+		{
+			var logic = new Dictionary<PetType, PetLogicType>
+			{
+				{ PetType.Butterfly, PetLogicType.FlyingBuzzer }, { PetType.Bat, PetLogicType.FlyingBuzzer },
+				{ PetType.Parrot, PetLogicType.FlyingIdler }, { PetType.Dragon, PetLogicType.FlyingIdler },
+				{ PetType.Panda, PetLogicType.Walking }, { PetType.Turtle, PetLogicType.Walking }, { PetType.Unicorn, PetLogicType.Walking },
+				{ PetType.Cat, PetLogicType.Walking }, { PetType.Elephant, PetLogicType.Walking }, { PetType.Dog, PetLogicType.Walking },
+			};
+			return logic.Select(l =>
+			{
+				PetPrefab pet = ScriptableObject.CreateInstance<PetPrefab>();
+				pet.name = l.Key.ToString();
+				pet.type = l.Key;
+				pet.logicType = l.Value;
+				pet.ballonsPosition = 0.8f;
+				pet.colliderYSize = 0.6f;
+				pet.prefab = l.Value == PetLogicType.Walking ? WalkingPetPrefab(pet) : FlyingPetPrefab(pet);
+				return pet;
+			}).ToArray();
+		}
+
+		/// <summary>A flier: the behaviour on the root, the animated model on the child that buzzes or turns.</summary>
+		static GameObject FlyingPetPrefab(PetPrefab pet)
+		{
+			var go = new GameObject(pet.name);
+			Animator model = Make.Add<Animator>("Model", go.transform);
+			model.gameObject.AddComponent<SpriteRenderer>().sprite = Make.Sprite(pet.name);
+			if (pet.logicType == PetLogicType.FlyingBuzzer)
+			{
+				PetFlyingBuzzer buzzer = go.AddComponent<PetFlyingBuzzer>();
+				buzzer.buzzer = model.transform;
+				buzzer.flyerAnim = model;
+				buzzer.followerYOffset = 1f;
+			}
+			else
+				go.AddComponent<PetFlyingIdler>();
+			return Engine.Prefab(go);
+		}
+
+		/// <summary>A walker: a character with its model, and the balloons (hidden) it floats down high falls on.</summary>
+		static GameObject WalkingPetPrefab(PetPrefab pet)
+		{
+			var go = new GameObject(pet.name);
+			Animator model = CharacterModel("Model", go.transform);
+			Animator balloons = Make.Add<Animator>("Balloons", go.transform);
+			balloons.transform.localPosition = new Vector3(0f, pet.ballonsPosition);
+			balloons.gameObject.SetActive(false);
+			PetBalloons petBalloons = balloons.gameObject.AddComponent<PetBalloons>();
+			petBalloons.balloonObjects = new[] { Make.Add<SpriteRenderer>("Balloon", balloons.transform).gameObject };
+			petBalloons.threadsAnchor = go.transform;
+			LineRenderer thread = Make.Add<LineRenderer>("Thread", petBalloons.balloonObjects[0].transform);
+			thread.gameObject.AddComponent<RendererSortingLayer>();
+			petBalloons.balloonThreads = new[] { thread };
+			petBalloons.threadsMaterial = new Material((Shader)null) { name = "Balloon Thread" };
+			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, pet.colliderYSize);
+			go.AddComponent<Rigidbody2D>();
+			WalkingPet walker = go.AddComponent<WalkingPet>();
+			walker.mainAnimator = model;
+			walker.balloons = balloons;
+			walker.horizontalSpeed = 1.5f;
+			walker.climbingSettings = new ClimbingCharacterComponent.Settings { climbSpeed = 2f };
+			walker.pathFinderSettings = new PathfinderCharacterComponent.Settings();
+			return Engine.Prefab(go);
 		}
 	}
 }

@@ -63,6 +63,18 @@ namespace Game.Tests
 			Engine.Run(2f);
 			Assert.Equal("Game", Engine.ActiveSceneName);
 			Assert.Equal(PetType.Bat, Level.Instance.prefabs.pet);
+
+			// The bat flies in beside the player, and follows it down into the pit the player digs.
+			PetFlyingBuzzer bat = Object.FindObjectOfType<PetFlyingBuzzer>();
+			Assert.True(Vector2.Distance(bat.transform.position, Player.instance.transform.position) < 1.5f);
+			float batY = bat.transform.position.y;
+			Program.Tap(new Vector2(1, 4));
+			for (int i = 0; i < 100 && Player.instance.Location.y != 4; i++)
+				Engine.Run(0.1f);
+			Engine.Run(3f);
+			Assert.Equal(4, Player.instance.Location.y);
+			Assert.True(bat.transform.position.y < batY - 0.5f);
+			Assert.True(Vector2.Distance(bat.transform.position, Player.instance.transform.position + Vector3.up) < 0.5f);
 		}
 
 		[Fact]

@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+	/// <summary>What the scenes' cutscenes share: the dialogue windows and avatars loaded from Resources "Cutscene/Dialogue/...",
+	/// the dialogue canvas under a scene's cutscene manager, and the dialogue scenario assets.</summary>
+	public static class CutscenesBuilder
+	{
+		public static void Register()
+		{
+			Engine.Build(() =>
+			{
+				foreach (DialogueScenario.Type type in System.Enum.GetValues(typeof(DialogueScenario.Type)))
+					Engine.RegisterAsset("Cutscene/Dialogue/Windows/" + type, Window(type.ToString()));
+				foreach (DialogueAvatar.Speaker speaker in System.Enum.GetValues(typeof(DialogueAvatar.Speaker)))
+				{
+					DialogueAvatar avatar = ScriptableObject.CreateInstance<DialogueAvatar>();
+					avatar.name = speaker.ToString();
+					avatar.speaker = speaker;
+					avatar.sprite = Make.Sprite(speaker.ToString());
+					Engine.RegisterAsset("Cutscene/Dialogue/Avatars/" + speaker, avatar);
+				}
+			});
+		}
+
+		/// <summary>A dialogue window prefab. Its panel's controller (absent here) would set "CutsceneDialogueIsShown" through the
+		/// game's CutsceneDialogueIsShown behaviours: on entering its "Shown" state and on leaving it.</summary>
+		static GameObject Window(string name)
+		{
+			GameObject go = Engine.Prefab(Make.Object(name + " Dialogue Window"));
+			go.AddComponent<RectTransform>();
+			Animator panel = Make.Add<Animator>("Panel", go.transform);
+			CutsceneDialogueWindow window = go.AddComponent<CutsceneDialogueWindow>();
+			window.mainPanel = panel;
+			window.avatarFlipper = Make.Add<RectTransform>("Avatar", panel.transform);
+			window.iconPlaceholder = Make.Image("Icon", window.avatarFlipper);
+			window.titleText = Make.Text("Title", panel.transform);
+			window.dialogueText = Make.Text("Dialogue", panel.transform);
+			foreach (CutsceneDialogueIsShown.Timing timing in new[] { CutsceneDialogueIsShown.Timing.OnEnter, CutsceneDialogueIsShown.Timing.OnExit })
+			{
+				CutsceneDialogueIsShown shown = ScriptableObject.CreateInstance<CutsceneDialogueIsShown>();
+				shown.timing = timing;
+				Presentation.AddBehaviour(panel, shown, "Shown");
+			}
+			return go;
+		}
+
+		/// <summary>The canvas the dialogues open on: the first Canvas under the cutscene manager.</summary>
+		public static Transform DialogueCanvas(CutsceneManager manager)
+		{
+			return Make.Add<Canvas>("Dialogue Canvas", manager.transform).transform;
+		}
+
+		/// <summary>A dialogue scenario asset: its lines, each (speaker, text, waits for an input event, hides the window).</summary>
+		public static DialogueScenario Dialogue(string name, DialogueScenario.Type type, params (DialogueAvatar.Speaker speaker, string text, bool waitInput, bool hide)[] lines)
+		{
+			DialogueScenario dialogue = ScriptableObject.CreateInstance<DialogueScenario>();
+			dialogue.name = name;
+			dialogue.type = type;
+			dialogue.scenario = System.Array.ConvertAll(lines, l => new DialogueScenario.Item { speaker = l.speaker, text = l.text, waitInput = l.waitInput, hide = l.hide });
+			return dialogue;
+		}
+
+		/// <summary>An object of the dialogue canvas the tutorial shows or hides (blockers, darkening, tap overlays).</summary>
+		public static GameObject Overlay(string name, Transform parent, bool active = false)
+		{
+			GameObject go = Make.Image(name, parent).gameObject;
+			go.SetActive(active);
+			return go;
+		}
+	}
+}

@@ -1,0 +1,119 @@
+using System.IO;
+using System.Text;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CutsceneTests : GameTest
+	{
+		/// <summary>A level shaped as the level 1 tutorial's controller expects: the player on the row 13 it first lets dig
+		/// ((1,13), (2,13)), and the enemy the tutorial holds still.</summary>
+		const string TutorialLevel = @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Level xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
+  <Grounds>
+    <Regular><location><x>0</x><y>13</y></location></Regular><Undestructable><location><x>0</x><y>12</y></location></Undestructable>
+    <Regular><location><x>1</x><y>13</y></location></Regular><Undestructable><location><x>1</x><y>14</y></location></Undestructable><Undestructable><location><x>1</x><y>11</y></location></Undestructable>
+    <Regular><location><x>2</x><y>13</y></location></Regular><Undestructable><location><x>2</x><y>11</y></location></Undestructable>
+    <Regular><location><x>3</x><y>13</y></location></Regular><Undestructable><location><x>3</x><y>12</y></location></Undestructable>
+    <Regular><location><x>4</x><y>13</y></location></Regular><Undestructable><location><x>4</x><y>12</y></location></Undestructable>
+    <Regular><location><x>5</x><y>13</y></location></Regular><Undestructable><location><x>5</x><y>12</y></location></Undestructable>
+  </Grounds>
+  <Objects>
+    <Player><location><x>0</x><y>14</y></location><toRight>1</toRight></Player>
+    <PatrollingEnemy><location><x>5</x><y>14</y></location><style>0</style><toLeft>1</toLeft></PatrollingEnemy>
+    <EndGameGate><location><x>4</x><y>14</y></location></EndGameGate>
+  </Objects>
+  <FrontImages /><StaticImages />
+  <Quests><KillEnemies task=""1"" /></Quests>
+  <Hint /><HintLC /><Prefabs /><MaxScore>0</MaxScore>
+</Level>";
+
+		static bool RunUntil(System.Func<bool> done, float seconds = 15f)
+		{
+			for (float t = 0; t < seconds && !done(); t += 0.1f)
+				Engine.Run(0.1f);
+			return done();
+		}
+
+		/// <summary>Level 1 (the tutorial's level) opened from the menu; then what nothing in the game's scripts does: the scene's
+		/// cutscene asked to play on load, and the dialogue panel's controller entering its "Shown" state.</summary>
+		static CutsceneDialogues StartTutorial()
+		{
+			Host.Program.Start();
+			RunUntil(() => Engine.ActiveSceneName == "Menu");
+			Engine.Run(0.5f);
+			var level = (Model.Level) new System.Xml.Serialization.XmlSerializer(typeof(Model.Level)).Deserialize(new StringReader(TutorialLevel));
+			ApplicationManager.Instance.PlayLevel(level, 1);
+			SceneLoader.Load("Game");
+			RunUntil(() => Engine.ActiveSceneName == "Game");
+			Engine.Run(1);
+
+			Assert.True(CutsceneManager.ShouldPlay(CutsceneOld.Timing.OnSceneLoaded));
+			CutsceneManager.Play();
+			Engine.Frame();
+			CutsceneDialogues dialogue = CutsceneManager.Instance.ActiveCutscene.Dialogue;
+			Object.FindObjectOfType<CutsceneDialogueWindow>().mainPanel.Play("Shown");
+			return dialogue;
+		}
+
+		static void Tap(int x, int y) => Host.Program.Tap(new Vector2(x, y));
+
+		[Fact]
+		public void Level1TutorialShowsItsDialogueAndLetsOnlyItsSquaresBeDug()
+		{
+			CutsceneDialogues dialogue = StartTutorial();
+			Assert.Contains("Tap the ground beside you to dig it.", Host.Program.Screen());
+			Engine.Run(1);
+			Assert.True(dialogue.IsOnIndex(0));
+
+			Tap(3, 13);
+			Engine.Run(0.5f);
+			Assert.NotNull(Level.Ground(3, 13));
+			Tap(1, 13);
+			Engine.Run(0.5f);
+			Assert.Null(Level.Ground(1, 13));
+		}
+
+		[Fact]
+		public void ADialogueLineAdvancesOnItsTimerAndOnTaps()
+		{
+			CutsceneDialogues dialogue = StartTutorial();
+			// A line without an input wait stays 2.5 s plus 0.05 s a character once it begins.
+			Engine.Run(4);
+			Assert.True(dialogue.IsOnIndex(0));
+			Engine.Run(0.5f);
+			Assert.Contains("Dig down and drop one square.", Host.Program.Screen());
+
+			// Line 1 waits for the tutorial's event: a tap only shows it in full, the event frees it, a tap moves on.
+			Tap(3, 16);
+			Tap(3, 16);
+			Assert.True(dialogue.IsOnIndex(1));
+			dialogue.InputEventRecieved();
+			Tap(3, 16);
+			Assert.Contains("Ladders take you up and down.", Host.Program.Screen());
+			// The first tap on a line being written shows it in full, the next one moves on.
+			Tap(3, 16);
+			Assert.True(dialogue.IsOnIndex(2));
+			Tap(3, 16);
+			Assert.Contains("Stand beside the falling block.", Host.Program.Screen());
+		}
+
+		[Fact]
+		public void PlayedFlagsAreStoredAndReadBack()
+		{
+			StartGame();
+			RunUntil(() => Engine.ActiveSceneName == "Menu");
+			Assert.False(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.ChinaGateLock));
+			StoredCutscene.SetPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.ChinaGateLock);
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.ChinaGateLock));
+			Assert.False(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
+
+			// A flag saved under the old flat key (8: the Halloween entrance) counts, and moves to the new key.
+			CognitoWrapper.SetCutscenePlayed(8);
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
+			Assert.True(CognitoWrapper.WasCutscenePlayed((int) CutsceneOld.ScenarioOld.SpecialMapPortal * 1000 + (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
+		}
+	}
+}
