@@ -132,7 +132,7 @@ namespace Host
 			Make.Button("Buy Gold Bars", canvas, ui.OpenGoldBarShop);
 			ShopBuilder.Add(canvas, references.uiAnimator);
 
-			SceneLoader loader = Make.Add<SceneLoader>("SceneLoader");
+			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
 			loader.deleteBeforeLoad = new GameObject[0];
 			loader.loadingCanvas = Make.Object("LoadingCanvas", canvas, false);
 			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);

@@ -68,7 +68,7 @@ namespace Host
 
 			Make.Add<CutsceneManagerTravelLog>("Cutscene Manager");
 
-			SceneLoader loader = Make.Add<SceneLoader>("SceneLoader");
+			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
 			loader.deleteBeforeLoad = new GameObject[0];
 			loader.loadingCanvas = Make.Object("LoadingCanvas", canvas, false);
 			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);

@@ -147,7 +147,7 @@ namespace Host
 			cycle.closeButton = Make.Button("Close", canvas, audio.PlayCloseButton);
 
 			// The close button loads the map through the scene's loader.
-			SceneLoader loader = Make.Add<SceneLoader>("SceneLoader");
+			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
 			loader.deleteBeforeLoad = new GameObject[0];
 			loader.loadingCanvas = Make.Object("LoadingCanvas", null, false);
 			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);
