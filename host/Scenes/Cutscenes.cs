@@ -63,6 +63,18 @@ namespace Host
 			return dialogue;
 		}
 
+		/// <summary>The map's cutscenes under its cutscene manager: the character's walk to the next button after a pass.</summary>
+		public static void AddMap(CutsceneManager manager, RectTransform character, GameObject sceneUi)
+		{
+			CutsceneMapWalkPlayer walk = Make.Add<CutsceneMapWalkPlayer>("Map Walk", manager.transform);
+			walk.sceneUi = sceneUi;
+			walk.playerPortal = Make.Object("Player Portal", character, false);
+			walk.playerPortal.AddComponent<Animator>();
+			walk.gatePassDelays = new CutsceneMapWalkPlayer.GatePassDelay[0];
+			walk.settings = new[] { new CutsceneMapWalkPlayer.Settings { name = "Walk After Pass", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed } };
+			walk.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Player", gameObject = character.gameObject, role = ActorOld.Role.MapWalkerPlayer, isInitiator = true } };
+		}
+
 		/// <summary>An object of the dialogue canvas the tutorial shows or hides (blockers, darkening, tap overlays).</summary>
 		public static GameObject Overlay(string name, Transform parent, bool active = false)
 		{

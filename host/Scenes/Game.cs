@@ -18,11 +18,9 @@ namespace Host
 			Engine.RegisterScene("Game", Build);
 		}
 
-		internal static void Build()
+		/// <summary>The Level with its parts and prefabs, drawn with the graphics given (ApplicationManager sets the level's own on load).</summary>
+		internal static Level AddLevel(GraphicsSet graphics)
 		{
-			GameReferences references = Make.Add<GameReferences>("Game References");
-			Make.Add<GameManager>("Game Manager");
-
 			Level level = Make.Add<Level>("Level");
 			foreach (string part in new[] { "Grounds", "Objects", "Ground Holes", "Front Misc Images", "Static Misc Images", "Special Ground" })
 				Make.Object(part, level.transform);
@@ -34,7 +32,16 @@ namespace Host
 			level.prefabs = GameAssets.AllPrefabs;
 			level.groundHolePrefab = GameAssets.HolePrefab;
 			level.playtimeScorePrefab = GameAssets.PlaytimeScorePrefab;
-			level.graphicsSet = Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt);
+			level.graphicsSet = graphics;
+			return level;
+		}
+
+		internal static void Build()
+		{
+			GameReferences references = Make.Add<GameReferences>("Game References");
+			Make.Add<GameManager>("Game Manager");
+
+			Level level = AddLevel(Resources.Load<GraphicsSet>("Graphic Sets/" + Area.Type.Egypt));
 
 			Make.Add<PetManager>("Pet Manager").pets = GameAssets.Pets;
 			Make.Add<TimeTracker>("Time Tracker");

@@ -249,18 +249,7 @@ namespace Host
 			table.prefabCellTemplate = prefab.gameObject;
 
 			// The level, drawn as the Game scene draws it, with the editor on the same object.
-			Level level = Make.Add<Level>("Level");
-			foreach (string part in new[] { "Grounds", "Objects", "Ground Holes", "Front Misc Images", "Static Misc Images", "Special Ground" })
-				Make.Object(part, level.transform);
-			level.groundHolesParent = level.transform.Find("Ground Holes");
-			level.frontMiscImagesParent = level.transform.Find("Front Misc Images");
-			level.staticMiscImagesParent = level.transform.Find("Static Misc Images");
-			level.specialGround = level.transform.Find("Special Ground");
-			level.groundRenderer = Make.Add<SpriteRenderer>("Ground Renderer", level.transform);
-			level.prefabs = GameAssets.AllPrefabs;
-			level.groundHolePrefab = GameAssets.HolePrefab;
-			level.playtimeScorePrefab = GameAssets.PlaytimeScorePrefab;
-			level.graphicsSet = graphics;
+			Level level = GameBuilder.AddLevel(graphics);
 
 			LevelImagesUIManager ui = level.gameObject.AddComponent<LevelImagesUIManager>();
 			ui.prefabs = cells;

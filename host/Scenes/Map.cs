@@ -141,7 +141,8 @@ namespace Host
 			mapAnimator.pointingHandPrefab = Engine.Prefab(Make.Object("Pointing Hand"));
 			mapAnimator.pointingHandPrefab.AddComponent<Animator>();
 
-			Make.Add<CutsceneManagerMap>("Cutscenes").gameObject.AddComponent<Canvas>();
+			CutsceneManagerMap cutscenes = Make.Add<CutsceneManagerMap>("Cutscenes");
+			cutscenes.gameObject.AddComponent<Canvas>();
 
 			MapAudio audio = Make.Add<MapAudio>("Map Audio");
 			audio.mixer = new AudioMixer();
@@ -175,6 +176,7 @@ namespace Host
 			Make.Button("Trophy Room", ui, manager.LoadTrophyRoom);
 			manager.travelLogButton = Make.Button("Travel Log", ui, manager.LoadTravelLog).gameObject;
 			manager.trophiesTutorial = Make.Object("Trophies Tutorial", ui, false);
+			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject);
 
 			// The level's details: title, stars, energy on the play button, and the friends' scores.
 			LevelDetails details = Make.Object("Level Details", ui, false).AddComponent<LevelDetails>();

@@ -30,13 +30,6 @@ namespace Game.Tests
   <Hint /><HintLC /><Prefabs /><MaxScore>0</MaxScore>
 </Level>";
 
-		static bool RunUntil(System.Func<bool> done, float seconds = 15f)
-		{
-			for (float t = 0; t < seconds && !done(); t += 0.1f)
-				Engine.Run(0.1f);
-			return done();
-		}
-
 		/// <summary>Level 1 (the tutorial's level) opened from the menu; then what nothing in the game's scripts does: the scene's
 		/// cutscene asked to play on load, and the dialogue panel's controller entering its "Shown" state.</summary>
 		static CutsceneDialogues StartTutorial()
@@ -98,6 +91,34 @@ namespace Game.Tests
 			Assert.True(dialogue.IsOnIndex(2));
 			Tap(3, 16);
 			Assert.Contains("Stand beside the falling block.", Host.Program.Screen());
+		}
+
+		/// <summary>Level 1 passed with 3 stars, as the game's win leaves it: the score saved, the stars change and the next
+		/// level's details kept for the map; then back to the map.</summary>
+		static void PassLevel1AndOpenMap()
+		{
+			MapTests.ToMenu();
+			Zone.SetStoredInfo(Zone.Type.Zone1, 1);
+			CognitoWrapper.SetLevelScoreAndStars(1, 1000, 3);
+			ApplicationManager.Instance.selectedLevelIndex = 1;
+			ApplicationManager.Instance.StarsChanged = new LevelStarsChanged(0, 3, 1);
+			ApplicationManager.Instance.ShowLevelDetailsInMap(2);
+			MapTests.OpenMap();
+		}
+
+		[Fact]
+		public void AfterAPassTheMapCharacterWalksToTheNextButton()
+		{
+			PassLevel1AndOpenMap();
+			Transform character = Host.Program.Find("Character").transform;
+			Vector3 level2 = Host.Program.Find("Level 2").transform.position;
+			Assert.IsType<CutsceneMapWalkPlayer>(CutsceneManager.Instance.ActiveCutscene);
+			Assert.False(Host.Program.Find("Side Bars") != null);
+
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 10));
+			Assert.True(Vector2.Distance(character.position, level2) < 0.06f);
+			Assert.Equal(2, Zone.Active.SelectedLevel);
+			Assert.Equal("Level 2", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
 		[Fact]

@@ -49,6 +49,14 @@ namespace Game.Tests
 				type.GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
 		}
 
+		/// <summary>Runs frames until done holds, for at most that many seconds.</summary>
+		protected static bool RunUntil(Func<bool> done, float seconds = 15f)
+		{
+			for (float t = 0; t < seconds && !done(); t += 0.1f)
+				Engine.Run(0.1f);
+			return done();
+		}
+
 		/// <summary>Starts the game as the host does: scenes registered, "Loading" loaded.</summary>
 		protected void StartGame()
 		{

@@ -23,13 +23,6 @@ namespace Game.Tests
 			Engine.Run(1);
 		}
 
-		static bool RunUntil(System.Func<bool> done, float seconds = 15f)
-		{
-			for (float t = 0; t < seconds && !done(); t += 0.1f)
-				Engine.Run(0.1f);
-			return done();
-		}
-
 		static void Tap(int x, int y)
 		{
 			Host.Program.Tap(new Vector2(x, y));

@@ -7,13 +7,6 @@ namespace Game.Tests
 {
 	public class PowerUpTests : GameTest
 	{
-		static bool RunUntil(System.Func<bool> done, float seconds = 15f)
-		{
-			for (float t = 0; t < seconds && !done(); t += 0.1f)
-				Engine.Run(0.1f);
-			return done();
-		}
-
 		/// <summary>Opens level n from the menu as the map does, with the hint introduction level passed, and starts it from the
 		/// quests panel.</summary>
 		static void Play(int n, System.Action before = null)
