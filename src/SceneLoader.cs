@@ -144,11 +144,11 @@ public class SceneLoader : MonoBehaviour, LoadingBar.IProgressComponent {
 
         _beforeLoadProgress = 1;
 
-        // Map area prefabs are loaded only on a Map to Map reload. Leaving the map unloads them
-        // instead.
-        if (CurrentScene.Equals("Map"))
+        // Map area prefabs are loaded only from a map scene to a map scene (the special maps
+        // included). Leaving the maps unloads them instead.
+        if (Strings.IsMapScene(CurrentScene))
         {
-            if (_sceneToLoad.Equals("Map"))
+            if (Strings.IsMapScene(_sceneToLoad))
             {
                 _beforeLoadProgress = 0;
 

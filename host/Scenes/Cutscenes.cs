@@ -63,16 +63,56 @@ namespace Host
 			return dialogue;
 		}
 
-		/// <summary>The map's cutscenes under its cutscene manager: the character's walk to the next button after a pass.</summary>
-		public static void AddMap(CutsceneManager manager, RectTransform character, GameObject sceneUi)
+		/// <summary>The map's cutscenes under its cutscene manager: the character's walk to the next button after a pass; on a
+		/// special map (Halloween, Christmas) the character's way in through the portal.</summary>
+		public static void AddMap(CutsceneManager manager, RectTransform character, GameObject sceneUi, Zone.Type special)
 		{
+			GameObject portal = Make.Object("Player Portal", character, false);
+			portal.AddComponent<Animator>();
 			CutsceneMapWalkPlayer walk = Make.Add<CutsceneMapWalkPlayer>("Map Walk", manager.transform);
 			walk.sceneUi = sceneUi;
-			walk.playerPortal = Make.Object("Player Portal", character, false);
-			walk.playerPortal.AddComponent<Animator>();
+			walk.playerPortal = portal;
 			walk.gatePassDelays = new CutsceneMapWalkPlayer.GatePassDelay[0];
 			walk.settings = new[] { new CutsceneMapWalkPlayer.Settings { name = "Walk After Pass", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed } };
 			walk.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Player", gameObject = character.gameObject, role = ActorOld.Role.MapWalkerPlayer, isInitiator = true } };
+			if (special == Zone.Type.None)
+				return;
+
+			// The way in: from the portal up to the first button, on the special map's first entry (no level stored yet).
+			CutsceneMapSpecialPortal enter = Make.Add<CutsceneMapSpecialPortal>("Special Portal", manager.transform);
+			enter.sceneUi = sceneUi;
+			enter.playerPortal = portal;
+			Transform from = Make.Object("Portal From", enter.transform).transform;
+			Transform to = Make.Object("Portal To", enter.transform).transform;
+			to.localPosition = new Vector3(-2f, 2f, 0);
+			enter.settings = new[]
+			{
+				new CutsceneMapSpecialPortal.Settings
+				{
+					name = special + " Enter", scene = special == Zone.Type.Halloween ? SceneName.HalloweenMap : SceneName.ChristmasMap, timing = CutsceneOld.Timing.OnSceneLoaded, level = 0,
+					id = special == Zone.Type.Halloween ? CutsceneMapSpecialPortal.ID.HalloweenEnter : CutsceneMapSpecialPortal.ID.ChristmasEnter, from = from, to = to
+				}
+			};
+			enter.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Player", gameObject = character.gameObject, role = ActorOld.Role.SpecialMapPortalPlayer, isInitiator = true } };
+		}
+
+		/// <summary>The travel log's intro, played once on the Zone 2 card: the professor's lines over a blocked, darkened log.</summary>
+		public static void AddTravelLog(CutsceneManager manager)
+		{
+			Transform canvas = DialogueCanvas(manager);
+			CutsceneTravelLogIntroMain intro = Make.Add<CutsceneTravelLogIntroMain>("Travel Log Intro", manager.transform);
+			intro.turnOffUi = false;
+			intro.uiBlocker = Overlay("Intro Blocker", canvas);
+			intro.bgDarken = Overlay("Intro Darken", canvas);
+			intro.settings = new[]
+			{
+				new CutsceneTravelLogIntroMain.Settings
+				{
+					name = "Travel Log Intro", id = CutsceneTravelLogIntroMain.ID.TravelLogIntroMain,
+					dialogue = Dialogue("Travel Log Intro", DialogueScenario.Type.ProfessorExplains, (DialogueAvatar.Speaker.Professor, "Your travel log: swipe to a zone and travel there.", false, false))
+				}
+			};
+			intro.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Travel Log", gameObject = Make.Object("Intro Controller", intro.transform), role = ActorOld.Role.TravelLogIntroMain, isInitiator = true } };
 		}
 
 		/// <summary>An object of the dialogue canvas the tutorial shows or hides (blockers, darkening, tap overlays).</summary>

@@ -24,7 +24,10 @@ namespace Host
 
 		public static void Register()
 		{
-			Engine.RegisterScene("Map", Build);
+			Engine.RegisterScene("Map", () => Build(Zone.Type.None));
+			// The special maps are the map scene with its portals in and out.
+			Engine.RegisterScene("Halloween Map", () => Build(Zone.Type.Halloween));
+			Engine.RegisterScene("Christmas Map", () => Build(Zone.Type.Christmas));
 			Engine.Build(() =>
 			{
 				foreach (var (zone, areas) in Zones)
@@ -114,7 +117,7 @@ namespace Host
 			};
 		}
 
-		static void Build()
+		static void Build(Zone.Type special)
 		{
 			Camera cam = Make.Camera(9.6f, new Vector3(0, 9.6f, 0));
 			cam.gameObject.AddComponent<MapCamera>();
@@ -176,7 +179,14 @@ namespace Host
 			Make.Button("Trophy Room", ui, manager.LoadTrophyRoom);
 			manager.travelLogButton = Make.Button("Travel Log", ui, manager.LoadTravelLog).gameObject;
 			manager.trophiesTutorial = Make.Object("Trophies Tutorial", ui, false);
-			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject);
+			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject, special);
+			if (special == Zone.Type.None)
+			{
+				Make.Button("Halloween Portal", ui, manager.LoadHalloweenMap);
+				Make.Button("Christmas Portal", ui, manager.LoadChristmasMap);
+			}
+			else
+				Make.Button("Exit Portal", ui, ui.GetComponentInChildren<SettingsUIManager>().GoToMapOnHalloweenExitPortal);
 
 			// The level's details: title, stars, energy on the play button, and the friends' scores.
 			LevelDetails details = Make.Object("Level Details", ui, false).AddComponent<LevelDetails>();

@@ -66,7 +66,7 @@ namespace Host
 			travelLog.travelButton.onClick.AddListener(audio.PlayBigButton);
 			travelLog.closeButton.onClick.AddListener(audio.PlayCloseButton);
 
-			Make.Add<CutsceneManagerTravelLog>("Cutscene Manager");
+			CutscenesBuilder.AddTravelLog(Make.Add<CutsceneManagerTravelLog>("Cutscene Manager"));
 
 			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
 			loader.deleteBeforeLoad = new GameObject[0];

@@ -121,6 +121,57 @@ namespace Game.Tests
 			Assert.Equal("Level 2", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
+		/// <summary>The Halloween map from the map's portal on a first visit; the portal's controller (absent here) would set
+		/// "HasAppeared" at the end of its appear animation: set here as its stand-in.</summary>
+		static void EnterHalloweenMap()
+		{
+			Host.Program.Execute("click Halloween Portal");
+			RunUntil(() => Engine.ActiveSceneName == "Halloween Map" && Host.Program.Find("Level 1") != null);
+			Engine.Run(0.5f);
+		}
+
+		[Fact]
+		public void TheHalloweenMapIsEnteredThroughItsPortalAndLeftOnceItsLevelIsPassed()
+		{
+			MapTests.ToMenu();
+			MapTests.OpenMap();
+			EnterHalloweenMap();
+			Assert.IsType<CutsceneMapSpecialPortal>(CutsceneManager.Instance.ActiveCutscene);
+			Host.Program.Find("Player Portal").GetComponent<Animator>().SetBool(Strings.AnimatorParameters.HasAppeared, true);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 10));
+			Assert.Equal(Host.Program.Find("Portal To").transform.position, Host.Program.Find("Character").transform.position);
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
+
+			// The exit portal takes the player back once the special map's level is passed.
+			Host.Program.Execute("click Exit Portal");
+			Engine.Run(2);
+			Assert.Equal("Halloween Map", Engine.ActiveSceneName);
+			CognitoWrapper.SetLevelScoreAndStars(-1, 100, 1);
+			Host.Program.Execute("click Exit Portal");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map" && Host.Program.Find("Level 1") != null));
+		}
+
+		[Fact]
+		public void APlayedCutsceneDoesNotPlayAgainInTheNextRun()
+		{
+			MapTests.ToMenu();
+			MapTests.OpenMap();
+			EnterHalloweenMap();
+			Host.Program.Find("Player Portal").GetComponent<Animator>().SetBool(Strings.AnimatorParameters.HasAppeared, true);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 10));
+
+			// The player quits; a new run starts on the same saved data.
+			Application.Quit();
+			ResetGameStatics();
+			Engine.Reset();
+			Host.Program.Start();
+			RunUntil(() => Engine.ActiveSceneName == "Menu");
+			MapTests.OpenMap();
+			EnterHalloweenMap();
+			Assert.Null(CutsceneManager.Instance.ActiveCutscene);
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
+		}
+
 		[Fact]
 		public void PlayedFlagsAreStoredAndReadBack()
 		{

@@ -28,7 +28,7 @@ namespace Game.Tests
 
 		/// <summary>As in a new process: the game's static state that outlives its scenes (saved data, the store,
 		/// the current scene, the ad SDK's start, the loaded cloud tables, the creator and hint modes) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
-		static void ResetGameStatics()
+		protected static void ResetGameStatics()
 		{
 			Clear(typeof(CognitoContainer), "_instance", "<Container>k__BackingField", "<JsonData>k__BackingField");
 			Clear(typeof(Purchaser), "m_StoreController", "m_StoreExtensionProvider");
