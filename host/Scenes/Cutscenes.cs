@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -113,6 +114,124 @@ namespace Host
 				}
 			};
 			intro.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Travel Log", gameObject = Make.Object("Intro Controller", intro.transform), role = ActorOld.Role.TravelLogIntroMain, isInitiator = true } };
+		}
+
+		static CutsceneOld.CutsceneActor Actor(string name, GameObject go, ActorOld.Role role, bool initiator = false)
+		{
+			return new CutsceneOld.CutsceneActor { name = name, gameObject = go, role = role, isInitiator = initiator };
+		}
+
+		/// <summary>The regular map's stored cutscenes, ahead of the walk (the first that matches plays): after level 5 (Egypt's
+		/// first trophy) the professor's trophy room intro, which shows the mansion button; the mansion intro's map part
+		/// (never picked by its own check); and, as an area's last level is passed, the villain locking the next gate.</summary>
+		public static void AddMapStored(CutsceneManager manager, Camera camera, GameObject sceneUi, GameObject mansionButton, GameObject levelDetailsClose)
+		{
+			Transform canvas = manager.GetComponentInChildren<Canvas>().transform;
+			CutsceneTrophyRoomIntroMap trophies = Make.Add<CutsceneTrophyRoomIntroMap>("Trophy Room Intro", manager.transform);
+			trophies.sceneUi = sceneUi;
+			trophies.uiBlocker = Overlay("Trophy Room Intro Blocker", canvas);
+			trophies.bgDarken = Overlay("Trophy Room Intro Darken", canvas);
+			trophies.mansionButton = mansionButton;
+			trophies.skipIntro = Make.Button("Skip Intro", canvas, trophies.SkipIntro);
+			trophies.skipIntro.gameObject.SetActive(false);
+			trophies.settings = new[]
+			{
+				new CutsceneTrophyRoomIntroMap.Settings
+				{
+					name = "Trophy Room Intro", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, level = 5, id = CutsceneTrophyRoomIntroMap.ID.TrophyRoomIntroMap,
+					dialogue = Dialogue("Trophy Room Intro Map", DialogueScenario.Type.ProfessorInforms,
+						(DialogueAvatar.Speaker.Professor, "You found your first trophy!", false, false),
+						(DialogueAvatar.Speaker.Professor, "Take it to the mansion.", false, false))
+				}
+			};
+			trophies.cutsceneActors = new[] { Actor("Map", Make.Object("Intro Controller", trophies.transform), ActorOld.Role.TrophyRoomIntroMap, true) };
+
+			CutsceneMansionIntroMap mansion = Make.Add<CutsceneMansionIntroMap>("Mansion Intro", manager.transform);
+			mansion.sceneUi = sceneUi;
+			mansion.uiBlocker = Overlay("Mansion Intro Blocker", canvas);
+			mansion.bgDarken = Overlay("Mansion Intro Darken", canvas);
+			mansion.mansionButton = mansionButton;
+			mansion.skipIntro = Make.Button("Skip Mansion Intro", canvas, mansion.SkipIntro);
+			mansion.skipIntro.gameObject.SetActive(false);
+			mansion.settings = new[]
+			{
+				new CutsceneMansionIntroMap.Settings
+				{
+					name = "Mansion Intro", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, level = 5, id = CutsceneMansionIntroMap.ID.MansionIntroMap,
+					dialogue = Dialogue("Mansion Intro Map", DialogueScenario.Type.ProfessorInforms,
+						(DialogueAvatar.Speaker.Professor, "The mansion is open to you now.", false, false),
+						(DialogueAvatar.Speaker.Professor, "Go in and see your trophies.", false, false))
+				}
+			};
+			mansion.cutsceneActors = new[] { Actor("Map", Make.Object("Intro Controller", mansion.transform), ActorOld.Role.MansionIntroMap, true) };
+
+			// The villain and her portal; the effect she locks the gate with.
+			CutsceneMapLockGate lockGate = Make.Add<CutsceneMapLockGate>("Lock Gate", manager.transform);
+			lockGate.sceneUi = sceneUi;
+			lockGate.cameraScrollSpeed = 0.5f;
+			lockGate.levelDetailsCloseButton = levelDetailsClose;
+			lockGate.lockGateEffectPrefab = Engine.Prefab(Make.Object("Lock Gate Effect"));
+			Make.Add<ParticleSystem>("Sparks", lockGate.lockGateEffectPrefab.transform);
+			GameObject villain = Make.Object("Villain", lockGate.transform);
+			Make.Add<Animator>("Villain Animation", villain.transform);
+			lockGate.villainPortal = Make.Object("Villain Portal", villain.transform, false);
+			lockGate.villainPortal.AddComponent<Animator>();
+			DialogueScenario threat = Dialogue("Lock Gate", DialogueScenario.Type.Talk, (DialogueAvatar.Speaker.Elza, "This gate stays shut!", false, false));
+			// Passing an area's last level (20, 40, ...) locks the gate of the area after it (Templars, China, ...).
+			lockGate.settings = System.Linq.Enumerable.Range(1, 5).Select(i => new CutsceneMapLockGate.Settings
+			{
+				name = (CutsceneMapLockGate.ID)(i - 1) + "", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, level = 20 * i, id = (CutsceneMapLockGate.ID)(i - 1), dialogue = threat
+			}).ToArray();
+			lockGate.cutsceneActors = new[] { Actor("Map Camera", camera.gameObject, ActorOld.Role.LockGateMapCamera, true), Actor("Villain", villain, ActorOld.Role.LockGateMapVillain) };
+		}
+
+		/// <summary>The mansion's intro, on the first visit after level 5: the trophy room button picked out, then its way back
+		/// to the hall (and to the map); the dialogue starts once the trophy room shows Egypt's first trophy as already seen.</summary>
+		public static void AddMansion(CutsceneManager manager, GameObject trophyRoomButton, GameObject trophyRoomExitButton, GameObject exitMansionButton)
+		{
+			Transform canvas = DialogueCanvas(manager);
+			CutsceneMansionIntroMain intro = Make.Add<CutsceneMansionIntroMain>("Mansion Intro", manager.transform);
+			intro.turnOffUi = false;
+			intro.uiBlocker = Overlay("Intro Blocker", canvas);
+			intro.bgDarken = Overlay("Intro Darken", canvas);
+			intro.trophyRoomButton = trophyRoomButton;
+			intro.trophyRoomExitButton = trophyRoomExitButton;
+			intro.exitMansionButton = exitMansionButton;
+			intro.inputEventHolders = new[]
+			{
+				new CutsceneOld.InputEventHolderItem { holder = trophyRoomButton, type = CutsceneInputEventHolder.Types.TrophyRoomButton },
+				new CutsceneOld.InputEventHolderItem { holder = trophyRoomExitButton, type = CutsceneInputEventHolder.Types.TrophyBackToHall },
+				new CutsceneOld.InputEventHolderItem { holder = exitMansionButton, type = CutsceneInputEventHolder.Types.ExitMansionButton },
+			};
+			intro.settings = new[]
+			{
+				new CutsceneMansionIntroMain.Settings
+				{
+					name = "Mansion Intro", scene = SceneName.Mansion, timing = CutsceneOld.Timing.OnSceneLoaded, level = 5, id = CutsceneMansionIntroMain.ID.MansionIntroMain,
+					dialogue = Dialogue("Mansion Intro", DialogueScenario.Type.ProfessorExplains, (DialogueAvatar.Speaker.Professor, "Each trophy you find waits for you here.", false, false))
+				}
+			};
+			intro.cutsceneActors = new[] { Actor("Mansion", Make.Object("Intro Controller", intro.transform), ActorOld.Role.MansionIntro, true) };
+		}
+
+		/// <summary>The trophy room's intro, on the first visit after level 5: the professor's lines once the statues are up.</summary>
+		public static void AddTrophyRoom(CutsceneManager manager, GameObject exitButton)
+		{
+			Transform canvas = DialogueCanvas(manager);
+			CutsceneTrophyRoomIntroMain intro = Make.Add<CutsceneTrophyRoomIntroMain>("Trophy Room Intro", manager.transform);
+			intro.turnOffUi = false;
+			intro.uiBlocker = Overlay("Intro Blocker", canvas);
+			intro.bgDarken = Overlay("Intro Darken", canvas);
+			intro.trophyRoomExitButton = exitButton;
+			intro.settings = new[]
+			{
+				new CutsceneTrophyRoomIntroMain.Settings
+				{
+					name = "Trophy Room Intro", scene = SceneName.TrophyRoom, timing = CutsceneOld.Timing.OnSceneLoaded, level = 5, id = CutsceneTrophyRoomIntroMain.ID.TrophyRoomIntroMain,
+					dialogue = Dialogue("Trophy Room Intro", DialogueScenario.Type.ProfessorExplains, (DialogueAvatar.Speaker.Professor, "Every trophy piece builds a statue.", false, false))
+				}
+			};
+			intro.cutsceneActors = new[] { Actor("Trophy Room", Make.Object("Intro Controller", intro.transform), ActorOld.Role.TrophyRoomIntro, true) };
 		}
 
 		/// <summary>An object of the dialogue canvas the tutorial shows or hides (blockers, darkening, tap overlays).</summary>

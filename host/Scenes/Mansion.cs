@@ -39,7 +39,7 @@ namespace Host
 			Make.Camera();
 			EventSystem eventSystem = Make.Add<EventSystem>("EventSystem");
 			Transform canvas = Make.Add<Canvas>("Canvas").transform;
-			Make.Add<CutsceneManagerMansion>("Cutscenes");
+			CutsceneManagerMansion cutscenes = Make.Add<CutsceneManagerMansion>("Cutscenes");
 
 			MansionAudio audio = Make.Add<MansionAudio>("Audio");
 			audio.mixer = new AudioMixer();
@@ -122,7 +122,8 @@ namespace Host
 			ui.trophyRoomParticles = Make.Object("Trophy Room Particles", canvas);
 			ui.trophiesTutorial = Make.Object("Trophies Tutorial", canvas, false);
 			ui.trophiesTutorialPopup = Make.Object("Trophies Tutorial Popup", canvas, false);
-			Make.Button("Trophies", canvas, ui.EnterTrophyRoom).onClick.AddListener(audio.PlayBigButton);
+			Button trophiesButton = Make.Button("Trophies", canvas, ui.EnterTrophyRoom);
+			trophiesButton.onClick.AddListener(audio.PlayBigButton);
 			Button pets = Make.Button("Pets", canvas, ui.EnterPetRoom);
 			pets.onClick.AddListener(() => petRoom.SetActive(true));
 			pets.onClick.AddListener(() => petRoomUI.SetActive(true));
@@ -130,6 +131,7 @@ namespace Host
 			ui.exitMansionButton = Make.Button("Exit Mansion", canvas, ui.ExitMansionDelayed).gameObject;
 			ui.exitMansionButton.GetComponent<Button>().onClick.AddListener(audio.PlayCloseButton);
 			Make.Button("Buy Gold Bars", canvas, ui.OpenGoldBarShop);
+			CutscenesBuilder.AddMansion(cutscenes, trophiesButton.gameObject, trophyRoomUI.transform.Find("Back").gameObject, ui.exitMansionButton);
 			ShopBuilder.Add(canvas, references.uiAnimator);
 
 			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");

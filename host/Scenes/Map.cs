@@ -93,7 +93,12 @@ namespace Host
 			MapArea mapArea = go.AddComponent<MapArea>();
 			mapArea.area = area;
 			mapArea.buttonsParent = buttons;
-			mapArea.hotspots = new MapArea.Hotspots { maxCameraY = maxY, lockGateHotspots = gate != null ? gate.transform : maxY };
+			// Where the lock gate cutscene looks at the next area's gate: the camera's top edge, the villain, the effect.
+			Transform lockHotspots = Make.Object("Lock Gate Hotspots", go.transform).transform;
+			Make.Object("Camera Spot", lockHotspots).transform.localPosition = new Vector3(0, AreaHeight + 4f, 0);
+			Make.Object("Villain Spot", lockHotspots).transform.localPosition = new Vector3(1.5f, AreaHeight + 1.5f, 0);
+			Make.Object("Effect Spot", lockHotspots).transform.localPosition = new Vector3(0, AreaHeight + 0.5f, 0);
+			mapArea.hotspots = new MapArea.Hotspots { maxCameraY = maxY, lockGateHotspots = lockHotspots };
 			return go;
 		}
 
@@ -145,7 +150,7 @@ namespace Host
 			mapAnimator.pointingHandPrefab.AddComponent<Animator>();
 
 			CutsceneManagerMap cutscenes = Make.Add<CutsceneManagerMap>("Cutscenes");
-			cutscenes.gameObject.AddComponent<Canvas>();
+			CutscenesBuilder.DialogueCanvas(cutscenes);
 
 			MapAudio audio = Make.Add<MapAudio>("Map Audio");
 			audio.mixer = new AudioMixer();
@@ -154,6 +159,7 @@ namespace Host
 			sound.clip = new AudioClip();
 			audio.bigButtonSound = audio.smallButtonSound = audio.mapButtonSound = audio.closeButtonSound = sound;
 			audio.popupOpenSound = audio.popupCloseSound = audio.sendGiftSound = sound;
+			audio.witchAppearSound = audio.witchDisappearSound = sound;
 
 			// The counts on the side of the map.
 			MapUIManager manager = ui.gameObject.AddComponent<MapUIManager>();
@@ -179,7 +185,6 @@ namespace Host
 			Make.Button("Trophy Room", ui, manager.LoadTrophyRoom);
 			manager.travelLogButton = Make.Button("Travel Log", ui, manager.LoadTravelLog).gameObject;
 			manager.trophiesTutorial = Make.Object("Trophies Tutorial", ui, false);
-			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject, special);
 			if (special == Zone.Type.None)
 			{
 				Make.Button("Halloween Portal", ui, manager.LoadHalloweenMap);
@@ -210,6 +215,9 @@ namespace Host
 			AddInviteFriendsCell(leaderboard.leaderboard.transform);
 			manager.friendsLeaderboard = leaderboard;
 			manager.levelDetails = new MapUIManager.LevelDetailsStruct { title = details.title, stars = details.stars };
+			if (special == Zone.Type.None)
+				CutscenesBuilder.AddMapStored(cutscenes, cam, sideBars.gameObject, manager.mansionButton, details.closeButton);
+			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject, special);
 
 			// A gate's requirements and its unlock with gold bars.
 			UnlockZone unlock = Make.Object("Unlock Zone", ui, false).AddComponent<UnlockZone>();

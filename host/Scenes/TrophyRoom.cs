@@ -113,7 +113,7 @@ namespace Host
 			audio.smallButtonSound = Make.Add<AudioSource>("SmallButton", audio.transform);
 			audio.closeButtonSound = Make.Add<AudioSource>("CloseButton", audio.transform);
 
-			Make.Add<CutsceneManagerTrophyRoom>("CutsceneManager");
+			CutsceneManagerTrophyRoom cutscenes = Make.Add<CutsceneManagerTrophyRoom>("CutsceneManager");
 
 			Image background = Make.Image("Background", canvas);
 			Image vignette = Make.Image("Vignette", canvas);
@@ -145,6 +145,7 @@ namespace Host
 			cycle.nextZoneButton = Make.Button("NextZone", canvas, cycle.ZoneNextLoad);
 			cycle.nextZoneButton.onClick.AddListener(audio.PlaySmallButton);
 			cycle.closeButton = Make.Button("Close", canvas, audio.PlayCloseButton);
+			CutscenesBuilder.AddTrophyRoom(cutscenes, cycle.closeButton.gameObject);
 
 			// The close button loads the map through the scene's loader.
 			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");

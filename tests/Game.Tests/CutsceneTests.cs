@@ -187,5 +187,86 @@ namespace Game.Tests
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
 			Assert.True(CognitoWrapper.WasCutscenePlayed((int) CutsceneOld.ScenarioOld.SpecialMapPortal * 1000 + (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
 		}
+			/// <summary>Levels 1 to last passed with 3 stars, the map's route on the last one and the next level's details kept
+		/// (no star change, so the map goes straight on to its level-passed cutscene); then back to the map.</summary>
+		static void PassLevelsAndOpenMap(int last)
+		{
+			MapTests.ToMenu();
+			for (int level = 1; level <= last; level++)
+				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
+			Zone.SetStoredInfo(Zone.Type.Zone1, last);
+			ApplicationManager.Instance.ShowLevelDetailsInMap(last + 1);
+			MapTests.OpenMap();
+		}
+
+		/// <summary>The open dialogue window's panel entering its "Shown" state: the stand-in for its missing controller.</summary>
+		static void DialogueShown()
+		{
+			Engine.Frame();
+			Object.FindObjectOfType<CutsceneDialogueWindow>().mainPanel.Play("Shown");
+		}
+
+		[Fact]
+		public void AfterLevel5TheProfessorPointsToTheMansionWhoseIntroLeadsToTheTrophyRoomAndBack()
+		{
+			PassLevelsAndOpenMap(5);
+			Assert.IsType<CutsceneTrophyRoomIntroMap>(CutsceneManager.Instance.ActiveCutscene);
+			Assert.False(Host.Program.Find("Mansion") != null);
+			DialogueShown();
+			Assert.Contains("You found your first trophy!", Host.Program.Screen());
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.TrophyRoomIntroOnMap, (int) CutsceneTrophyRoomIntroMap.ID.TrophyRoomIntroMap));
+
+			// The mansion's part: the trophy room button picked out, then the trophy room's way back ends it.
+			Host.Program.Execute("click Mansion");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Mansion"));
+			Engine.Run(0.5f);
+			Assert.IsType<CutsceneMansionIntroMain>(CutsceneManager.Instance.ActiveCutscene);
+			Assert.True(Host.Program.Find("Intro Darken") != null);
+			Host.Program.Execute("click Trophies");
+			Assert.False(Host.Program.Find("Intro Darken") != null);
+			Engine.Run(1);
+			Host.Program.Execute("click Back");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map"));
+			Assert.True(CutsceneMansionIntroMain.IsStored());
+		}
+
+		[Fact]
+		public void TheTrophyRoomIntroSpeaksOnceTheStatuesAreUpAndFreesTheInput()
+		{
+			MapTests.ToMenu();
+			for (int level = 1; level <= 5; level++)
+				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
+			SceneLoader.Load("TrophyRoom");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "TrophyRoom"));
+			Assert.IsType<CutsceneTrophyRoomIntroMain>(CutsceneManager.Instance.ActiveCutscene);
+			Engine.Run(4.5f);
+			DialogueShown();
+			Assert.Contains("Every trophy piece builds a statue.", Host.Program.Screen());
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
+			Assert.True(CutsceneTrophyRoomIntroMain.IsStored());
+			Assert.True(TrophyRoom.Cycle.Instance.eventSystem.activeSelf);
+		}
+
+		/// <summary>The villain's portal animation (absent here) would set "HasAppeared" and "HasDisappeared" at its ends.</summary>
+		[Fact]
+		public void PassingAnAreasLastLevelBringsTheVillainWhoLocksTheNextGate()
+		{
+			PassLevelsAndOpenMap(20);
+			Assert.IsType<CutsceneMapLockGate>(CutsceneManager.Instance.ActiveCutscene);
+			Animator portal = Object.FindObjectOfType<CutsceneMapLockGate>().villainPortal.GetComponent<Animator>();
+			Assert.True(RunUntil(() => portal.gameObject.activeSelf, 10));
+			portal.SetBool(Strings.AnimatorParameters.HasAppeared, true);
+			Engine.Run(0.5f);
+			DialogueShown();
+			Assert.Contains("This gate stays shut!", Host.Program.Screen());
+			Assert.True(RunUntil(() => Object.FindObjectOfType<ParticleSystem>() != null));
+			Assert.True(RunUntil(() => portal.gameObject.activeSelf, 10));
+			portal.SetBool(Strings.AnimatorParameters.HasDisappeared, true);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 20));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.TemplarsGateLock));
+			Engine.Run(0.5f);
+			Assert.Equal("Level 20", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+		}
 	}
 }
