@@ -234,6 +234,82 @@ namespace Host
 			intro.cutsceneActors = new[] { Actor("Trophy Room", Make.Object("Intro Controller", intro.transform), ActorOld.Role.TrophyRoomIntro, true) };
 		}
 
+		/// <summary>The map's zone exit (a balloon) reached at the end of a walk: the professor's lines, the balloon rising with the
+		/// player, the screen fading to black and the travel to the next zone. The balloon is the zone exit gate itself.</summary>
+		public static void AddZoneExit(CutsceneManager manager)
+		{
+			CutsceneMapZoneExitBalloon balloon = Make.Add<CutsceneMapZoneExitBalloon>("Zone Exit Balloon", manager.transform);
+			balloon.turnOffUi = false;
+			balloon.matchWidthCanvas = Make.Add<Canvas>("Match Width Canvas", manager.transform).gameObject;
+			balloon.settings = new[]
+			{
+				new CutsceneMapZoneExitBalloon.Settings
+				{
+					name = "Zone 1 Exit", scene = SceneName.Map, timing = CutsceneOld.Timing.OnZoneExitReached, id = CutsceneMapZoneExitBalloon.ID.Zone1Exit,
+					dialogue = Dialogue("Zone Exit", DialogueScenario.Type.Talk,
+						(DialogueAvatar.Speaker.Professor, "All aboard the balloon!", false, true),
+						(DialogueAvatar.Speaker.Professor, "Next stop: a new zone.", false, false))
+				}
+			};
+			balloon.cutsceneActors = new[] { new CutsceneOld.CutsceneActor { name = "Balloon", role = ActorOld.Role.MapZoneExitBalloon, hookTo = CutsceneOld.ActorHook.ZoneExit, isInitiator = true } };
+		}
+
+		/// <summary>The world's end, once its last area is passed: the congratulations message, then the end popup, then the
+		/// professor's word that no more levels are out yet.</summary>
+		public static void AddWorldEnd(CutsceneManager manager, Button congratulations, Button endMessageClose)
+		{
+			CutsceneMapWorldEndNoMoreLevelsMessage message = Make.Add<CutsceneMapWorldEndNoMoreLevelsMessage>("World End Message", manager.transform);
+			message.turnOffUi = false;
+			message.congratulations = congratulations;
+			message.reachedAllLevelsClose = endMessageClose;
+			message.settings = new[] { new CutsceneMapWorldEndNoMoreLevelsMessage.Settings { name = "World End", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, id = CutsceneMapWorldEndNoMoreLevelsMessage.ID.WorldEnd } };
+			message.cutsceneActors = new[] { Actor("Map", Make.Object("Message Controller", message.transform), ActorOld.Role.WorldEndNoMoreLevelsMessage, true) };
+
+			CutsceneMapWorldEndNoMoreLevelsDialogue dialogue = Make.Add<CutsceneMapWorldEndNoMoreLevelsDialogue>("World End Dialogue", manager.transform);
+			dialogue.turnOffUi = false;
+			dialogue.settings = new[]
+			{
+				new CutsceneMapWorldEndNoMoreLevelsDialogue.Settings
+				{
+					name = "World End", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, id = CutsceneMapWorldEndNoMoreLevelsDialogue.ID.WorldEnd,
+					dialogue = Dialogue("World End", DialogueScenario.Type.ProfessorInforms, (DialogueAvatar.Speaker.Professor, "That was the last level, for now.", false, false))
+				}
+			};
+			dialogue.cutsceneActors = new[] { Actor("Map", Make.Object("Dialogue Controller", dialogue.transform), ActorOld.Role.WorldEndNoMoreLevelsDialogue, true) };
+		}
+
+		/// <summary>The Halloween edition's intro on a new player's first map: the professor's lines, then the Halloween portal
+		/// (a pumpkin with fire, smoke, glow and its sign) lifted over the darkened map and pointed at.</summary>
+		public static void AddHalloweenIntro(CutsceneManager manager, GameObject portal)
+		{
+			Transform canvas = manager.GetComponentInChildren<Canvas>().transform;
+			portal.AddComponent<RectTransform>();
+			Transform pumpkin = Make.Object("Pumpkin", portal.transform).transform;
+			Make.Add<ParticleSystemRenderer>("Smoke", Make.Add<ParticleSystemRenderer>("Fire", pumpkin).transform);
+			Make.Add<SpriteRenderer>("Pumpkin Background", pumpkin);
+			Make.Add<SpriteRenderer>("Pumpkin Glow", pumpkin);
+			Transform sign = Make.Object("Sign", portal.transform).transform;
+			Make.Object("Sign Board", sign);
+			Make.Add<SpriteRenderer>("Logo Image", Make.Object("Logo", Make.Object("Sign Front", sign).transform).transform);
+			PortalGate gate = portal.AddComponent<PortalGate>();
+			gate.hotspots = new Gate.Hotspots { hotspot = portal.transform, gateIndicator = Make.Object("Indicator", portal.transform).transform };
+
+			CutsceneHalloweenIntro intro = Make.Add<CutsceneHalloweenIntro>("Halloween Intro", manager.transform);
+			intro.turnOffUi = false;
+			intro.uiBlocker = Overlay("Halloween Intro Blocker", canvas);
+			intro.bgDarken = Overlay("Halloween Intro Darken", canvas);
+			intro.portal = portal;
+			intro.settings = new[]
+			{
+				new CutsceneHalloweenIntro.Settings
+				{
+					name = "Halloween Intro", scene = SceneName.Map, timing = CutsceneOld.Timing.OnSceneLoaded, level = 0, id = CutsceneHalloweenIntro.ID.HalloweenIntro,
+					dialogue = Dialogue("Halloween Intro", DialogueScenario.Type.ProfessorInforms, (DialogueAvatar.Speaker.Professor, "A strange pumpkin portal has opened!", false, false))
+				}
+			};
+			intro.cutsceneActors = new[] { Actor("Map", Make.Object("Intro Controller", intro.transform), ActorOld.Role.HalloweenIntro, true) };
+		}
+
 		/// <summary>An object of the dialogue canvas the tutorial shows or hides (blockers, darkening, tap overlays).</summary>
 		public static GameObject Overlay(string name, Transform parent, bool active = false)
 		{

@@ -26,7 +26,8 @@ namespace Host
 
 			// Kept across scenes: the loading steps still count when a player logs in from the Menu, Map or Game.
 			GameObject manager = Make.Object("ApplicationManager");
-			manager.AddComponent<ApplicationManager>();
+			// Start option: GAME_EDITION=Halloween (or Christmas) builds the scene as that edition's build holds it.
+			manager.AddComponent<ApplicationManager>().edition = Enum.TryParse(Environment.GetEnvironmentVariable("GAME_EDITION"), out BuildEdition edition) ? edition : BuildEdition.Regular;
 			manager.AddComponent<LoadingHelper>();
 
 			// FyberManager asks for its first video seconds after it starts: it sits on the Purchaser's kept object.

@@ -89,7 +89,10 @@ namespace Host
 				GateHotspots(gate);
 			}
 			if (exitTo != Zone.Type.None)
-				Portal(go.transform, "Zone Exit", PortalGate.Types.ZoneExit, exitTo, AreaHeight - 1f);
+				Balloon(Portal(go.transform, "Zone Exit", PortalGate.Types.ZoneExit, exitTo, AreaHeight - 1f));
+			// The world's last area ends at a portal to the zones still to come.
+			if (area.IsWorldEnd())
+				Portal(go.transform, "World End", PortalGate.Types.ZoneExit, Zone.Type.None, AreaHeight - 1f);
 			MapArea mapArea = go.AddComponent<MapArea>();
 			mapArea.area = area;
 			mapArea.buttonsParent = buttons;
@@ -112,6 +115,14 @@ namespace Host
 			return gate;
 		}
 
+		/// <summary>A zone exit's balloon: its animator's first two images (the breathing parts and the spine root).</summary>
+		static void Balloon(Gate exit)
+		{
+			Animator balloon = Make.Add<Animator>("Balloon", exit.transform);
+			Make.Image("Breathing Parts", balloon.transform);
+			Make.Image("Spine Root", balloon.transform);
+		}
+
 		static void GateHotspots(Gate gate)
 		{
 			gate.overlay = Make.Object("Overlay", gate.transform, false);
@@ -131,7 +142,10 @@ namespace Host
 			MapCanvas mapCanvas = Make.Add<Canvas>("Map Canvas").gameObject.AddComponent<MapCanvas>();
 			Make.Object("Areas", mapCanvas.transform);
 			RectTransform character = Make.Object("Character", mapCanvas.transform).AddComponent<RectTransform>();
-			Make.Add<Animator>("Character Animation", character);
+			RandomIntervalAnimation idle = Make.Add<Animator>("Character Animation", character).gameObject.AddComponent<RandomIntervalAnimation>();
+			idle.triggers = new[] { "Idle" };
+			idle.min = 5f;
+			idle.max = 10f;
 
 			GameObject eventSystem = Make.Add<EventSystem>("EventSystem").gameObject;
 			Transform ui = Make.Add<Canvas>("UI").transform;
@@ -185,9 +199,10 @@ namespace Host
 			Make.Button("Trophy Room", ui, manager.LoadTrophyRoom);
 			manager.travelLogButton = Make.Button("Travel Log", ui, manager.LoadTravelLog).gameObject;
 			manager.trophiesTutorial = Make.Object("Trophies Tutorial", ui, false);
+			GameObject halloweenPortal = null;
 			if (special == Zone.Type.None)
 			{
-				Make.Button("Halloween Portal", ui, manager.LoadHalloweenMap);
+				halloweenPortal = Make.Button("Halloween Portal", ui, manager.LoadHalloweenMap).gameObject;
 				Make.Button("Christmas Portal", ui, manager.LoadChristmasMap);
 			}
 			else
@@ -215,8 +230,17 @@ namespace Host
 			AddInviteFriendsCell(leaderboard.leaderboard.transform);
 			manager.friendsLeaderboard = leaderboard;
 			manager.levelDetails = new MapUIManager.LevelDetailsStruct { title = details.title, stars = details.stars };
+			GameObject congratulations = Make.Object("Congratulations", ui, false);
+			GameObject endMessage = Make.Object("End Message", ui, false);
+			manager.endMessageText = Make.Text("End Text", endMessage.transform);
+			Button endMessageClose = Make.Button("Close End Message", endMessage.transform, manager.HideEndMessage);
 			if (special == Zone.Type.None)
+			{
 				CutscenesBuilder.AddMapStored(cutscenes, cam, sideBars.gameObject, manager.mansionButton, details.closeButton);
+				CutscenesBuilder.AddHalloweenIntro(cutscenes, halloweenPortal);
+			}
+			CutscenesBuilder.AddWorldEnd(cutscenes, Make.Button("Congratulations Message", congratulations.transform), endMessageClose);
+			CutscenesBuilder.AddZoneExit(cutscenes);
 			CutscenesBuilder.AddMap(cutscenes, character, sideBars.gameObject, special);
 
 			// A gate's requirements and its unlock with gold bars.
@@ -253,16 +277,14 @@ namespace Host
 			GameObject messages = Make.Object("Messages Panel", ui, false);
 			Make.Button("Close Messages", messages.transform, manager.HideMessages);
 			AddMessages(messages);
-			GameObject endMessage = Make.Object("End Message", ui, false);
-			manager.endMessageText = Make.Text("End Text", endMessage.transform);
-			Make.Button("Close End Message", endMessage.transform, manager.HideEndMessage);
 
 			Make.Popups(uiAnimator,
 				(Strings.AnimatorParameters.LevelDetails, details.gameObject),
 				(Strings.AnimatorParameters.UnlockZone, unlock.gameObject),
 				(Strings.AnimatorParameters.BuyEnergy, noEnergy.gameObject),
 				(Strings.AnimatorParameters.Messages, messages),
-				(Strings.AnimatorParameters.EndMessage, endMessage));
+				(Strings.AnimatorParameters.EndMessage, endMessage),
+				(Strings.AnimatorParameters.Congratulations, congratulations));
 
 			MapReferences references = Make.Add<MapReferences>("Map References");
 			references.uiAnimator = uiAnimator;

@@ -268,5 +268,80 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.Equal("Level 20", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
+
+		/// <summary>Two stand-ins: the zone exit made the active gate (Gate.SetUnlockState and a gate's click set it; nothing
+		/// calls the first here and the exit has no button), and the stars animation's end event on the passed level.</summary>
+		[Fact]
+		public void AtTheZoneExitTheBalloonRisesAndTakesThePlayerToTheNextZone()
+		{
+			MapTests.ToMenu();
+			for (int level = 1; level <= 120; level++)
+				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
+			CognitoWrapper.SetAreaUnlocked(Area.Type.Champa);
+			Zone.SetStoredInfo(Zone.Type.Zone1, 120);
+			ApplicationManager.Instance.StarsChanged = new LevelStarsChanged(0, 3, 120);
+			ApplicationManager.Instance.ShowLevelDetailsInMap(120);
+			MapTests.OpenMap();
+			Gate.Active = Host.Program.Find("Zone Exit").GetComponent<ZoneGate>();
+			MapAnimator.instance.StarsAnimationEnded(3);
+			Assert.IsType<CutsceneMapWalkPlayer>(CutsceneManager.Instance.ActiveCutscene);
+
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapZoneExitBalloon, 10));
+			DialogueShown();
+			Assert.Contains("All aboard the balloon!", Host.Program.Screen());
+			Transform balloon = Host.Program.Find("Zone Exit").transform;
+			float start = balloon.position.y;
+			Assert.True(RunUntil(() => balloon.position.y > start + 5f, 15));
+			Assert.False(Host.Program.Find("Character") != null);
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "TravelLog", 15));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.MapZoneExitBalloon, (int) CutsceneMapZoneExitBalloon.ID.Zone1Exit));
+			Assert.Equal(Zone.Type.Zone2, Zone.Loaded);
+		}
+
+		[Fact]
+		public void PassingTheWorldsLastAreaCongratulatesThenTellsThatNoMoreLevelsAreOut()
+		{
+			MapTests.ToMenu();
+			for (int level = 1; level <= 320; level++)
+				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
+			Zone.SetStoredInfo(Zone.Type.Zone3, 320);
+			Zone.Loaded = Map.GetLastZone();
+			MapTests.OpenMap();
+			Assert.IsType<CutsceneMapWorldEndNoMoreLevelsMessage>(CutsceneManager.Instance.ActiveCutscene);
+
+			// The message (closable after 2 s) opens the end popup; closing that brings the professor.
+			Engine.Run(2.5f);
+			Host.Program.Execute("click Congratulations Message");
+			Assert.Contains("Congratulations on completing 320 levels.", Host.Program.Screen());
+			// The message's end plays the dialogue itself, not as the manager's active cutscene.
+			var dialogue = Object.FindObjectOfType<CutsceneMapWorldEndNoMoreLevelsDialogue>();
+			Host.Program.Execute("click Close End Message");
+			Assert.True(RunUntil(() => dialogue.Active != null));
+			DialogueShown();
+			Assert.Contains("That was the last level, for now.", Host.Program.Screen());
+			Assert.True(RunUntil(() => dialogue.Active == null));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.WorldEndNoMoreLevelsDialogue, (int) CutsceneMapWorldEndNoMoreLevelsDialogue.ID.WorldEnd));
+			Assert.True(MapReferences.Instance.eventSystem.activeSelf);
+		}
+
+		/// <summary>A Halloween build (the start option GAME_EDITION sets its ApplicationManager's edition, as the build's scene holds it).</summary>
+		[Fact]
+		public void AHalloweenBuildIntroducesItsPumpkinPortalOnANewPlayersFirstMap()
+		{
+			System.Environment.SetEnvironmentVariable("GAME_EDITION", "Halloween");
+			try { MapTests.ToMenu(); }
+			finally { System.Environment.SetEnvironmentVariable("GAME_EDITION", null); }
+			MapTests.OpenMap();
+			Assert.IsType<CutsceneHalloweenIntro>(CutsceneManager.Instance.ActiveCutscene);
+			DialogueShown();
+			Assert.Contains("A strange pumpkin portal has opened!", Host.Program.Screen());
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.HalloweenIntro, (int) CutsceneHalloweenIntro.ID.HalloweenIntro));
+			// The portal is lifted over the darkened map and pointed at.
+			Transform portal = Host.Program.Find("Halloween Portal").transform;
+			Assert.Equal("Dialogue Canvas", portal.parent.name);
+			Assert.True(Host.Program.Find("Halloween Intro Darken") != null);
+			Assert.True(Host.Program.Find("Pointing Hand(Clone)") != null);
+		}
 	}
 }
