@@ -63,7 +63,7 @@ namespace Game.Tests
 			Host.Program.Start();
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			// The engine's reset sends no messages: the level is left first, so its quests stop listening to the static pickup events.
 			if (Level.Instance != null)

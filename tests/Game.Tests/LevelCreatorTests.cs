@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The level editors save level files, so each test edits a copy of Assets.</summary>
-	public abstract class LevelFilesTest : GameTest, IDisposable
+	public abstract class LevelFilesTest : GameTest
 	{
 		readonly string assets = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "Assets");
 
@@ -24,7 +24,7 @@ namespace Game.Tests
 			Program.Execute("scene " + scene);
 		}
 
-		public new void Dispose()
+		public override void Dispose()
 		{
 			Environment.SetEnvironmentVariable("GAME_ASSETS", null);
 			base.Dispose();
