@@ -104,11 +104,7 @@ namespace Host
 			references.fadeEffect = Make.Image("Fade", canvas).gameObject;
 
 			// Leaving for the map loads the map's area resources first.
-			SceneLoader loader = canvas.gameObject.AddComponent<MapSceneLoader>();
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("Loading Canvas", canvas, false);
-			loader.bar = Make.Add<LoadingBar>("Loading Bar", loader.loadingCanvas.transform);
-			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
+			Make.Loader<MapSceneLoader>(canvas.gameObject, canvas);
 
 			Make.Add<PlayerController>("Player Controller").digEffect = GameAssets.DigEffectPrefab;
 			GameCamera camera = Make.Camera(5.5f, new Vector3(2.5f, 0)).gameObject.AddComponent<GameCamera>();

@@ -97,6 +97,17 @@ namespace Host
 			}
 		}
 
+		/// <summary>The scene's loader of the next scene on that object, with its hidden loading screen and bar under the canvas.</summary>
+		public static T Loader<T>(GameObject on, Transform canvas) where T : SceneLoader
+		{
+			T loader = on.AddComponent<T>();
+			loader.deleteBeforeLoad = new GameObject[0];
+			loader.loadingCanvas = Object("Loading Canvas", canvas, false);
+			loader.bar = Add<LoadingBar>("Loading Bar", loader.loadingCanvas.transform);
+			loader.bar.barImage = Image("Bar", loader.bar.transform);
+			return loader;
+		}
+
 		/// <summary>Blank placeholder art.</summary>
 		public static Sprite Sprite(string name, int size = 100)
 		{

@@ -134,11 +134,7 @@ namespace Host
 			CutscenesBuilder.AddMansion(cutscenes, trophiesButton.gameObject, trophyRoomUI.transform.Find("Back").gameObject, ui.exitMansionButton);
 			ShopBuilder.Add(canvas, references.uiAnimator);
 
-			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("LoadingCanvas", canvas, false);
-			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);
-			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
+			Make.Loader<MapSceneLoader>(Make.Object("SceneLoader"), canvas);
 		}
 
 		static AudioSource Source(string name, Transform parent)

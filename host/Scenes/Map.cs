@@ -305,11 +305,8 @@ namespace Host
 			};
 
 			// Leaving the map: the loading screen while the level's graphics and the Game scene load.
-			MapToGameLoader loader = Make.Add<MapToGameLoader>("Scene Loader");
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("Loading Canvas", loader.transform, false);
-			loader.bar = Make.Add<LoadingBar>("Loading Bar", loader.transform);
-			loader.bar.barImage = loader.bar.gameObject.AddComponent<Image>();
+			GameObject loader = Make.Object("Scene Loader");
+			Make.Loader<MapToGameLoader>(loader, loader.transform);
 		}
 
 		/// <summary>A friend's row on a level's leaderboard: picture, rank, name, score and the gift button.</summary>

@@ -46,11 +46,7 @@ namespace Host
 			AddSettings(canvas);
 			AddUnlockPanel(canvas);
 
-			SceneLoader loader = canvas.gameObject.AddComponent<MapSceneLoader>();
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("LoadingCanvas", canvas, false);
-			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);
-			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
+			Make.Loader<MapSceneLoader>(canvas.gameObject, canvas);
 		}
 
 		static AudioSource Sound(string name, Transform parent)

@@ -68,11 +68,7 @@ namespace Host
 
 			CutscenesBuilder.AddTravelLog(Make.Add<CutsceneManagerTravelLog>("Cutscene Manager"));
 
-			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("LoadingCanvas", canvas, false);
-			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);
-			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
+			Make.Loader<MapSceneLoader>(Make.Object("SceneLoader"), canvas);
 		}
 
 		/// <summary>One card of the carousel: the paths TravelLogCardSettings.InitializeItem looks up.</summary>

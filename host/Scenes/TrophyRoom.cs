@@ -148,11 +148,7 @@ namespace Host
 			CutscenesBuilder.AddTrophyRoom(cutscenes, cycle.closeButton.gameObject);
 
 			// The close button loads the map through the scene's loader.
-			SceneLoader loader = Make.Add<MapSceneLoader>("SceneLoader");
-			loader.deleteBeforeLoad = new GameObject[0];
-			loader.loadingCanvas = Make.Object("LoadingCanvas", null, false);
-			loader.bar = Make.Add<LoadingBar>("LoadingBar", loader.loadingCanvas.transform);
-			loader.bar.barImage = Make.Image("Bar", loader.bar.transform);
+			Make.Loader<MapSceneLoader>(Make.Object("SceneLoader"), null);
 		}
 	}
 }
