@@ -108,6 +108,14 @@ namespace Host
 			return loader;
 		}
 
+		/// <summary>An audio source with a blank clip of that name.</summary>
+		public static AudioSource Sound(string name, Transform parent)
+		{
+			AudioSource source = Add<AudioSource>(name, parent);
+			source.clip = new AudioClip { name = name };
+			return source;
+		}
+
 		/// <summary>Blank placeholder art.</summary>
 		public static Sprite Sprite(string name, int size = 100)
 		{

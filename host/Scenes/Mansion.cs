@@ -43,14 +43,14 @@ namespace Host
 
 			MansionAudio audio = Make.Add<MansionAudio>("Audio");
 			audio.mixer = new AudioMixer();
-			audio.music = Source("Music", audio.transform);
-			audio.bigButtonSound = Source("Big Button", audio.transform);
-			audio.smallButtonSound = Source("Small Button", audio.transform);
-			audio.closeButtonSound = Source("Close Button", audio.transform);
-			audio.popupOpenSound = Source("Popup Open", audio.transform);
-			audio.popupCloseSound = Source("Popup Close", audio.transform);
-			audio.chargeSound = Source("Charge", audio.transform);
-			audio.explosionSound = Source("Explosion", audio.transform);
+			audio.music = Make.Sound("Music", audio.transform);
+			audio.bigButtonSound = Make.Sound("Big Button", audio.transform);
+			audio.smallButtonSound = Make.Sound("Small Button", audio.transform);
+			audio.closeButtonSound = Make.Sound("Close Button", audio.transform);
+			audio.popupOpenSound = Make.Sound("Popup Open", audio.transform);
+			audio.popupCloseSound = Make.Sound("Popup Close", audio.transform);
+			audio.chargeSound = Make.Sound("Charge", audio.transform);
+			audio.explosionSound = Make.Sound("Explosion", audio.transform);
 
 			MansionReferences references = Make.Add<MansionReferences>("Mansion References");
 			MansionUIManager ui = Make.Add<MansionUIManager>("Mansion UI Manager");
@@ -137,12 +137,6 @@ namespace Host
 			Make.Loader<MapSceneLoader>(Make.Object("SceneLoader"), canvas);
 		}
 
-		static AudioSource Source(string name, Transform parent)
-		{
-			AudioSource source = Make.Add<AudioSource>(name, parent);
-			source.clip = new AudioClip { name = name };
-			return source;
-		}
 
 		// A swipe page (or a page's first child, whose width sets the spacing) at its place in the row.
 		static RectTransform Page(string name, Transform parent, int index)

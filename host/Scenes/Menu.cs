@@ -19,14 +19,14 @@ namespace Host
 
 			MenuAudio audio = Make.Add<MenuAudio>("MenuAudio");
 			audio.mixer = new AudioMixer { name = "MenuMixer" };
-			audio.bigButtonSound = Sound("BigButton", audio.transform);
-			audio.smallButtonSound = Sound("SmallButton", audio.transform);
-			audio.closeButtonSound = Sound("CloseButton", audio.transform);
-			audio.settingsOpenSound = Sound("SettingsOpen", audio.transform);
-			audio.settingsCloseSound = Sound("SettingsClose", audio.transform);
-			audio.popupOpenSound = Sound("PopupOpen", audio.transform);
-			audio.popupCloseSound = Sound("PopupClose", audio.transform);
-			audio.music = Sound("Music", audio.transform);
+			audio.bigButtonSound = Make.Sound("BigButton", audio.transform);
+			audio.smallButtonSound = Make.Sound("SmallButton", audio.transform);
+			audio.closeButtonSound = Make.Sound("CloseButton", audio.transform);
+			audio.settingsOpenSound = Make.Sound("SettingsOpen", audio.transform);
+			audio.settingsCloseSound = Make.Sound("SettingsClose", audio.transform);
+			audio.popupOpenSound = Make.Sound("PopupOpen", audio.transform);
+			audio.popupCloseSound = Make.Sound("PopupClose", audio.transform);
+			audio.music = Make.Sound("Music", audio.transform);
 
 			Transform canvas = Make.Canvas();
 			GameObject loading = Make.Object("Loading", canvas, false);
@@ -49,12 +49,6 @@ namespace Host
 			Make.Loader<MapSceneLoader>(canvas.gameObject, canvas);
 		}
 
-		static AudioSource Sound(string name, Transform parent)
-		{
-			AudioSource source = Make.Add<AudioSource>(name, parent);
-			source.clip = new AudioClip { name = name };
-			return source;
-		}
 
 		/// <summary>The settings corner: the gear toggle opens the panel (an animator's trigger), with music, sound, credits and log-out.</summary>
 		public static void AddSettings(Transform canvas)

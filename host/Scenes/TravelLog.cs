@@ -59,10 +59,10 @@ namespace Host
 
 			TravelLogAudio audio = Make.Add<TravelLogAudio>("Audio");
 			audio.mixer = new AudioMixer();
-			audio.bigButtonSound = Sound("Big Button Sound", audio.transform);
-			audio.smallButtonSound = Sound("Small Button Sound", audio.transform);
-			audio.closeButtonSound = Sound("Close Button Sound", audio.transform);
-			audio.music = Sound("Music", audio.transform);
+			audio.bigButtonSound = Make.Sound("Big Button Sound", audio.transform);
+			audio.smallButtonSound = Make.Sound("Small Button Sound", audio.transform);
+			audio.closeButtonSound = Make.Sound("Close Button Sound", audio.transform);
+			audio.music = Make.Sound("Music", audio.transform);
 			travelLog.travelButton.onClick.AddListener(audio.PlayBigButton);
 			travelLog.closeButton.onClick.AddListener(audio.PlayCloseButton);
 
@@ -93,11 +93,5 @@ namespace Host
 			return entry;
 		}
 
-		static AudioSource Sound(string name, Transform parent)
-		{
-			AudioSource source = Make.Add<AudioSource>(name, parent);
-			source.clip = new AudioClip();
-			return source;
-		}
 	}
 }
