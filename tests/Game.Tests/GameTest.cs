@@ -22,6 +22,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
 			Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
 			Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", null);
+			// The game's web requests (the shop's offer file) go to a closed port on this machine, not the internet.
+			Environment.SetEnvironmentVariable("GAME_WEB", "http://127.0.0.1:9");
 			ResetGameStatics();
 			Engine.Reset();
 		}

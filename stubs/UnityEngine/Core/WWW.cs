@@ -13,9 +13,11 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			// GAME_WEB points the requests at another server (scheme and host), such as one on this machine.
+			string server = Environment.GetEnvironmentVariable("GAME_WEB");
 			request = Application.internetReachability == NetworkReachability.NotReachable
 				? Task.FromException<byte[]>(new HttpRequestException("Cannot resolve destination host"))
-				: client.GetByteArrayAsync(url);
+				: client.GetByteArrayAsync(string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new Uri(url).PathAndQuery);
 		}
 
 		public string url { get; }
