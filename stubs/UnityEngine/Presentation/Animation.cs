@@ -1,4 +1,6 @@
-// Stands in for Unity's engine: the Animator, keeping its parameters and the last state played (no controller asset, so nothing animates by itself).
+// Stands in for Unity's engine: the Animator, keeping its parameters and its state. The controller asset can't be had:
+// the host gives an animator a placeholder controller (UnityEngine.StandIn.Presentation): states with a blank clip of a
+// fixed length and its animation event, and transitions on the parameters or at a clip's end.
 using System;
 using System.Collections.Generic;
 
@@ -19,7 +21,31 @@ namespace UnityEngine
 			}
 		}
 
+		// A state of the placeholder controller: its clip's length in seconds (0 holds) and the event sent at the clip's end.
+		[Serializable]
+		internal class State
+		{
+			public string name;
+			public float length;
+			public string animationEvent;
+		}
+
+		// A transition to a state (from any other state when from is null) taken when all its conditions hold:
+		// "p" a trigger or bool that is set, "!p" a bool that is off, "p==n", "p>n", "p<n" an int or float, "end" the clip ended.
+		[Serializable]
+		internal class Transition
+		{
+			public string from;
+			public string to;
+			public string[] conditions;
+		}
+
 		[SerializeField] internal List<StateBehaviour> behaviours = new List<StateBehaviour>();
+		[SerializeField] internal List<State> states = new List<State>();
+		[SerializeField] internal List<Transition> transitions = new List<Transition>();
+		[NonSerialized] readonly HashSet<int> _triggers = new HashSet<int>();
+		[NonSerialized] float _stateTime;
+		[NonSerialized] bool _eventSent;
 		// The float parameters' default values, as a controller defines them.
 		[SerializeField] internal List<string> floatNames = new List<string>();
 		[SerializeField] internal List<float> floatDefaults = new List<float>();
@@ -44,8 +70,8 @@ namespace UnityEngine
 		public bool GetBool(int id) { bool value; _bools.TryGetValue(id, out value); return value; }
 		public void SetBool(string name, bool value) { _bools[StringToHash(name)] = value; }
 		public void SetBool(int id, bool value) { _bools[id] = value; }
-		public void SetTrigger(string name) { SetBool(name, true); }
-		public void SetTrigger(int id) { SetBool(id, true); }
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { _triggers.Add(id); SetBool(id, true); }
 		public void ResetTrigger(string name) { SetBool(name, false); }
 		public void ResetTrigger(int id) { SetBool(id, false); }
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
@@ -85,6 +111,7 @@ namespace UnityEngine
 			bool hadState = _states.TryGetValue(layer, out old);
 			var info = new AnimatorStateInfo(stateNameHash, normalizedTime > 0f ? normalizedTime : 0f);
 			_states[layer] = info;
+			if (layer == 0) { _stateTime = 0f; _eventSent = false; }
 			foreach (var b in Behaviours())
 			{
 				if (hadState && b.Matches(old.shortNameHash)) b.behaviour.OnStateExit(this, old, layer);
@@ -105,8 +132,61 @@ namespace UnityEngine
 			return null;
 		}
 
+		// The controller starts again from its first state when the object is enabled, with its parameters cleared.
+		void OnEnable()
+		{
+			if (states.Count == 0) return;
+			_bools.Clear(); _ints.Clear(); _floats.Clear(); _triggers.Clear();
+			_states.Remove(0);
+			Play(states[0].name);
+		}
+
+		// The clip's time runs on; at its end the state's event is sent once; then the first transition whose conditions hold is taken.
+		void Advance()
+		{
+			if (states.Count == 0) return;
+			AnimatorStateInfo info;
+			if (!_states.TryGetValue(0, out info)) { Play(states[0].name); return; }
+			State state = states.Find(st => StringToHash(st.name) == info.shortNameHash);
+			_stateTime += Time.deltaTime;
+			bool ended = state == null || _stateTime >= state.length;
+			_states[0] = new AnimatorStateInfo(info.shortNameHash, state == null || state.length <= 0f ? 1f : _stateTime / state.length);
+			if (ended && !_eventSent && state != null && state.animationEvent != null)
+			{
+				_eventSent = true;
+				foreach (var script in GetComponents<MonoBehaviour>())
+					StandIn.ScriptMessages.Send(script, StandIn.ScriptMessages.FindMethod(script.GetType(), state.animationEvent));
+			}
+			foreach (Transition t in transitions)
+			{
+				bool fromHere = t.from == null ? StringToHash(t.to) != info.shortNameHash : StringToHash(t.from) == info.shortNameHash;
+				if (!fromHere || !Array.TrueForAll(t.conditions, c => Holds(c, ended))) continue;
+				foreach (string c in t.conditions)
+					if (_triggers.Remove(StringToHash(c))) SetBool(c, false);
+				Play(t.to);
+				return;
+			}
+		}
+
+		bool Holds(string condition, bool ended)
+		{
+			if (condition == "end") return ended;
+			if (condition.StartsWith("!")) return !GetBool(condition.Substring(1));
+			foreach (string op in new[] { "==", ">", "<" })
+			{
+				int at = condition.IndexOf(op, StringComparison.Ordinal);
+				if (at < 0) continue;
+				int id = StringToHash(condition.Substring(0, at));
+				float value = _ints.ContainsKey(id) ? GetInteger(id) : GetFloat(id);
+				float n = float.Parse(condition.Substring(at + op.Length), System.Globalization.CultureInfo.InvariantCulture);
+				return op == "==" ? value == n : op == ">" ? value > n : value < n;
+			}
+			return GetBool(condition);
+		}
+
 		void Update()
 		{
+			Advance();
 			foreach (var state in new List<KeyValuePair<int, AnimatorStateInfo>>(_states))
 				foreach (var b in Behaviours())
 					if (b.Matches(state.Value.shortNameHash)) b.behaviour.OnStateUpdate(this, state.Value, state.Key);

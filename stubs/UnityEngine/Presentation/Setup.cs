@@ -13,6 +13,21 @@ namespace UnityEngine.StandIn
 			animator.behaviours.Add(new Animator.StateBehaviour { state = state, behaviour = behaviour });
 		}
 
+		// Adds a state to the animator's placeholder controller (the first added is the one it starts in): a blank clip of
+		// that length in seconds (0 holds), and the animation event, the method sent to the object's scripts at the clip's end.
+		public static void AddState(Animator animator, string name, float length = 0f, string animationEvent = null)
+		{
+			animator.states.Add(new Animator.State { name = name, length = length, animationEvent = animationEvent });
+		}
+
+		// Adds a transition to the state "to" (from any other state when from is null), taken when all conditions hold:
+		// "p" a trigger (consumed) or bool that is set, "!p" a bool that is off, "p==n", "p>n", "p<n" on an int or float,
+		// "end" the current state's clip has ended.
+		public static void AddTransition(Animator animator, string from, string to, params string[] conditions)
+		{
+			animator.transitions.Add(new Animator.Transition { from = from, to = to, conditions = conditions });
+		}
+
 		// Gives the animator's float parameter the default value a controller would define (0 otherwise).
 		public static void SetParameter(Animator animator, string name, float value)
 		{
