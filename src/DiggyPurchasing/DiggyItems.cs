@@ -38,8 +38,7 @@ namespace DiggyPurchasing
 
 	#region Bundle
 	/// <summary>
-	/// The parameterless constructor exists for XmlSerializer; it leaves _items null, so Purchased
-	/// then throws.
+	/// The parameterless constructor exists for XmlSerializer, which then fills Items.
 	/// </summary>
 	[XmlRoot("Bundle")]
 	public class Bundle : Purchasable
@@ -61,7 +60,7 @@ namespace DiggyPurchasing
 		public Purchasable[] Items
 		{
 			get { return _items; }
-			private set { _items = value; }
+			set { _items = value; }
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Host;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -57,6 +58,7 @@ namespace Game.Tests
 			Engine.Run(0.1f);
 
 			Assert.Contains("text Price: $0.99", Program.Screen());
+			Assert.NotNull(Program.Find("Special Offer Unavailable"));
 			Click("Gold Pack 1");
 			Engine.Run(0.5f);
 
@@ -64,6 +66,52 @@ namespace Game.Tests
 			Assert.Equal(goldBars, GoldBars.Current);
 			Assert.True(Object.FindObjectOfType<EventSystem>().enabled);
 			Assert.True(Pointer.IsClickable(Program.Find("Gold Pack 2")));
+		}
+
+		[Fact]
+		public void SpecialOfferFromTheOfferServerIsShownAndRefused()
+		{
+			// The offer file server's replacement (stubs/OfferServer) served on a loopback port, as the README starts it.
+			var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			port.Start();
+			string web = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+			port.Stop();
+			var server = new HttpListener();
+			server.Prefixes.Add(web + "/");
+			server.Start();
+			server.BeginGetContext(Serve, server);
+			System.Environment.SetEnvironmentVariable("GAME_WEB", web);
+			try
+			{
+				OpenMap();
+				Click("Add Gold Bars");
+				Engine.Run(0.1f);
+				int goldBars = GoldBars.Current, hints = Hints.Current, timeStops = TimeStop.Current;
+
+				string screen = Program.Screen();
+				Assert.Contains("text Amount: x100", screen);
+				Assert.Contains("text Amount: x5", screen);
+				Assert.Contains("text Amount: x3", screen);
+				Assert.Equal("$0.99", Program.Find("Buy Special Offer/Price").GetComponent<Text>().text);
+				Click("Buy Special Offer");
+				Engine.Run(0.5f);
+
+				Assert.Contains(_log, l => l.Contains("OnPurchaseFailed") && l.Contains("Special_Offer"));
+				Assert.Equal((goldBars, hints, timeStops), (GoldBars.Current, Hints.Current, TimeStop.Current));
+			}
+			finally { server.Close(); }
+		}
+
+		static void Serve(System.IAsyncResult result)
+		{
+			var server = (HttpListener)result.AsyncState;
+			if (!server.IsListening) return;
+			var context = server.EndGetContext(result);
+			server.BeginGetContext(Serve, server);
+			string file = System.IO.Path.Combine(Application.dataPath, "..", "stubs", "OfferServer") + context.Request.Url.AbsolutePath;
+			byte[] body = System.IO.File.ReadAllBytes(file);
+			context.Response.OutputStream.Write(body, 0, body.Length);
+			context.Response.Close();
 		}
 
 		[Fact]
