@@ -19,6 +19,7 @@ public class PetRoomButton : MonoBehaviour
     [Space]
     public PetType type;
     public int price;
+    public AllPrefabs prefabs;
 
     [Space]
     public TextMeshProUGUI priceText;
@@ -144,7 +145,7 @@ public class PetRoomButton : MonoBehaviour
         // Turning the toggle off clears the pet everywhere, persisting None as its enum name.
         if (useToggle.isOn)
         {
-            Level.Instance.prefabs.pet = type;
+            prefabs.pet = type;
 
             MansionReferences.Instance.currentlyUsedPet.Value = type;
 
@@ -152,7 +153,7 @@ public class PetRoomButton : MonoBehaviour
         }
         else
         {
-            Level.Instance.prefabs.pet = PetType.None;
+            prefabs.pet = PetType.None;
 
             MansionReferences.Instance.currentlyUsedPet.Value = PetType.None;
 

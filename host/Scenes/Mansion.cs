@@ -166,6 +166,7 @@ namespace Host
 			button.toggleGroup = toggleGroup;
 			button.type = type;
 			button.price = Price(type);
+			button.prefabs = GameAssets.AllPrefabs;
 			button.buyButton = Make.Button("Buy " + type, button.transform);
 			button.priceText = Make.Text("Price", button.buyButton.transform);
 			button.useToggle = Make.Toggle("Use " + type, button.transform);

@@ -128,6 +128,7 @@ namespace Amazon.CognitoSync.SyncManager
 				_syncing = false;
 				if (error == null)
 				{
+					UnityEngine.Debug.Log("Cognito Sync: " + _name + " synchronized for " + _manager.Credentials.GetIdentityId());
 					if (OnSyncSuccess != null) OnSyncSuccess(this, new SyncSuccessEventArgs());
 				}
 				else if (OnSyncFailure != null)

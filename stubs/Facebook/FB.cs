@@ -1,7 +1,9 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): a local sign-in service, no network.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -22,25 +24,43 @@ namespace Facebook.Unity
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return Token != null; } }
 		static string User { get { return Environment.GetEnvironmentVariable("FACEBOOK_USER") ?? "10000:Local Player"; } }
+		/// <summary>The login the device keeps between starts: the logged-in user's "id:name".</summary>
+		static string LoginFile { get { return Path.Combine(Application.persistentDataPath, "facebook-login.json"); } }
+		static string loggedInUser;
 
+		/// <summary>Finds the login kept from an earlier start, if any.</summary>
 		public static void Init(InitDelegate onInitComplete)
 		{
-			Engine.Post(() => { IsInitialized = true; if (onInitComplete != null) onInitComplete(); });
+			Engine.Post(() =>
+			{
+				IsInitialized = true;
+				if (File.Exists(LoginFile)) LogInAs(JsonConvert.DeserializeObject<string>(File.ReadAllText(LoginFile)));
+				if (onInitComplete != null) onInitComplete();
+			});
 		}
 
-		/// <summary>Logs in as FACEBOOK_USER ("id:name"), by default one local user.</summary>
+		/// <summary>Logs in as FACEBOOK_USER ("id:name"), by default one local user, and keeps the login.</summary>
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
-			Token = new AccessToken(Person(User)[ID]);
+			LogInAs(User);
+			File.WriteAllText(LoginFile, JsonConvert.SerializeObject(User));
 			Answer(callback, new Result { AccessToken = Token });
+		}
+
+		static void LogInAs(string user)
+		{
+			loggedInUser = user;
+			Token = new AccessToken(Person(user)[ID]);
+			Debug.Log("Facebook: logged in as " + user);
 		}
 
 		public static void LogOut()
 		{
 			Token = null;
+			File.Delete(LoginFile);
 		}
 
-		/// <summary>Answers "/me..." with the user and the friends of FACEBOOK_FRIENDS ("id:name,id:name"), "/{id}/picture..." with a blank texture.</summary>
+		/// <summary>Answers "/me..." with the logged-in user and the friends of FACEBOOK_FRIENDS ("id:name,id:name"), "/{id}/picture..." with a blank texture.</summary>
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
 		{
 			var result = new Result();
@@ -49,7 +69,7 @@ namespace Facebook.Unity
 			{
 				var friends = (Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS") ?? "")
 					.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(f => (object)Person(f.Trim())).ToList();
-				result.ResultDictionary = Person(User);
+				result.ResultDictionary = Person(loggedInUser);
 				result.ResultDictionary["friends"] = new Dictionary<string, object> { { "data", friends } };
 			}
 			else if (query.Contains("/picture")) result.Texture = new Texture2D(256, 256);

@@ -29,12 +29,13 @@ namespace Game.Tests
 		}
 
 		/// <summary>As in a new process: the game's static state that outlives its scenes (saved data, the store,
-		/// the current scene, the ad SDK's start, the loaded cloud tables, the creator and hint modes) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
+		/// the current scene, the loading steps, the ad SDK's start, the loaded cloud tables, the creator and hint modes) back to unset; the stand-ins clear theirs on Engine.Reset.</summary>
 		protected static void ResetGameStatics()
 		{
 			Clear(typeof(CognitoContainer), "_instance", "<Container>k__BackingField", "<JsonData>k__BackingField");
 			Clear(typeof(Purchaser), "m_StoreController", "m_StoreExtensionProvider");
 			Clear(typeof(SceneLoader), "_currentScene");
+			Clear(typeof(LoadingHelper), "<Instance>k__BackingField");
 			Clear(typeof(FyberManager), "<Settings>k__BackingField", "_interstitial", "_rewardVideo");
 			typeof(Purchaser).GetField("InitComplete").SetValue(null, new UnityEngine.Events.UnityEvent());
 			DynamoDBWrapper.TablesLoaded = 0;

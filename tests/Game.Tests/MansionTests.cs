@@ -27,13 +27,8 @@ namespace Game.Tests
 		[Fact]
 		public void PetBoughtAndUsedIsTakenIntoTheLevel()
 		{
-			// The mansion opens once levels have been played (the choice is also handed to the last level's prefabs).
-			OpenMansion(() =>
-			{
-				ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
-				SceneLoader.Load("Game");
-				Engine.Run(2f);
-			});
+			// A fresh run: no level has been played before the pet is chosen.
+			OpenMansion();
 			GoldBars.Current = 100;
 			Program.Execute("click Pets");
 			Program.Execute("drag 2 0 -2 0");

@@ -1,7 +1,6 @@
-using System.Reflection;
 using Facebook.Unity;
+using Host;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -35,17 +34,12 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SignedInStartPassesThroughLoginAndSync()
+		public void AKeptLoginStartsSignedInUntilLoggedOut()
 		{
-			// The device keeps the Facebook session from an earlier run.
+			// An earlier run logged in: the device keeps the login, the new process starts with none in memory.
 			System.Environment.SetEnvironmentVariable("FACEBOOK_USER", "42:Ann Lee");
-			Engine.Reset();
-			// A new process starts with no store: the billing statics of an earlier test's Purchaser go.
-			foreach (string store in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-				typeof(Purchaser).GetField(store, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-			Host.Scenes.Register();
 			FB.LogInWithReadPermissions(null, null);
-			SceneManager.LoadScene("Loading");
+			StartGame();
 			RunLoading();
 			Engine.Frame();
 
@@ -55,6 +49,16 @@ namespace Game.Tests
 			Assert.True(LoadingHelper.Instance.DidFinishLoading);
 			Assert.True(CognitoWrapper.HasConnectedToFacebook);
 			Assert.False(MenuUIManager.Instance.facebookButton.gameObject.activeSelf);
+
+			// Logged out, the next start is signed out.
+			Program.Execute("click Disconnect");
+			Program.Execute("click LogOut");
+			Engine.Run(2);
+			ResetGameStatics();
+			StartGame();
+			RunLoading();
+			Assert.False(AmazonManager.FacebookManager.IsLoggedIn_Core);
+			Assert.True(GameObject.Find("Connect").activeInHierarchy);
 		}
 
 		[Fact]
