@@ -54,6 +54,15 @@ namespace Host
 
 			Transform canvas = Make.Canvas();
 			references.uiAnimator = canvas.gameObject.AddComponent<Animator>();
+			// A quest's star flies in on its trigger; the first one's state tells the tutorial as it ends.
+			Presentation.AddState(references.uiAnimator, "Idle");
+			for (int n = 1; n <= 3; n++)
+			{
+				Presentation.AddState(references.uiAnimator, "Quest Star " + n, 1f);
+				Presentation.AddTransition(references.uiAnimator, null, "Quest Star " + n, "Quest Star " + n);
+				Presentation.AddTransition(references.uiAnimator, "Quest Star " + n, "Idle", "end");
+			}
+			Presentation.AddBehaviour(references.uiAnimator, ScriptableObject.CreateInstance<QuestStarCollectedBehaviour>(), "Quest Star 1");
 			ShopBuilder.Add(canvas);
 			UIManager ui = canvas.gameObject.AddComponent<UIManager>();
 			ui.scoreText = Make.Text("Score", canvas, "0");
@@ -178,9 +187,9 @@ namespace Host
 		static GameObject Settings(Transform canvas, UIManager ui)
 		{
 			SettingsUIManager settings = Make.Add<SettingsUIManager>("Settings Menu", canvas);
-			settings.gameObject.AddComponent<Animator>();
 			settings.settingsToggle = Make.Toggle("Settings", settings.transform);
-			settings.settingsSuboptions = Make.Object("Suboptions", settings.transform);
+			settings.settingsSuboptions = Make.Object("Suboptions", settings.transform, false);
+			MenuBuilder.SettingsAnimator(settings);
 			settings.musicToggle = Make.Toggle("Music", settings.settingsSuboptions.transform);
 			settings.soundToggle = Make.Toggle("Sound", settings.settingsSuboptions.transform);
 			settings.disconnectFromFacebookButton = Make.Button("Disconnect", settings.settingsSuboptions.transform);

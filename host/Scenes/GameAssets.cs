@@ -188,6 +188,13 @@ namespace Host
 		{
 			var go = new GameObject("Player");
 			Animator main = CharacterModel("Model", go.transform);
+			// The controller's way out of a level: the "celebrate" trigger, a hop, then "Enter Gate".
+			Presentation.AddState(main, "Idle");
+			Presentation.AddState(main, "Celebrate", 1f);
+			Presentation.AddState(main, "Enter Gate");
+			Presentation.AddTransition(main, null, "Celebrate", "celebrate");
+			Presentation.AddTransition(main, "Celebrate", "Enter Gate", "end");
+			Presentation.AddBehaviour(main, ScriptableObject.CreateInstance<Celebrate>(), "Celebrate");
 			Animator ladder = Make.Add<Animator>("Ladder Model", go.transform);
 			Animator squashed = Make.Add<Animator>("Squashed Model", go.transform);
 			ladder.gameObject.SetActive(false);

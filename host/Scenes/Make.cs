@@ -1,4 +1,5 @@
 // Small builders for the scene files made in code: objects, UI controls and blank placeholder art.
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -68,13 +69,21 @@ namespace Host
 		}
 
 		/// <summary>Panels that a UI animator's controller would open and close: each panel follows its bool parameter
-		/// when the parameter changes, as the controller's transitions into a state whose clip shows the panel.</summary>
+		/// when the parameter changes, as the controller's transitions into a state whose clip shows the panel. When a
+		/// bool goes off, the panels whose bool is still on show again, as the controller goes back to their state (a
+		/// panel that src hid directly while its bool stayed on comes back). Later calls join the animator's first.</summary>
 		public static void Popups(Animator animator, params (int parameter, GameObject panel)[] popups)
 		{
-			var follow = ScriptableObject.CreateInstance<PanelsFollowBools>();
-			follow.parameters = System.Array.ConvertAll(popups, p => p.parameter);
-			follow.panels = System.Array.ConvertAll(popups, p => p.panel);
-			UnityEngine.StandIn.Presentation.AddBehaviour(animator, follow);
+			var follow = animator.GetBehaviour<PanelsFollowBools>();
+			if (follow == null)
+			{
+				follow = ScriptableObject.CreateInstance<PanelsFollowBools>();
+				follow.parameters = new int[0];
+				follow.panels = new GameObject[0];
+				UnityEngine.StandIn.Presentation.AddBehaviour(animator, follow);
+			}
+			follow.parameters = follow.parameters.Concat(popups.Select(p => p.parameter)).ToArray();
+			follow.panels = follow.panels.Concat(popups.Select(p => p.panel)).ToArray();
 			animator.Play("Idle");
 		}
 
@@ -87,14 +96,39 @@ namespace Host
 			public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
 			{
 				last = last != null && last.Length == parameters.Length ? last : new bool[parameters.Length];
+				bool closed = false;
 				for (int i = 0; i < parameters.Length; i++)
 				{
 					bool value = animator.GetBool(parameters[i]);
 					if (value != last[i] && panels[i] != null)
 						panels[i].SetActive(value);
+					closed |= last[i] && !value;
 					last[i] = value;
 				}
+				for (int i = 0; i < parameters.Length && closed; i++)
+					if (last[i] && panels[i] != null)
+						panels[i].SetActive(true);
 			}
+		}
+
+		/// <summary>A popup's controller: shown while active; the trigger Hide plays its closing clip, whose animation event
+		/// Deactivate hides it.</summary>
+		public static void PopupAnimator(GameObject popup)
+		{
+			Animator animator = popup.AddComponent<Animator>();
+			UnityEngine.StandIn.Presentation.AddState(animator, "Shown");
+			UnityEngine.StandIn.Presentation.AddState(animator, "Hide", 0.3f, "Deactivate");
+			UnityEngine.StandIn.Presentation.AddTransition(animator, "Shown", "Hide", "Hide");
+		}
+
+		/// <summary>A state whose clip shows the panel while the animator is in it.</summary>
+		public class ShownInState : StateMachineBehaviour
+		{
+			public GameObject panel;
+
+			public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { panel.SetActive(true); }
+
+			public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { panel.SetActive(false); }
 		}
 
 		/// <summary>The scene's loader of the next scene on that object, with its hidden loading screen and bar under the canvas.</summary>

@@ -112,7 +112,7 @@ namespace Host
 			RoomControls(petRoomUI.transform, petSwipe, ui, audio, circlePrefab);
 
 			references.petPopup = Make.Object("Pet Popup", canvas, false);
-			references.petPopup.AddComponent<Animator>();
+			Make.PopupAnimator(references.petPopup);
 			PetRoomPopup popup = references.petPopup.AddComponent<PetRoomPopup>();
 			Make.Button("Close", references.petPopup.transform, popup.Close);
 

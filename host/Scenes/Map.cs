@@ -157,7 +157,15 @@ namespace Host
 			MapAnimator mapAnimator = Make.Add<MapAnimator>("Map Animator");
 			mapAnimator.mapCharacter = character;
 			mapAnimator.animatedStarsPrefab = Engine.Prefab(Make.Object("Animated Stars"));
-			mapAnimator.animatedStarsPrefab.AddComponent<Animator>();
+			Animator stars = mapAnimator.animatedStarsPrefab.AddComponent<Animator>();
+			// From the old star count, each star's state in turn up to the new count; each tells the map on entry.
+			Presentation.AddState(stars, "Idle");
+			for (int n = 1; n <= 3; n++)
+			{
+				Presentation.AddState(stars, "Star " + n, 0.5f);
+				Presentation.AddTransition(stars, null, "Star " + n, "current stars==" + (n - 1), "end stars>" + (n - 1), "end");
+				Presentation.AddBehaviour(stars, ScriptableObject.CreateInstance<LevelStarsStateBehaviour>(), "Star " + n);
+			}
 			mapAnimator.buttonPulsePrefab = Engine.Prefab(Make.Object("Button Pulse"));
 			mapAnimator.buttonPulsePrefab.AddComponent<RectTransform>();
 			mapAnimator.pointingHandPrefab = Engine.Prefab(Make.Object("Pointing Hand"));

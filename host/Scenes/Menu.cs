@@ -54,9 +54,9 @@ namespace Host
 		public static void AddSettings(Transform canvas)
 		{
 			SettingsUIManager settings = Make.Add<SettingsUIManager>("SettingsPanel", canvas);
-			settings.gameObject.AddComponent<Animator>();
 			settings.settingsToggle = Make.Toggle("Settings", settings.transform);
-			settings.settingsSuboptions = Make.Object("SettingsSuboptions", settings.transform);
+			settings.settingsSuboptions = Make.Object("SettingsSuboptions", settings.transform, false);
+			SettingsAnimator(settings);
 			Transform options = settings.settingsSuboptions.transform;
 			settings.musicToggle = Make.Toggle("Music", options, true);
 			settings.soundToggle = Make.Toggle("Sound", options, true);
@@ -66,10 +66,23 @@ namespace Host
 			settings.returnToMenuButton = Make.Button("ReturnToMenu", options, settings.GoToMenu).gameObject;
 		}
 
+		/// <summary>The settings' controller: the trigger Open opens the suboptions, Close closes them.</summary>
+		public static void SettingsAnimator(SettingsUIManager settings)
+		{
+			Animator animator = settings.gameObject.AddComponent<Animator>();
+			var shown = ScriptableObject.CreateInstance<Make.ShownInState>();
+			shown.panel = settings.settingsSuboptions;
+			Presentation.AddState(animator, "Closed");
+			Presentation.AddState(animator, "Open");
+			Presentation.AddTransition(animator, "Closed", "Open", "Open");
+			Presentation.AddTransition(animator, "Open", "Closed", "Close");
+			Presentation.AddBehaviour(animator, shown, "Open");
+		}
+
 		static GameObject AddCredits(Transform canvas)
 		{
 			Credits credits = Make.Add<Credits>("CreditsPopup", canvas);
-			credits.gameObject.AddComponent<Animator>();
+			Make.PopupAnimator(credits.gameObject);
 			Make.Text("Title", credits.transform, "Credits");
 			Make.Button("CloseCredits", credits.transform, credits.ClosePopup).onClick.AddListener(credits.PlayCloseButtonSound);
 			Make.Button("ComposerWebsite", credits.transform, credits.OpenComposerWebsite);
@@ -82,7 +95,7 @@ namespace Host
 		static GameObject AddLogOut(Transform canvas)
 		{
 			LogOut logOut = Make.Add<LogOut>("LogOutPopup", canvas);
-			logOut.gameObject.AddComponent<Animator>();
+			Make.PopupAnimator(logOut.gameObject);
 			Make.Button("LogOut", logOut.transform, logOut.LogOutFromFacebook);
 			Make.Button("CloseLogOut", logOut.transform, logOut.ClosePopup);
 			logOut.gameObject.SetActive(false);
@@ -92,7 +105,7 @@ namespace Host
 		static GameObject AddNoInternet(Transform canvas)
 		{
 			NoInternet noInternet = Make.Add<NoInternet>("NoInternetPopup", canvas);
-			noInternet.gameObject.AddComponent<Animator>();
+			Make.PopupAnimator(noInternet.gameObject);
 			Make.Text("Message", noInternet.transform, "No internet connection");
 			Make.Button("CloseNoInternet", noInternet.transform, noInternet.Close).onClick.AddListener(noInternet.PlayCloseSound);
 			noInternet.gameObject.SetActive(false);

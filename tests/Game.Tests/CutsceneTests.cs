@@ -269,8 +269,8 @@ namespace Game.Tests
 			Assert.Equal("Level 20", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
-		/// <summary>Two stand-ins: the zone exit made the active gate (Gate.SetUnlockState and a gate's click set it; nothing
-		/// calls the first here and the exit has no button), and the stars animation's end event on the passed level.</summary>
+		/// <summary>A stand-in: the zone exit made the active gate (Gate.SetUnlockState and a gate's click set it; nothing
+		/// calls the first here and the exit has no button).</summary>
 		[Fact]
 		public void AtTheZoneExitTheBalloonRisesAndTakesThePlayerToTheNextZone()
 		{
@@ -283,8 +283,7 @@ namespace Game.Tests
 			ApplicationManager.Instance.ShowLevelDetailsInMap(120);
 			MapTests.OpenMap();
 			Gate.Active = Host.Program.Find("Zone Exit").GetComponent<ZoneGate>();
-			MapAnimator.instance.StarsAnimationEnded(3);
-			Assert.IsType<CutsceneMapWalkPlayer>(CutsceneManager.Instance.ActiveCutscene);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapWalkPlayer, 5));
 
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapZoneExitBalloon, 10));
 			DialogueShown();

@@ -47,6 +47,11 @@ namespace Game.Tests
 			Assert.Equal(Energy.FULL_AMOUNT, Energy.Current);
 			Assert.Equal(10, GoldBars.Current);
 			Assert.Equal("5", Text("Energy"));
+			// The level's details come back, and now Play plays.
+			Engine.Run(0.5f);
+			Assert.Equal("Level 1", Text("Title"));
+			Program.Execute("click Play");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Game"));
 		}
 
 		[Fact]

@@ -100,12 +100,9 @@ namespace Game.Tests
 			Assert.Equal("Game LC", SceneManager.GetActiveScene().name);
 			Assert.Equal(7, Level.Instance.model.ground.Length);
 			Assert.Equal(1, Level.Instance.model.objects.OfType<Model.Player>().Single().toRight);
+			// Through the dug square to the gate: the won level returns to the editor.
 			Program.Tap(new Vector2(2, 1));
-			Engine.Run(5);
-			Assert.True(UnityEngine.Object.FindObjectOfType<Player>().transform.position.x > 4);
-			Assert.False(GameManager.instance.DidGameStart);
-			Program.Execute("click Go Back");
-			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
+			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Level Creation"));
 		}
 
 		[Fact]

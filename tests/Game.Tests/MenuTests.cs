@@ -36,17 +36,25 @@ namespace Game.Tests
 			StartToMenu();
 			Assert.Equal(Audio.AudioState.Off, CognitoWrapper.MusicState);
 			Assert.Equal(-80f, MusicVolume());
+			Assert.Null(Program.Find("SettingsSuboptions"));
+			Program.Execute("click Settings");
 			Assert.False(Program.Find("Music").GetComponent<Toggle>().isOn);
+			Program.Execute("click Settings");
+			Engine.Frame();
+			Assert.Null(Program.Find("SettingsSuboptions"));
 		}
 
 		[Fact]
-		public void ConnectOfflineOpensTheNoInternetPopup()
+		public void ConnectOfflineOpensTheNoInternetPopupAndItCloses()
 		{
 			System.Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
 			StartToMenu();
 			Program.Execute("click Connect");
 			Assert.True(MenuReferences.Instance.noInternet.activeSelf);
 			Assert.False(MenuReferences.Instance.loading.activeSelf);
+			Program.Execute("click CloseNoInternet");
+			Engine.Run(0.5f);
+			Assert.False(MenuReferences.Instance.noInternet.activeSelf);
 		}
 	}
 }

@@ -37,14 +37,6 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Player.instance.isCelebrating));
 		}
 
-		/// <summary>The player reaches "Enter Gate" only through its animator controller, which does not exist here: the test
-		/// plays that state itself, as the controller would after the "celebrate" trigger.</summary>
-		static void ControllerReachesEnterGate()
-		{
-			Player.instance.mainAnimator.Play("Enter Gate");
-			Engine.Run(1);
-		}
-
 		// Read apart from the test bodies: the cloud wrapper's statics need the started game.
 		static int StoredStars(int level) => Stars.GetForLevel(level);
 		static int StoredScore(int level) => Score.GetForLevel(level);
@@ -60,10 +52,9 @@ namespace Game.Tests
 			Assert.Equal((2 * 10 + 2 * 100 + 300) * 2, Level.Instance.score.Value);
 			Assert.Equal(1, GameManager.instance.CurrentLevelStars);
 
-			ControllerReachesEnterGate();
-
+			// The player's controller celebrates, then enters the gate; the passed popup opens.
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf));
 			Assert.True(GameManager.instance.GameOver);
-			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
 			int score = Level.Instance.score.Value;
 			Assert.True(score > 1040 + 1000);
 			// The popup counts up to the score, a second per star.
@@ -77,14 +68,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PassingLevel3AnimatesItsStarsOnTheMapAndOpensTheNextLevel()
+		{
+			Play(3);
+			Tap(3, 4);
+			Assert.True(RunUntil(() => Player.instance.Location.y == 4));
+			Tap(2, 4);
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf));
+			Engine.Run(2);
+			Host.Program.Execute("click Next");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map"));
+
+			// The stars animate from none to the one earned; then the map takes input and opens level 4.
+			Assert.True(RunUntil(() => Host.Program.Find("Title")?.GetComponent<TMPro.TextMeshProUGUI>().text == "Level 4"));
+			Assert.True(MapReferences.Instance.eventSystem.activeSelf);
+			Assert.Equal(1, Host.Program.Find("Level 3").GetComponentInChildren<Animator>().GetInteger("current stars"));
+		}
+
+		[Fact]
 		public void AWorseReplayKeepsTheBetterScoreAndStars()
 		{
 			Play(1);
 			StoreResult(1, 10000000, 3);
 			WalkLevel1ToTheGate();
-			ControllerReachesEnterGate();
 
-			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf));
 			Assert.True(GameManager.instance.ShowLevelPassedButtons);
 			Assert.Equal(10000000, StoredScore(1));
 			Assert.Equal(3, StoredStars(1));

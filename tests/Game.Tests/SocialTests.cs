@@ -28,6 +28,7 @@ namespace Game.Tests
 		/// <summary>From the Menu's settings: the log-out popup, then its button.</summary>
 		static void LogOutFromMenu()
 		{
+			Program.Execute("click Settings");
 			Program.Execute("click Disconnect");
 			Program.Execute("click LogOut");
 			Engine.Run(2);
@@ -35,6 +36,7 @@ namespace Game.Tests
 
 		static void BackToMenu()
 		{
+			Program.Execute("click Settings");
 			Program.Execute("click ReturnToMenu");
 			for (int frame = 0; frame < 600 && Engine.ActiveSceneName != "Menu"; frame++)
 				Engine.Frame();
