@@ -51,6 +51,7 @@ namespace Game.Tests
 			Assert.False(MenuUIManager.Instance.facebookButton.gameObject.activeSelf);
 
 			// Logged out, the next start is signed out.
+			Program.Execute("click Settings");
 			Program.Execute("click Disconnect");
 			Program.Execute("click LogOut");
 			Engine.Run(2);
