@@ -61,11 +61,14 @@ namespace Host
 					if (target == null)
 						Console.WriteLine("! nothing named " + rest);
 					else if (!Pointer.Click(target))
-						Console.WriteLine("! " + rest + " did not take the click");
+						Console.WriteLine("! " + rest + (EventSystem.current == null ? ": the EventSystem is off, no UI event sent" : " did not take the click"));
 					Engine.Frame();
 					break;
 				case "tap":
 					Tap(new Vector2(Number(words[1]), Number(words[2])));
+					break;
+				case "rightclick":
+					RightClick(new Vector2(Number(words[1]), Number(words[2])));
 					break;
 				case "drag":
 					Drag(new Vector2(Number(words[1]), Number(words[2])), new Vector2(Number(words[3]), Number(words[4])));
@@ -91,15 +94,17 @@ namespace Host
 					}
 					else if (box?.GetComponent<UnityEngine.UI.Dropdown>() is UnityEngine.UI.Dropdown dropdown)
 						dropdown.value = dropdown.options.FindIndex(o => o.text == typed);
+					else if (box?.GetComponent<uCPf.ColorPicker>() is uCPf.ColorPicker picker && ColorUtility.TryParseHtmlString("#" + typed, out Color color))
+						picker.color = color;
 					else
-						Console.WriteLine("! no text field or dropdown named " + words[1]);
+						Console.WriteLine("! no text field, dropdown or colour picker (hex colour) named " + words[1]);
 					Engine.Frame();
 					break;
 				case "screen":
 					Console.Write(Screen());
 					break;
 				default:
-					Console.WriteLine("! commands: run S, click NAME, tap X Y, drag X1 Y1 X2 Y2, key NAME, type NAME TEXT, scene NAME, screen, quit");
+					Console.WriteLine("! commands: run S, click NAME, tap X Y, rightclick X Y, drag X1 Y1 X2 Y2, key NAME, type NAME TEXT, scene NAME, screen, quit");
 					break;
 			}
 		}
@@ -122,9 +127,21 @@ namespace Host
 			InputState.Mouse(screen);
 			InputState.Touch(screen, TouchPhase.Began);
 			InputState.MouseButton(0, true);
+			Pointer.PressOnNothing();
 			Engine.Frame();
 			InputState.Touch(screen, TouchPhase.Ended);
 			InputState.MouseButton(0, false);
+			Engine.Frame();
+		}
+
+		/// <summary>The right mouse button pressed for a frame at a world point, then released.</summary>
+		public static void RightClick(Vector2 world)
+		{
+			InputState.Mouse(ToScreen(world));
+			InputState.MouseButton(1, true);
+			Pointer.PressOnNothing();
+			Engine.Frame();
+			InputState.MouseButton(1, false);
 			Engine.Frame();
 		}
 
@@ -134,9 +151,12 @@ namespace Host
 		{
 			const int steps = 10;
 			Vector2 from = ToScreen(fromWorld), to = ToScreen(toWorld);
+			GameObject handler = Engine.AllGameObjects(false).LastOrDefault(go => go.GetComponent<IDragHandler>() != null);
 			InputState.Mouse(from);
 			InputState.Touch(from, TouchPhase.Began);
 			InputState.MouseButton(0, true);
+			if (handler == null)
+				Pointer.PressOnNothing();
 			Engine.Frame();
 			int step = 0;
 			Action move = () =>
@@ -146,9 +166,8 @@ namespace Host
 				InputState.Touch(at, TouchPhase.Moved);
 				Engine.Frame();
 			};
-			GameObject handler = Engine.AllGameObjects(false).LastOrDefault(go => go.GetComponent<IDragHandler>() != null);
-			if (handler != null)
-				Pointer.Drag(handler, from, to, steps, 0, move);
+			if (handler != null && !Pointer.Drag(handler, from, to, steps, 0, move))
+				Console.WriteLine("! the EventSystem is off, no UI drag event sent");
 			while (step < steps)
 				move();
 			InputState.Touch(to, TouchPhase.Ended);

@@ -275,7 +275,7 @@ namespace Host
 			Make.Button("Focus", ui.inspector.transform, ui.InspectorFocus);
 			ui.imagesInspector = Make.Object("Image Inspector", ui.inspector.transform);
 			ui.selectedImage = Make.Image("Selected Image", ui.imagesInspector.transform);
-			ui.colorPicker = Make.Add<uCPf.ColorPicker>("Color Picker", ui.imagesInspector.transform);
+			ui.colorPicker = Make.Add<uCPf.ColorPicker>("ColorPicker", ui.imagesInspector.transform);
 			ui.colorPicker.onValueChanged.AddListener(ui.OnColorPickerChange);
 			ui.alphaSlider = Make.Image("Alpha Slider", ui.imagesInspector.transform).gameObject.AddComponent<Slider>();
 			ui.alphaSlider.onValueChanged.AddListener(v => ui.OnAlphaSliderTextChange());

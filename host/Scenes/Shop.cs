@@ -30,6 +30,7 @@ namespace Host
 			Toggle hintsToggle = Make.Toggle("Hints", shop.transform);
 			Toggle goldBarsToggle = Make.Toggle("Gold Bars", shop.transform);
 			Toggle timeStopsToggle = Make.Toggle("Time Stops", shop.transform);
+			hintsToggle.group = goldBarsToggle.group = timeStopsToggle.group = shop.AddComponent<ToggleGroup>();
 
 			// Gold bars: the packs sold for money, the special offer and the shop's video ad.
 			GameObject goldSection = Make.Object("Gold Bar Shop", shop.transform, false);

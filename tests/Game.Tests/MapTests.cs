@@ -1,6 +1,7 @@
 using System.Linq;
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -26,12 +27,21 @@ namespace Game.Tests
 				Engine.Frame();
 		}
 
+		/// <summary>Runs until the map takes input again (its walk or cutscene over), as a player waits.</summary>
+		internal static void WaitForInput()
+		{
+			RunUntil(() => EventSystem.current != null);
+		}
+
 		static Button LevelButton(int level) => Program.Find("Level " + level).GetComponent<Button>();
 
+		/// <summary>The save of a player who passed those levels, and saw the villain lock the gate after the area's last.</summary>
 		static void PassLevels(int last, int stars)
 		{
 			for (int level = 1; level <= last; level++)
 				CognitoWrapper.SetLevelScoreAndStars(level, 1000, stars);
+			if (last >= 20)
+				StoredCutscene.SetPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.TemplarsGateLock);
 		}
 
 		[Fact]
@@ -95,6 +105,7 @@ namespace Game.Tests
 			ToMenu();
 			PassLevels(3, 3);
 			OpenMap();
+			WaitForInput();
 
 			Program.Execute("click Gate Templars");
 

@@ -66,6 +66,8 @@ namespace Game.Tests
 			Connect(Ann, Bob);
 			Grade.SetScoreAndStars(1, 900, 3);
 			MapTests.OpenMap();
+			MapTests.WaitForInput();
+			Program.Execute("click Close");
 			OpenLevel(1);
 			Assert.Equal(new[] { "Ann", "Bob" }, Column("Name"));
 			Assert.Equal(new[] { "900", "700" }, Column("Score"));

@@ -139,8 +139,11 @@ namespace UnityEngine.UI
 
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		[SerializeField] bool _isOn;
+		[SerializeField] ToggleGroup _group;
 
-		// Raises onValueChanged when the value changes, from code too, as in Unity.
+		public ToggleGroup group { get { return _group; } set { _group = value; } }
+
+		// Raises onValueChanged when the value changes, from code too, as in Unity; turned on, it turns its group's others off.
 		public bool isOn
 		{
 			get { return _isOn; }
@@ -148,13 +151,26 @@ namespace UnityEngine.UI
 			{
 				if (_isOn == value) return;
 				_isOn = value;
+				if (value && _group != null) _group.NotifyToggleOn(this);
 				onValueChanged.Invoke(value);
 			}
 		}
 
+		// A click on a toggle that is on, in a group, leaves it on: the group keeps one on.
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
+			if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable() && !(_isOn && _group != null && _group.isActiveAndEnabled)) isOn = !isOn;
+		}
+	}
+
+	// One toggle on at a time among the active toggles of the group.
+	public class ToggleGroup : UIBehaviour
+	{
+		internal void NotifyToggleOn(Toggle toggle)
+		{
+			if (!isActiveAndEnabled) return;
+			foreach (var other in FindObjectsOfType<Toggle>())
+				if (other != toggle && other.group == this) other.isOn = false;
 		}
 	}
 

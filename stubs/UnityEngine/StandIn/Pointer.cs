@@ -17,10 +17,10 @@ namespace UnityEngine.StandIn
 		// What EventSystem.IsPointerOverGameObject answers; true while a Pointer call runs, and the host may set it.
 		public static bool OverUI { get; set; }
 
-		// Press and release on the target; returns whether anything handled it.
+		// Press and release on the target; returns whether anything handled it. With the event system off no UI event is sent.
 		public static bool Click(GameObject target, int pointerId = 0)
 		{
-			if (target == null || !target.activeInHierarchy) return false;
+			if (target == null || !target.activeInHierarchy || EventSystem.current == null) return false;
 			return OnUI(() =>
 			{
 				var data = Press(target, target.transform.position, pointerId);
@@ -33,7 +33,7 @@ namespace UnityEngine.StandIn
 		// Press at fromScreen, move to toScreen in steps (eachStep runs after each, e.g. a frame), release; returns whether anything handled it.
 		public static bool Drag(GameObject target, Vector2 fromScreen, Vector2 toScreen, int steps = 5, int pointerId = 0, Action eachStep = null)
 		{
-			if (target == null || !target.activeInHierarchy) return false;
+			if (target == null || !target.activeInHierarchy || EventSystem.current == null) return false;
 			return OnUI(() =>
 			{
 				var data = Press(target, fromScreen, pointerId);
@@ -65,10 +65,16 @@ namespace UnityEngine.StandIn
 			});
 		}
 
-		// An active interactable control, or something that takes clicks or presses.
+		// A press that hits no UI object (a tap on the world) clears the selection.
+		public static void PressOnNothing()
+		{
+			if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(null);
+		}
+
+		// An active interactable control, or something that takes clicks or presses, while the event system is on.
 		public static bool IsClickable(GameObject go)
 		{
-			if (go == null || !go.activeInHierarchy) return false;
+			if (go == null || !go.activeInHierarchy || EventSystem.current == null) return false;
 			var selectable = go.GetComponent<Selectable>();
 			if (selectable != null && selectable.IsActive() && selectable.IsInteractable()) return true;
 			return Handlers<IPointerClickHandler>(go).Exists(h => !(h is Selectable)) || Handlers<IPointerDownHandler>(go).Exists(h => !(h is Selectable));
