@@ -38,15 +38,6 @@ namespace Game.Tests
 		{
 		}
 
-		static void RightClick(float x, float y)
-		{
-			InputState.Mouse(Camera.main.WorldToScreenPoint(new Vector3(x, y)));
-			InputState.MouseButton(1, true);
-			Engine.Frame();
-			InputState.MouseButton(1, false);
-			Engine.Frame();
-		}
-
 		[Fact]
 		public void LoadEditAndSaveKeepsTheNewItems()
 		{
@@ -114,7 +105,7 @@ namespace Game.Tests
 			string before = File.ReadAllText(LevelCreator.GetPath(1));
 			Coordinates player = ApplicationManager.GetLevelEditor(1).objects.OfType<Model.Player>().Single().location;
 			Program.Execute("click Object Tab");
-			RightClick(player.x, player.y);
+			Program.Execute("rightclick " + player.x + " " + player.y);
 			Program.Execute("click Play");
 
 			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
@@ -128,7 +119,7 @@ namespace Game.Tests
 			Model.Level level = ApplicationManager.GetLevelEditor(1);
 			Coordinates regular = level.ground.First(g => g.Type == GroundType.Regular).location;
 			Program.Execute("click Ground Tab");
-			RightClick(regular.x, regular.y);
+			Program.Execute("rightclick " + regular.x + " " + regular.y);
 			Program.Execute("type LevelNumber 1");
 			Program.Execute("click Save");
 

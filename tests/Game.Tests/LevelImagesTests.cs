@@ -18,7 +18,7 @@ namespace Game.Tests
 			Program.Tap(new Vector2(2, 7));
 			Program.Execute("type PosX 1.5");
 			Program.Execute("type LayerOrder 7");
-			Object.FindObjectOfType<uCPf.ColorPicker>().color = Color.red;
+			Program.Execute("type ColorPicker FF0000");
 			Program.Execute("type Alpha 128");
 			Program.Execute("click Confirm");
 			Program.Execute("click Prefabs Tab");

@@ -100,6 +100,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AClickWhileTheMapWalkHasInputOffDoesNothing()
+		{
+			ToMenu();
+			PassLevels(3, 3);
+			OpenMap();
+
+			Program.Execute("click Level 1");
+
+			Assert.Null(Program.Find("Title"));
+		}
+
+		[Fact]
 		public void AGateWithLevelsLeftShowsOnlyThatRequirement()
 		{
 			ToMenu();

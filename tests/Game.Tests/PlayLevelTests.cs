@@ -163,6 +163,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterStartDiggingATapDigs()
+		{
+			Play(4);
+			Host.Program.Execute("click Start Digging");
+			Tap(0, 4);
+
+			Assert.Null(Level.Ground(0, 4));
+		}
+
+		[Fact]
 		public void ALevelFileSurvivesTheRoundTrip()
 		{
 			Model.Level level = ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(2));

@@ -115,6 +115,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheShopShowsOneSectionAtATime()
+		{
+			OpenMap();
+			Click("Add Gold Bars");
+			Click("Hints");
+			Click("Hints");
+
+			Assert.NotNull(Program.Find("Hint Pack 1"));
+			Assert.Null(Program.Find("Gold Pack 1"));
+		}
+
+		[Fact]
 		public void PaidPurchaseStopsAtTheReceiptCheck()
 		{
 			OpenMap();
