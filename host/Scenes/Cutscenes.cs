@@ -26,8 +26,9 @@ namespace Host
 			});
 		}
 
-		/// <summary>A dialogue window prefab. Its panel's controller (absent here) would set "CutsceneDialogueIsShown" through the
-		/// game's CutsceneDialogueIsShown behaviours: on entering its "Shown" state and on leaving it.</summary>
+		/// <summary>A dialogue window prefab. Its panel's controller: bool "Cutscene Dialogue" leads to "Shown", whose
+		/// CutsceneDialogueIsShown behaviours set and clear "Cutscene Dialogue Is Shown" on entering and leaving it; triggers
+		/// Disappear and Appear hide the panel and show it again.</summary>
 		static GameObject Window(string name)
 		{
 			GameObject go = Engine.Prefab(Make.Object(name + " Dialogue Window"));
@@ -39,6 +40,13 @@ namespace Host
 			window.iconPlaceholder = Make.Image("Icon", window.avatarFlipper);
 			window.titleText = Make.Text("Title", panel.transform);
 			window.dialogueText = Make.Text("Dialogue", panel.transform);
+			Presentation.AddState(panel, "Closed");
+			Presentation.AddState(panel, "Shown");
+			Presentation.AddState(panel, "Hidden");
+			Presentation.AddTransition(panel, "Closed", "Shown", "Cutscene Dialogue");
+			Presentation.AddTransition(panel, "Shown", "Closed", "!Cutscene Dialogue");
+			Presentation.AddTransition(panel, "Shown", "Hidden", "Disappear");
+			Presentation.AddTransition(panel, "Hidden", "Shown", "Appear");
 			foreach (CutsceneDialogueIsShown.Timing timing in new[] { CutsceneDialogueIsShown.Timing.OnEnter, CutsceneDialogueIsShown.Timing.OnExit })
 			{
 				CutsceneDialogueIsShown shown = ScriptableObject.CreateInstance<CutsceneDialogueIsShown>();
@@ -46,6 +54,22 @@ namespace Host
 				Presentation.AddBehaviour(panel, shown, "Shown");
 			}
 			return go;
+		}
+
+		/// <summary>A portal's controller: triggers Appear and Disappear lead to their states, whose CharacterPortalBehaviour sets
+		/// HasAppeared or HasDisappeared as the state is left at its clip's end.</summary>
+		public static void Portal(Animator animator)
+		{
+			Presentation.AddState(animator, "Closed");
+			foreach (CharacterPortalBehaviour.State state in new[] { CharacterPortalBehaviour.State.Appear, CharacterPortalBehaviour.State.Disappear })
+			{
+				Presentation.AddState(animator, state.ToString(), 0.5f);
+				Presentation.AddTransition(animator, null, state.ToString(), state.ToString());
+				Presentation.AddTransition(animator, state.ToString(), "Closed", "end");
+				CharacterPortalBehaviour behaviour = ScriptableObject.CreateInstance<CharacterPortalBehaviour>();
+				behaviour.state = state;
+				Presentation.AddBehaviour(animator, behaviour, state.ToString());
+			}
 		}
 
 		/// <summary>The canvas the dialogues open on: the first Canvas under the cutscene manager.</summary>
@@ -69,7 +93,7 @@ namespace Host
 		public static void AddMap(CutsceneManager manager, RectTransform character, GameObject sceneUi, Zone.Type special)
 		{
 			GameObject portal = Make.Object("Player Portal", character, false);
-			portal.AddComponent<Animator>();
+			Portal(portal.AddComponent<Animator>());
 			CutsceneMapWalkPlayer walk = Make.Add<CutsceneMapWalkPlayer>("Map Walk", manager.transform);
 			walk.sceneUi = sceneUi;
 			walk.playerPortal = portal;
@@ -175,7 +199,7 @@ namespace Host
 			GameObject villain = Make.Object("Villain", lockGate.transform);
 			Make.Add<Animator>("Villain Animation", villain.transform);
 			lockGate.villainPortal = Make.Object("Villain Portal", villain.transform, false);
-			lockGate.villainPortal.AddComponent<Animator>();
+			Portal(lockGate.villainPortal.AddComponent<Animator>());
 			DialogueScenario threat = Dialogue("Lock Gate", DialogueScenario.Type.Talk, (DialogueAvatar.Speaker.Elza, "This gate stays shut!", false, false));
 			// Passing an area's last level (20, 40, ...) locks the gate of the area after it (Templars, China, ...).
 			lockGate.settings = System.Linq.Enumerable.Range(1, 5).Select(i => new CutsceneMapLockGate.Settings

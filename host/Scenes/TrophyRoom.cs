@@ -79,13 +79,19 @@ namespace Host
 			main.gameObject.SetActive(false);
 			Make.Object("Core", root.transform);
 
-			root.AddComponent<Animator>();
+			// The statue's controller: it churns until trigger Swirl, whose clip ends with the pieces in place.
+			Animator animator = root.AddComponent<Animator>();
+			Presentation.AddState(animator, "Churn");
+			Presentation.AddState(animator, "Swirl", 1f);
+			Presentation.AddCurve(animator, "Swirl", "IsInPlace");
+			Presentation.AddTransition(animator, null, "Swirl", "Swirl");
 			Statue statue = root.AddComponent<Statue>();
 			statue.pieces = pieces;
 			return Engine.Prefab(root);
 		}
 
-		/// <summary>The "main" child that shows a piece or the whole statue, with its gloss and glow below it.</summary>
+		/// <summary>The "main" child that shows a piece or the whole statue, with its gloss and glow below it. Its controller:
+		/// triggers LightUp and Gloss play their clips, which end with HasLitUp and HasGlossedOver on.</summary>
 		static Transform Parts(Transform parent, string art)
 		{
 			Transform main = Make.Object("main", parent).transform;
@@ -96,7 +102,15 @@ namespace Host
 			renderer.material = new Material(Shader.Find("Sprites/Default"));
 			renderer.material.mainTexture = renderer.sprite.texture;
 			renderer.material.SetColor("_TintColor", Color.white);
-			main.gameObject.AddComponent<Animator>();
+			Animator animator = main.gameObject.AddComponent<Animator>();
+			Presentation.AddState(animator, "Idle");
+			foreach (string state in new[] { "LightUp", "Gloss" })
+			{
+				Presentation.AddState(animator, state, 0.5f);
+				Presentation.AddTransition(animator, null, state, state);
+			}
+			Presentation.AddCurve(animator, "LightUp", "HasLitUp");
+			Presentation.AddCurve(animator, "Gloss", "HasGlossedOver");
 			return main;
 		}
 
@@ -128,7 +142,8 @@ namespace Host
 			GameObject point = Make.Object("Point");
 			point.AddComponent<RectTransform>();
 
-			cycleObject.AddComponent<Animator>();
+			// Its controller's Appear state lets a statue be focused once it ends (HasAppeared).
+			CutscenesBuilder.Portal(cycleObject.AddComponent<Animator>());
 			Cycle cycle = cycleObject.AddComponent<Cycle>();
 			cycle.itemPrefab = Engine.Prefab(point).GetComponent<RectTransform>();
 			cycle.itemCount = 0;

@@ -31,7 +31,7 @@ namespace Game.Tests
 </Level>";
 
 		/// <summary>Level 1 (the tutorial's level) opened from the menu; then what nothing in the game's scripts does: the scene's
-		/// cutscene asked to play on load, and the dialogue panel's controller entering its "Shown" state.</summary>
+		/// cutscene asked to play on load.</summary>
 		static CutsceneDialogues StartTutorial()
 		{
 			Host.Program.Start();
@@ -46,9 +46,7 @@ namespace Game.Tests
 			Assert.True(CutsceneManager.ShouldPlay(CutsceneOld.Timing.OnSceneLoaded));
 			CutsceneManager.Play();
 			Engine.Frame();
-			CutsceneDialogues dialogue = CutsceneManager.Instance.ActiveCutscene.Dialogue;
-			Object.FindObjectOfType<CutsceneDialogueWindow>().mainPanel.Play("Shown");
-			return dialogue;
+			return CutsceneManager.Instance.ActiveCutscene.Dialogue;
 		}
 
 		static void Tap(int x, int y) => Host.Program.Tap(new Vector2(x, y));
@@ -121,8 +119,7 @@ namespace Game.Tests
 			Assert.Equal("Level 2", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
-		/// <summary>The Halloween map from the map's portal on a first visit; the portal's controller (absent here) would set
-		/// "HasAppeared" at the end of its appear animation: set here as its stand-in.</summary>
+		/// <summary>The Halloween map from the map's portal on a first visit.</summary>
 		static void EnterHalloweenMap()
 		{
 			Host.Program.Execute("click Halloween Portal");
@@ -137,7 +134,6 @@ namespace Game.Tests
 			MapTests.OpenMap();
 			EnterHalloweenMap();
 			Assert.IsType<CutsceneMapSpecialPortal>(CutsceneManager.Instance.ActiveCutscene);
-			Host.Program.Find("Player Portal").GetComponent<Animator>().SetBool(Strings.AnimatorParameters.HasAppeared, true);
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 10));
 			Assert.Equal(Host.Program.Find("Portal To").transform.position, Host.Program.Find("Character").transform.position);
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.SpecialMapPortal, (int) CutsceneMapSpecialPortal.ID.HalloweenEnter));
@@ -157,7 +153,6 @@ namespace Game.Tests
 			MapTests.ToMenu();
 			MapTests.OpenMap();
 			EnterHalloweenMap();
-			Host.Program.Find("Player Portal").GetComponent<Animator>().SetBool(Strings.AnimatorParameters.HasAppeared, true);
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 10));
 
 			// The player quits; a new run starts on the same saved data.
@@ -199,20 +194,12 @@ namespace Game.Tests
 			MapTests.OpenMap();
 		}
 
-		/// <summary>The open dialogue window's panel entering its "Shown" state: the stand-in for its missing controller.</summary>
-		static void DialogueShown()
-		{
-			Engine.Frame();
-			Object.FindObjectOfType<CutsceneDialogueWindow>().mainPanel.Play("Shown");
-		}
-
 		[Fact]
 		public void AfterLevel5TheProfessorPointsToTheMansionWhoseIntroLeadsToTheTrophyRoomAndBack()
 		{
 			PassLevelsAndOpenMap(5);
 			Assert.IsType<CutsceneTrophyRoomIntroMap>(CutsceneManager.Instance.ActiveCutscene);
 			Assert.False(Host.Program.Find("Mansion") != null);
-			DialogueShown();
 			Assert.Contains("You found your first trophy!", Host.Program.Screen());
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.TrophyRoomIntroOnMap, (int) CutsceneTrophyRoomIntroMap.ID.TrophyRoomIntroMap));
@@ -241,28 +228,24 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "TrophyRoom"));
 			Assert.IsType<CutsceneTrophyRoomIntroMain>(CutsceneManager.Instance.ActiveCutscene);
 			Engine.Run(4.5f);
-			DialogueShown();
 			Assert.Contains("Every trophy piece builds a statue.", Host.Program.Screen());
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
 			Assert.True(CutsceneTrophyRoomIntroMain.IsStored());
 			Assert.True(TrophyRoom.Cycle.Instance.eventSystem.activeSelf);
 		}
 
-		/// <summary>The villain's portal animation (absent here) would set "HasAppeared" and "HasDisappeared" at its ends.</summary>
 		[Fact]
 		public void PassingAnAreasLastLevelBringsTheVillainWhoLocksTheNextGate()
 		{
 			PassLevelsAndOpenMap(20);
 			Assert.IsType<CutsceneMapLockGate>(CutsceneManager.Instance.ActiveCutscene);
-			Animator portal = Object.FindObjectOfType<CutsceneMapLockGate>().villainPortal.GetComponent<Animator>();
-			Assert.True(RunUntil(() => portal.gameObject.activeSelf, 10));
-			portal.SetBool(Strings.AnimatorParameters.HasAppeared, true);
-			Engine.Run(0.5f);
-			DialogueShown();
-			Assert.Contains("This gate stays shut!", Host.Program.Screen());
+			// She comes out of her portal, speaks, locks the gate and goes back in.
+			GameObject portal = Object.FindObjectOfType<CutsceneMapLockGate>().villainPortal;
+			Assert.True(RunUntil(() => portal.activeSelf, 10));
+			Assert.True(RunUntil(() => Host.Program.Screen().Contains("This gate stays shut!"), 5));
+			Assert.False(portal.activeSelf);
 			Assert.True(RunUntil(() => Object.FindObjectOfType<ParticleSystem>() != null));
-			Assert.True(RunUntil(() => portal.gameObject.activeSelf, 10));
-			portal.SetBool(Strings.AnimatorParameters.HasDisappeared, true);
+			Assert.True(RunUntil(() => portal.activeSelf, 10));
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 20));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.TemplarsGateLock));
 			Engine.Run(0.5f);
@@ -287,7 +270,6 @@ namespace Game.Tests
 			Assert.IsType<CutsceneMapWalkPlayer>(CutsceneManager.Instance.ActiveCutscene);
 
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapZoneExitBalloon, 10));
-			DialogueShown();
 			Assert.Contains("All aboard the balloon!", Host.Program.Screen());
 			Transform balloon = Host.Program.Find("Zone Exit").transform;
 			float start = balloon.position.y;
@@ -317,7 +299,6 @@ namespace Game.Tests
 			var dialogue = Object.FindObjectOfType<CutsceneMapWorldEndNoMoreLevelsDialogue>();
 			Host.Program.Execute("click Close End Message");
 			Assert.True(RunUntil(() => dialogue.Active != null));
-			DialogueShown();
 			Assert.Contains("That was the last level, for now.", Host.Program.Screen());
 			Assert.True(RunUntil(() => dialogue.Active == null));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.WorldEndNoMoreLevelsDialogue, (int) CutsceneMapWorldEndNoMoreLevelsDialogue.ID.WorldEnd));
@@ -333,7 +314,6 @@ namespace Game.Tests
 			finally { System.Environment.SetEnvironmentVariable("GAME_EDITION", null); }
 			MapTests.OpenMap();
 			Assert.IsType<CutsceneHalloweenIntro>(CutsceneManager.Instance.ActiveCutscene);
-			DialogueShown();
 			Assert.Contains("A strange pumpkin portal has opened!", Host.Program.Screen());
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.HalloweenIntro, (int) CutsceneHalloweenIntro.ID.HalloweenIntro));

@@ -100,6 +100,29 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { false, true, false, false, true }, Lit(StatueOf(Area.Type.Egypt)));
 			Assert.Contains(4, CognitoWrapper.GetPendingTrophiesForArea(Area.Type.Egypt));
+
+			// Once the room has appeared, the focused statue names its area, lights the new piece up and gives input back.
+			Statue egypt = StatueOf(Area.Type.Egypt);
+			Assert.True(RunUntil(() => egypt.status == Status.Initialized && Cycle.Instance.eventSystem.activeSelf, 5));
+			Assert.Contains("text AreaTitle: " + Area.Type.Egypt.DisplayName(), Program.Screen());
+			Assert.Empty(CognitoWrapper.GetPendingTrophiesForArea(Area.Type.Egypt));
+		}
+
+		[Fact]
+		public void TheLastPieceFoundAssemblesTheStatue()
+		{
+			OpenTrophyRoom(() =>
+			{
+				Collect(Area.Type.Egypt, 1, 2, 3, 4);
+				CognitoWrapper.SetTrophy(Area.Type.Egypt, 5);
+			});
+
+			// The pieces light up, swirl into place and the whole statue glosses over.
+			Statue egypt = StatueOf(Area.Type.Egypt);
+			Assert.False(egypt.components.main.activeSelf);
+			Assert.True(RunUntil(() => egypt.status == Status.Final && Cycle.Instance.eventSystem.activeSelf, 10));
+			Assert.True(egypt.components.main.activeSelf);
+			Assert.True(egypt.components.main.transform.Find("glitter").gameObject.activeSelf);
 		}
 
 		[Fact]

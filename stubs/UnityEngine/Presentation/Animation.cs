@@ -21,13 +21,15 @@ namespace UnityEngine
 			}
 		}
 
-		// A state of the placeholder controller: its clip's length in seconds (0 holds) and the event sent at the clip's end.
+		// A state of the placeholder controller: its clip's length in seconds (0 holds), the event sent at the clip's end, and
+		// the bool parameters its clip animates (off while it plays, on from its end).
 		[Serializable]
 		internal class State
 		{
 			public string name;
 			public float length;
 			public string animationEvent;
+			public List<string> curves = new List<string>();
 		}
 
 		// A transition to a state (from any other state when from is null) taken when all its conditions hold:
@@ -112,6 +114,8 @@ namespace UnityEngine
 			var info = new AnimatorStateInfo(stateNameHash, normalizedTime > 0f ? normalizedTime : 0f);
 			_states[layer] = info;
 			if (layer == 0) { _stateTime = 0f; _eventSent = false; }
+			State entered = states.Find(st => StringToHash(st.name) == stateNameHash);
+			if (entered != null) foreach (string c in entered.curves) SetBool(c, false);
 			foreach (var b in Behaviours())
 			{
 				if (hadState && b.Matches(old.shortNameHash)) b.behaviour.OnStateExit(this, old, layer);
@@ -157,6 +161,7 @@ namespace UnityEngine
 				foreach (var script in GetComponents<MonoBehaviour>())
 					StandIn.ScriptMessages.Send(script, StandIn.ScriptMessages.FindMethod(script.GetType(), state.animationEvent));
 			}
+			if (ended && state != null) foreach (string c in state.curves) SetBool(c, true);
 			foreach (Transition t in transitions)
 			{
 				bool fromHere = t.from == null ? StringToHash(t.to) != info.shortNameHash : StringToHash(t.from) == info.shortNameHash;

@@ -20,6 +20,13 @@ namespace UnityEngine.StandIn
 			animator.states.Add(new Animator.State { name = name, length = length, animationEvent = animationEvent });
 		}
 
+		// Gives the state's clip a curve on the animator's bool parameter, as a clip animates a parameter: off while it plays,
+		// on from the clip's end.
+		public static void AddCurve(Animator animator, string state, string parameter)
+		{
+			animator.states.Find(s => s.name == state).curves.Add(parameter);
+		}
+
 		// Adds a transition to the state "to" (from any other state when from is null), taken when all conditions hold:
 		// "p" a trigger (consumed) or bool that is set, "!p" a bool that is off, "p==n", "p>n", "p<n" on an int or float,
 		// "end" the current state's clip has ended.
