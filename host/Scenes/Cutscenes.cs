@@ -26,32 +26,35 @@ namespace Host
 			});
 		}
 
-		/// <summary>A dialogue window prefab. Its panel's controller: bool "Cutscene Dialogue" leads to "Shown", whose
-		/// CutsceneDialogueIsShown behaviours set and clear "Cutscene Dialogue Is Shown" on entering and leaving it; triggers
-		/// Disappear and Appear hide the panel and show it again.</summary>
+		/// <summary>A dialogue window prefab, with its panel under it. Its controller: bool "Cutscene Dialogue" leads to "Shown",
+		/// whose CutsceneDialogueIsShown behaviours set and clear "Cutscene Dialogue Is Shown" on entering and leaving it; triggers
+		/// Disappear and Appear hide the window and show it again; closing, its clip ends with the event ResetText.</summary>
 		static GameObject Window(string name)
 		{
 			GameObject go = Engine.Prefab(Make.Object(name + " Dialogue Window"));
 			go.AddComponent<RectTransform>();
-			Animator panel = Make.Add<Animator>("Panel", go.transform);
+			Animator animator = go.AddComponent<Animator>();
+			RectTransform panel = Make.Add<RectTransform>("Panel", go.transform);
 			CutsceneDialogueWindow window = go.AddComponent<CutsceneDialogueWindow>();
-			window.mainPanel = panel;
-			window.avatarFlipper = Make.Add<RectTransform>("Avatar", panel.transform);
+			window.mainPanel = animator;
+			window.avatarFlipper = Make.Add<RectTransform>("Avatar", panel);
 			window.iconPlaceholder = Make.Image("Icon", window.avatarFlipper);
-			window.titleText = Make.Text("Title", panel.transform);
-			window.dialogueText = Make.Text("Dialogue", panel.transform);
-			Presentation.AddState(panel, "Closed");
-			Presentation.AddState(panel, "Shown");
-			Presentation.AddState(panel, "Hidden");
-			Presentation.AddTransition(panel, "Closed", "Shown", "Cutscene Dialogue");
-			Presentation.AddTransition(panel, "Shown", "Closed", "!Cutscene Dialogue");
-			Presentation.AddTransition(panel, "Shown", "Hidden", "Disappear");
-			Presentation.AddTransition(panel, "Hidden", "Shown", "Appear");
+			window.titleText = Make.Text("Title", panel);
+			window.dialogueText = Make.Text("Dialogue", panel);
+			Presentation.AddState(animator, "Closed");
+			Presentation.AddState(animator, "Shown");
+			Presentation.AddState(animator, "Hidden");
+			Presentation.AddState(animator, "Closing", 0.25f, "ResetText");
+			Presentation.AddTransition(animator, "Closed", "Shown", "Cutscene Dialogue");
+			Presentation.AddTransition(animator, "Shown", "Closing", "!Cutscene Dialogue");
+			Presentation.AddTransition(animator, "Closing", "Closed", "end");
+			Presentation.AddTransition(animator, "Shown", "Hidden", "Disappear");
+			Presentation.AddTransition(animator, "Hidden", "Shown", "Appear");
 			foreach (CutsceneDialogueIsShown.Timing timing in new[] { CutsceneDialogueIsShown.Timing.OnEnter, CutsceneDialogueIsShown.Timing.OnExit })
 			{
 				CutsceneDialogueIsShown shown = ScriptableObject.CreateInstance<CutsceneDialogueIsShown>();
 				shown.timing = timing;
-				Presentation.AddBehaviour(panel, shown, "Shown");
+				Presentation.AddBehaviour(animator, shown, "Shown");
 			}
 			return go;
 		}
