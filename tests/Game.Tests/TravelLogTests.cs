@@ -74,6 +74,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OnZone2TheFirstOpeningPlaysTheIntroThenTheCarouselRuns()
+		{
+			StartGame();
+			Engine.Run(5);
+			Zone.SetStoredInfo(Zone.Type.Zone2, 0);
+			Zone.Loaded = Zone.Type.Zone2;
+			SceneLoader.Load("TravelLog");
+			Engine.Run(3);
+			Assert.Contains("text Dialogue: Your travel log", Host.Program.Screen());
+
+			// The line is written in full: a tap moves on past the last line and the intro ends.
+			Host.Program.Execute("tap 0 0");
+			Engine.Run(0.5f);
+			Assert.DoesNotContain("text Dialogue:", Host.Program.Screen());
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.TravelLogIntroMain, (int) CutsceneTravelLogIntroMain.ID.TravelLogIntroMain));
+			Swipe(500);
+			Assert.Equal("Zone 1", Centred());
+		}
+
+		[Fact]
 		public void ALockedCardCannotBeVisited()
 		{
 			OpenTravelLog();
