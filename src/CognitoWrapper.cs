@@ -252,12 +252,12 @@ public class CognitoWrapper {
     public static int GetLastLevelPassed() {
         if (Scores.Count == 0)
             return 0;
-        // Keys of 0 or below are skipped. Last takes the final key in the dictionary's enumeration
-        // order, not the largest level number.
+        // Keys of 0 or below are skipped (special levels alone count as none passed). Last takes the
+        // final key in the dictionary's enumeration order, not the largest level number.
         var level =
             Scores.Where(s => s.Key > 0)
                 .Select(s => s.Key)
-                .Last();
+                .LastOrDefault();
 
         return level;
     }

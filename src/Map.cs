@@ -110,8 +110,9 @@ public static class Map
         MapArea.Active = null;
         Gate.Active = null;
         mapAreas = null;
+        // A special zone has a map scene of its own.
         if (!shouldShowTravelLog)
-            SceneLoader.Load("Map", true);
+            SceneLoader.Load(zone == Zone.Type.Halloween ? Strings.Scenes.HALLOWEEN_MAP : zone == Zone.Type.Christmas ? Strings.Scenes.XMAS_MAP : Strings.Scenes.MAP, true);
         else
             SceneLoader.Load("TravelLog", true);
     }

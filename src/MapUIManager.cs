@@ -354,12 +354,12 @@ public class MapUIManager : MonoBehaviour
 
     public void LoadHalloweenMap()
     {
-        SceneLoader.Load("Halloween Map", true);
+        Map.TravelTo(Zone.Type.Halloween);
     }
 
     public void LoadChristmasMap()
     {
-        SceneLoader.Load("Christmas Map", true);
+        Map.TravelTo(Zone.Type.Christmas);
     }
 
     #endregion

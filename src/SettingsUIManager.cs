@@ -216,9 +216,9 @@ public class SettingsUIManager : MonoBehaviour
     {
         PlaySmallButtonSound();
 
-        // The exit works only after the given level of that seasonal map is passed; otherwise only
+        // The exit works only after the first level of that seasonal map is passed; otherwise only
         // the click sound plays.
-        if ((_currentScene == Strings.Scenes.HALLOWEEN_MAP && CognitoWrapper.HasLevelBeenPassed(-1)) || (_currentScene == Strings.Scenes.XMAS_MAP && CognitoWrapper.HasLevelBeenPassed(-11)))
+        if ((_currentScene == Strings.Scenes.HALLOWEEN_MAP && CognitoWrapper.HasLevelBeenPassed(-30)) || (_currentScene == Strings.Scenes.XMAS_MAP && CognitoWrapper.HasLevelBeenPassed(-40)))
         {
             Invoke("LoadMapSceneDelayed", 0.5f);
         }
@@ -242,9 +242,10 @@ public class SettingsUIManager : MonoBehaviour
     /// </summary>
     private void LoadMapSceneDelayed()
     {
+        // Out of a special map, back to the regular zone last played.
         if (Strings.IsSpecialMapScene(_currentScene))
         {
-            SceneLoader.Load("Map");
+            Map.TravelTo(Map.GetLastZone());
         }
         else
         {

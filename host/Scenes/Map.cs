@@ -17,6 +17,9 @@ namespace Host
 			(Zone.Type.Zone1, new[] { Area.Type.Egypt, Area.Type.Templars, Area.Type.China, Area.Type.Aztec, Area.Type.Pompeii, Area.Type.Champa }),
 			(Zone.Type.Zone2, new[] { Area.Type.Goldmine, Area.Type.Vikings, Area.Type.Jurassic, Area.Type.IceAge, Area.Type.Atlantis }),
 			(Zone.Type.Zone3, new[] { Area.Type.Tortuga, Area.Type.Africa, Area.Type.Babylon, Area.Type.Celtic, Area.Type.RapaNui }),
+			// The special maps' zones: one area each, with no entrance or exit portal.
+			(Zone.Type.Halloween, new[] { Area.Type.Halloween }),
+			(Zone.Type.Christmas, new[] { Area.Type.Christmas }),
 		};
 
 		// Height of one area on the map, in world units; its buttons climb two units apart.
@@ -39,7 +42,8 @@ namespace Host
 					Engine.RegisterAsset("Map Zones/" + zone, mapZone);
 					for (int i = 0; i < areas.Length; i++)
 					{
-						GameObject prefab = AreaPrefab(areas[i], i, i == 0 && zone != Zone.Type.Zone1, i == areas.Length - 1 && zone != Zone.Type.Zone3 ? zone + 1 : Zone.Type.None);
+						bool regular = !zone.IsSpecial();
+						GameObject prefab = AreaPrefab(areas[i], i, regular && i == 0 && zone != Zone.Type.Zone1, regular && i == areas.Length - 1 && zone != Zone.Type.Zone3 ? zone + 1 : Zone.Type.None);
 						MapAreaResource resource = ScriptableObject.CreateInstance<MapAreaResource>();
 						resource.name = "AreaPrefab" + areas[i];
 						resource.prefab = prefab;
@@ -64,9 +68,12 @@ namespace Host
 			for (int level = range.Min(); level <= range.Max(); level++)
 			{
 				int step = level - range.Min();
-				Button button = Make.Button("Level " + level, buttons);
+				// A special area's buttons carry their title, 1 to 10 (MapLevelButton.RemappedLevelTitle), which the game
+				// doesn't write on them.
+				string title = area.IsSpecial() ? (step + 1).ToString() : level.ToString();
+				Button button = Make.Button("Level " + title, buttons);
 				button.gameObject.AddComponent<RectTransform>().anchoredPosition = new Vector2(step % 2 == 0 ? -2f : 2f, 2f + 2f * step);
-				Make.Text("Number", button.transform);
+				Make.Text("Number", button.transform, title);
 				GameObject stars = Make.Object("Stars", button.transform, false);
 				for (int s = 1; s <= 3; s++)
 					Make.Image("Star" + s, stars.transform);

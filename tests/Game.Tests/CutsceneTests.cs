@@ -146,7 +146,7 @@ namespace Game.Tests
 			Host.Program.Execute("click Exit Portal");
 			Engine.Run(2);
 			Assert.Equal("Halloween Map", Engine.ActiveSceneName);
-			CognitoWrapper.SetLevelScoreAndStars(-1, 100, 1);
+			CognitoWrapper.SetLevelScoreAndStars(-30, 100, 1);
 			Host.Program.Execute("click Exit Portal");
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map" && Host.Program.Find("Level 1") != null));
 		}

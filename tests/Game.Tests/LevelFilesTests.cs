@@ -7,28 +7,50 @@ namespace Game.Tests
 {
 	public class LevelFilesTests : GameTest
 	{
-		/// <summary>Past Egypt (the developers' panel), Templars' first level opens from the map and is played: one dig
-		/// drops the player onto the chest beside the gate.</summary>
-		[Fact]
-		public void Level21OpensFromTheMapAndIsPlayedToItsGate()
+		static string Title() => Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text;
+
+		/// <summary>Play from the open details, then the quests panel's Start Digging and one dig, which drops the player
+		/// onto the chest beside the gate.</summary>
+		static void PlayToTheGate()
 		{
-			Program.Start();
-			Engine.Run(5);
-			Program.Execute("type LevelNumber 20");
-			Program.Execute("click UnlockLevels");
-			MapTests.OpenMap();
-			Program.Execute("click Level 21");
-			Assert.Equal("Level 21", Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 			Program.Execute("click Play");
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Game" && GameReferences.Instance.camera.ScrollingFinished.Value && !UIManager.Instance.isFadingIn));
 			Program.Execute("click Start Digging");
 			// A press on the bomb button without a drag leaves no button selected, so the tap reaches the ground.
 			Program.Execute("click Bomb");
 			Program.Tap(new Vector2(1, 4));
-
 			Assert.True(RunUntil(() => Player.instance.isCelebrating));
-			Assert.Equal(21, ApplicationManager.Instance.selectedLevelIndex);
 			Assert.Equal(1, GameManager.instance.CurrentLevelStars);
+		}
+
+		[Fact]
+		public void Level21OpensFromTheMapAndIsPlayedToItsGate()
+		{
+			Program.Start();
+			Engine.Run(5);
+			// The developers' panel passes Egypt, which unlocks Templars.
+			Program.Execute("type LevelNumber 20");
+			Program.Execute("click UnlockLevels");
+			MapTests.OpenMap();
+			Program.Execute("click Level 21");
+			Assert.Equal("Level 21", Title());
+			PlayToTheGate();
+			Assert.Equal(21, ApplicationManager.Instance.selectedLevelIndex);
+		}
+
+		[Fact]
+		public void TheHalloweenPortalOpensAMapOfHalloweenLevelsAndOneIsPlayed()
+		{
+			MapTests.ToMenu();
+			MapTests.OpenMap();
+			Program.Execute("click Halloween Portal");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Halloween Map" && Program.Find("Level 1") != null));
+			Assert.NotNull(Program.Find("Level 10"));
+			Assert.Null(Program.Find("Level 11"));
+			Program.Execute("click Level 1");
+			Assert.Equal("Level 1", Title());
+			PlayToTheGate();
+			Assert.Equal(-30, ApplicationManager.Instance.selectedLevelIndex);
 		}
 	}
 }
