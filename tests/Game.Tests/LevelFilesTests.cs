@@ -16,8 +16,6 @@ namespace Game.Tests
 			Program.Execute("click Play");
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Game" && GameReferences.Instance.camera.ScrollingFinished.Value && !UIManager.Instance.isFadingIn));
 			Program.Execute("click Start Digging");
-			// A press on the bomb button without a drag leaves no button selected, so the tap reaches the ground.
-			Program.Execute("click Bomb");
 			Program.Tap(new Vector2(1, 4));
 			Assert.True(RunUntil(() => Player.instance.isCelebrating));
 			Assert.Equal(1, GameManager.instance.CurrentLevelStars);
@@ -32,6 +30,7 @@ namespace Game.Tests
 			Program.Execute("type LevelNumber 20");
 			Program.Execute("click UnlockLevels");
 			MapTests.OpenMap();
+			MapTests.WaitForInput();
 			Program.Execute("click Level 21");
 			Assert.Equal("Level 21", Title());
 			PlayToTheGate();
@@ -43,10 +42,12 @@ namespace Game.Tests
 		{
 			MapTests.ToMenu();
 			MapTests.OpenMap();
+			MapTests.WaitForInput();
 			Program.Execute("click Halloween Portal");
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Halloween Map" && Program.Find("Level 1") != null));
 			Assert.NotNull(Program.Find("Level 10"));
 			Assert.Null(Program.Find("Level 11"));
+			MapTests.WaitForInput();
 			Program.Execute("click Level 1");
 			Assert.Equal("Level 1", Title());
 			PlayToTheGate();
