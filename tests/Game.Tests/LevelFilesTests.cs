@@ -1,5 +1,6 @@
 using Host;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -52,6 +53,16 @@ namespace Game.Tests
 			Assert.Equal("Level 1", Title());
 			PlayToTheGate();
 			Assert.Equal(-30, ApplicationManager.Instance.selectedLevelIndex);
+
+			// Passed, the exit portal takes the player back to the map of Zone 1.
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf));
+			Engine.Run(2);
+			Program.Execute("click Next");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map" && EventSystem.current != null));
+			Program.Execute("click Halloween Portal");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Halloween Map" && EventSystem.current != null));
+			Program.Execute("click Exit Portal");
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map" && Program.Find("Gate Templars") != null));
 		}
 	}
 }
