@@ -86,14 +86,15 @@ namespace Host
 			ui.settingsButton = Settings(canvas, ui);
 
 			// The quests panel the ui animator opens after the scroll; its button starts the game.
-			ui.questsMenu = Make.Object("Quests", canvas);
+			ui.questsMenu = Quests(canvas);
+			Make.Popups(references.uiAnimator, (Strings.AnimatorParameters.Quests, ui.questsMenu));
 			Button closeQuests = Make.Button("Start Digging", ui.questsMenu.transform, ui.CloseQuestsMenu);
 			Tutorial(cutscenes, Make.Button("Quest Log", canvas, ui.OpenQuestsMenuClick), closeQuests);
 
 			references.loading = Make.Object("Loading", canvas, false);
-			references.noInternet = Make.Object("No Internet", canvas, false);
+			references.noInternet = MenuBuilder.AddNoInternet(canvas);
 			references.boostShop = Make.Object("Boost Shop", canvas, false);
-			references.credits = Make.Object("Credits", canvas, false);
+			references.credits = MenuBuilder.AddCredits(canvas);
 			references.deathCloudEffect = GameAssets.DigEffectPrefab;
 			references.groundEndFallEffect = GameAssets.DigEffectPrefab;
 
@@ -183,11 +184,35 @@ namespace Host
 			settings.settingsSuboptions = Make.Object("Suboptions", settings.transform);
 			settings.musicToggle = Make.Toggle("Music", settings.settingsSuboptions.transform);
 			settings.soundToggle = Make.Toggle("Sound", settings.settingsSuboptions.transform);
+			Make.Button("Credits", settings.settingsSuboptions.transform, settings.OpenCredits);
 			settings.disconnectFromFacebookButton = Make.Button("Disconnect", settings.settingsSuboptions.transform);
 			settings.returnToMapButton = Make.Button("Return To Map", settings.settingsSuboptions.transform, settings.GoToMap).gameObject;
 			settings.returnToMenuButton = Make.Button("Return To Menu", settings.settingsSuboptions.transform, settings.GoToMenu).gameObject;
 			Make.Button("Restart", settings.settingsSuboptions.transform, settings.RestartLevel);
 			return settings.settingsToggle.gameObject;
+		}
+
+		/// <summary>The quests panel: its title, the trophy panel and a row (star, icon, count, text) for each quest of the level played.</summary>
+		static GameObject Quests(Transform canvas)
+		{
+			QuestsPopup quests = Make.Object("Quests", canvas, false).AddComponent<QuestsPopup>();
+			quests.title = Make.Text("Quests Title", quests.transform);
+			quests.trophiesPanel = Make.Object("Trophies", quests.transform);
+			int rows = ApplicationManager.Instance?.CurrentLevel?.quests?.Length ?? 0;
+			quests.uiItems = new QuestsPopup.QuestUIItem[rows];
+			for (int i = 0; i < rows; i++)
+			{
+				Transform row = Make.Object("Quest " + (i + 1), quests.transform).transform;
+				quests.uiItems[i] = new QuestsPopup.QuestUIItem
+				{
+					star = Make.Image("Quest Star", row).gameObject,
+					questImage = Make.Image("Quest Icon", row),
+					countText = Make.Text("Quest Count", row),
+					questText = Make.Text("Quest Text", row)
+				};
+				quests.uiItems[i].questImage.gameObject.AddComponent<RectTransform>();
+			}
+			return quests.gameObject;
 		}
 
 		static GameObject LevelPassed(Transform canvas, UIManager ui)

@@ -165,13 +165,13 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>A character's model: the animator with one sprite child per sprite state.</summary>
+		/// <summary>A character's model: the animator with one sprite child per PlayerSpriteStates value.</summary>
 		static Animator CharacterModel(string name, Transform parent)
 		{
 			Animator animator = Make.Add<Animator>(name, parent);
 			ModelSprites sprites = animator.gameObject.AddComponent<ModelSprites>();
 			var states = new List<GameObject>();
-			foreach (Sprites.State state in System.Enum.GetValues(typeof(Sprites.State)))
+			foreach (PlayerSpriteStates state in System.Enum.GetValues(typeof(PlayerSpriteStates)))
 			{
 				SpriteRenderer sprite = Make.Add<SpriteRenderer>(state.ToString(), animator.transform);
 				sprite.sprite = Make.Sprite(name + " " + state);

@@ -291,8 +291,8 @@ namespace Host
 			references.sideBarsDisplayAnimator = sideBarsAnimator;
 			references.eventSystem = eventSystem;
 			references.loading = Make.Object("Loading", ui, false);
-			references.noInternet = Make.Object("No Internet", ui, false);
-			references.credits = Make.Object("Credits", ui, false);
+			references.noInternet = MenuBuilder.AddNoInternet(ui);
+			references.credits = MenuBuilder.AddCredits(ui);
 			references.messagesNotificationIcon = notificationIcon;
 			references.messagesNotificationText = Make.Text("Pending Gifts", notificationIcon.transform);
 			references.levelDetails = details;

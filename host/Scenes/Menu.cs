@@ -66,7 +66,8 @@ namespace Host
 			settings.returnToMenuButton = Make.Button("ReturnToMenu", options, settings.GoToMenu).gameObject;
 		}
 
-		static GameObject AddCredits(Transform canvas)
+		/// <summary>The credits popup, as the Menu, the Map and the Game scene hold it.</summary>
+		public static GameObject AddCredits(Transform canvas)
 		{
 			Credits credits = Make.Add<Credits>("CreditsPopup", canvas);
 			credits.gameObject.AddComponent<Animator>();
@@ -89,7 +90,8 @@ namespace Host
 			return logOut.gameObject;
 		}
 
-		static GameObject AddNoInternet(Transform canvas)
+		/// <summary>The no-internet popup, as the Menu, the Map and the Game scene hold it.</summary>
+		public static GameObject AddNoInternet(Transform canvas)
 		{
 			NoInternet noInternet = Make.Add<NoInternet>("NoInternetPopup", canvas);
 			noInternet.gameObject.AddComponent<Animator>();

@@ -136,6 +136,7 @@ namespace Host
 			unityAds.energyAdButton.button = Make.Button("Ad For Energy", ads.transform);
 			unityAds.shopGoldBarButton.button = Make.Button("Ad For Gold Bars", ads.transform);
 			unityAds.popupGoldBarButton.button = Make.Button("Watch Unity Ad", prompt.transform);
+			Set(unityAds.popupGoldBarButton, "amount", WatchAnAd.REWARD);
 			WatchAnAd watch = prompt.AddComponent<WatchAnAd>();
 			watch.rewardText = Make.Text("Reward", prompt.transform);
 			Make.Button("Watch Video", prompt.transform, watch.WatchAd);

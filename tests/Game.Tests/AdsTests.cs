@@ -59,7 +59,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void DailyPromptOpensOnANewDayAndItsAdAddsGoldBars()
+		public void DailyPromptOpensOnANewDayAndItsAdAddsTheAmountShown()
 		{
 			OpenMapMusicOff(Yesterday);
 			int goldBars = GoldBars.Current;
@@ -68,7 +68,7 @@ namespace Game.Tests
 			Program.Execute("click Watch Unity Ad");
 			Engine.Run(1);
 
-			Assert.Equal(goldBars + 2, GoldBars.Current);
+			Assert.Equal(goldBars + WatchAnAd.REWARD, GoldBars.Current);
 			Assert.Null(Program.Find("Watch Unity Ad"));
 			Assert.Equal(UnbiasedTime.Now.ToShortDateString(), PlayerPrefs.GetString("AdLastWatched"));
 		}
