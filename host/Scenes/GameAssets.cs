@@ -24,8 +24,8 @@ namespace Host
 				DigEffectPrefab = Prefab("Dig Effect", typeof(SpriteRenderer));
 				HintIndicatorPrefab = Prefab("Hint Indicator", typeof(SpriteRenderer), typeof(ParticleSystem), typeof(Animator), typeof(TrailRenderer), typeof(HintIndicatorHandler));
 				PlaytimeScorePrefab = PlaytimeScore();
-				AllPrefabs = Prefabs();
 				Pets = PetPrefabs();
+				AllPrefabs = Prefabs();
 				foreach (Area.Type area in Areas)
 					Engine.RegisterAsset("Graphic Sets/" + area, Graphics(area));
 			});
@@ -91,6 +91,9 @@ namespace Host
 				Ground<CipherToggleGround>(GroundType.CipherToggle),
 				Ground<CipherGateGround>(GroundType.CipherGate),
 				Ground<FluidOutflowTriggerGround>(GroundType.FluidOutflowTrigger),
+				// No class of their own: a loophole is a wall the player can't dig, dynamite ground is dug and scored as regular.
+				Ground<UndestructableGround>(GroundType.Loophole),
+				Ground<Ground>(GroundType.Dynamite),
 			};
 			// The gas beside the skull: a trigger on the trap's row, one cell each way, that the player's trigger code checks.
 			GameObject gasTrap = grounds[3].prefab;
@@ -109,10 +112,28 @@ namespace Host
 				Object(SpawnableObjectType.Player, PlayerPrefab()),
 				Object(SpawnableObjectType.Coin, Coin()),
 				Object(SpawnableObjectType.Chest, Pickup<Chest>("Chest", Model.Level.CHEST_VALUE)),
-				Object(SpawnableObjectType.LevelEnd, Gate()),
+				Object(SpawnableObjectType.LevelEnd, Gate<EndGameGate>()),
 				Object(SpawnableObjectType.PatrollingEnemy, Enemy()),
 				Object(SpawnableObjectType.Hearth, Pickup<Hearth>("Hearth", 0)),
-				Object(SpawnableObjectType.Ladder, Ladder()),
+				Object(SpawnableObjectType.Ladder, Ladder<Ladder>("Ladder")),
+				// The bonus pickup has no class of its own: a plain pickup worth its points.
+				Object(SpawnableObjectType.Scarab, Pickup<Hearth>("Scarab", Model.Level.SCARAB_VALUE)),
+				Object(SpawnableObjectType.Collectible, Collectible()),
+				Object(SpawnableObjectType.LongRangeEnemy, Enemy<LongRangeEnemy>("Long Range Enemy")),
+				Object(SpawnableObjectType.PushingEnemy, Enemy<PushingEnemy>("Pushing Enemy")),
+				Object(SpawnableObjectType.StunEnemy, Enemy<StunEnemy>("Stun Enemy")),
+				Object(SpawnableObjectType.WalkingPet, Pets.First(p => p.logicType == PetLogicType.Walking).prefab),
+				Object(SpawnableObjectType.Teleport, Teleport()),
+				Object(SpawnableObjectType.LevelInLevelGate, Gate<LevelInLevelGate>("Level In Level Gate")),
+				Object(SpawnableObjectType.Fire, Fire()),
+				Object(SpawnableObjectType.Fireworks, Fireworks()),
+				Object(SpawnableObjectType.PickUpHammer, AccessoryPickup<AccessoryPickup>("Hammer Pickup", Accessory.Type.Hammer)),
+				Object(SpawnableObjectType.PushingShield, AccessoryPickup<PushingShield>("Pushing Shield", Accessory.Type.Shield)),
+				Object(SpawnableObjectType.RopePickup, AccessoryPickup<RopePickup>("Rope Pickup", Accessory.Type.Rope)),
+				Object(SpawnableObjectType.Dynamite, Dynamite()),
+				Object(SpawnableObjectType.Detonator, Detonator()),
+				Object(SpawnableObjectType.Rope, Rope()),
+				Object(SpawnableObjectType.FluidInflow, FluidInflow()),
 			};
 			foreach (ObjectTypeData data in objects)
 				Engine.Prefab(data.prefab);
@@ -146,15 +167,126 @@ namespace Host
 			return go;
 		}
 
-		static GameObject Ladder()
+		static GameObject Ladder<T>(string name) where T : Ladder
 		{
-			var go = new GameObject("Ladder");
+			var go = new GameObject(name);
 			go.tag = "Area Effect";
 			go.AddComponent<SpriteRenderer>();
 			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 			box.size = new Vector2(0.5f, 1f);
 			box.isTrigger = true;
-			go.AddComponent<Ladder>();
+			go.AddComponent<T>();
+			return go;
+		}
+
+		/// <summary>A rope: a ladder that hangs once hooked, its line drawn with the rope material.</summary>
+		static GameObject Rope()
+		{
+			GameObject go = Ladder<Rope>("Rope");
+			go.GetComponent<Rope>().ropeLine = new Material((Shader)null) { name = "Rope Line", mainTexture = new Texture2D(1, 1) };
+			return go;
+		}
+
+		/// <summary>A pickup that hands the player an accessory of that type.</summary>
+		static GameObject AccessoryPickup<T>(string name, Accessory.Type type) where T : AccessoryPickup
+		{
+			GameObject go = Pickup<T>(name, 0);
+			go.GetComponent<T>().type = type;
+			if (go.GetComponent<T>() is PushingShield shield)
+				shield.destroyEffect = Prefab("Shield Destroy", typeof(SpriteRenderer));
+			return go;
+		}
+
+		/// <summary>A trophy: the pivot (first child) with the creator's sprite, and the main and glow meshes the game draws.</summary>
+		static GameObject Collectible()
+		{
+			GameObject go = Pickup<Collectible>("Collectible", 0);
+			Collectible trophy = go.GetComponent<Collectible>();
+			Transform pivot = go.transform.GetChild(0);
+			trophy.mainMesh = Make.Add<MeshRenderer>("Main Mesh", pivot);
+			trophy.glowMesh = Make.Add<MeshRenderer>("Glow Mesh", pivot);
+			foreach (MeshRenderer mesh in new[] { trophy.mainMesh, trophy.glowMesh })
+			{
+				mesh.gameObject.AddComponent<MeshFilter>();
+				mesh.material = new Material((Shader)null) { name = mesh.name };
+			}
+			return go;
+		}
+
+		static GameObject Dynamite()
+		{
+			var go = new GameObject("Dynamite");
+			go.AddComponent<SpriteRenderer>();
+			go.AddComponent<Dynamite>();
+			return go;
+		}
+
+		/// <summary>The detonator: its box and handle under the first child, the animator its press triggers.</summary>
+		static GameObject Detonator()
+		{
+			var go = new GameObject("Detonator");
+			go.tag = "Pick Up";
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(0.5f, 0.5f);
+			box.isTrigger = true;
+			go.AddComponent<Animator>();
+			Transform graphics = Make.Object("Graphics", go.transform).transform;
+			Detonator detonator = go.AddComponent<Detonator>();
+			detonator.box = Make.Add<SpriteRenderer>("Box", graphics);
+			detonator.handle = Make.Add<SpriteRenderer>("Handle", graphics);
+			detonator.explosionEffect = Prefab("Explosion", typeof(SpriteRenderer));
+			return go;
+		}
+
+		static GameObject Fire()
+		{
+			GameObject go = Piece<Fire>("Fire", "Area Effect");
+			Make.Add<ParticleSystem>("Flames", go.transform);
+			return go;
+		}
+
+		/// <summary>Fireworks: the rocket's sprite first, its fuse line and the fuse's flame.</summary>
+		static GameObject Fireworks()
+		{
+			GameObject go = Pickup<Fireworks>("Fireworks", 0);
+			Fireworks fireworks = go.GetComponent<Fireworks>();
+			fireworks.fuse = Make.Add<LineRenderer>("Fuse", go.transform);
+			fireworks.fuse.material = new Material((Shader)null) { name = "Fuse", mainTexture = new Texture2D(1, 1) };
+			fireworks.fuseFire = Make.Object("Fuse Fire", go.transform, false);
+			fireworks.explosionEffectPrefab = Prefab("Fireworks Explosion", typeof(ParticleSystem));
+			fireworks.fuseBurningSpeed = 1f;
+			return go;
+		}
+
+		/// <summary>A teleport: the portal the player comes out of and the mark at its exit; its look comes from the graphics set.</summary>
+		static GameObject Teleport()
+		{
+			var go = new GameObject("Teleport");
+			go.tag = "Area Effect";
+			BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(0.5f, 0.8f);
+			box.isTrigger = true;
+			Teleport teleport = go.AddComponent<Teleport>();
+			GameObject portal = new GameObject("Portal Appear");
+			Presentation.AddBehaviour(portal.AddComponent<Animator>(), ScriptableObject.CreateInstance<PortalAppearStateBehaviour>());
+			teleport.portalAppearPrefab = Engine.Prefab(portal);
+			teleport.portalSpawnPointEffect = Prefab("Portal Spawn Point", typeof(ParticleSystem));
+			return go;
+		}
+
+		/// <summary>The rising fluid: its body scaled to the height, and the top with the waves' mesh and line.</summary>
+		static GameObject FluidInflow()
+		{
+			var go = new GameObject("Fluid Inflow");
+			GameObject top = Make.Object("Top", go.transform);
+			top.AddComponent<LineRenderer>();
+			Make.Add<MeshFilter>("Wave", top.transform).gameObject.AddComponent<MeshRenderer>();
+			top.AddComponent<FluidInflowWaves>();
+			FluidInflow fluid = go.AddComponent<FluidInflow>();
+			fluid.body = Make.Add<SpriteRenderer>("Body", go.transform).transform;
+			fluid.cameraFollowers = Make.Object("Camera Followers", go.transform).transform;
+			fluid.stretchFollowers = Make.Object("Stretch Followers", go.transform).transform;
+			fluid.top = top;
 			return go;
 		}
 
@@ -214,6 +346,27 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>An enemy whose model (with its projectile) comes from the graphics set.</summary>
+		static GameObject Enemy<T>(string name) where T : Enemy
+		{
+			var go = new GameObject(name);
+			go.tag = "Enemy";
+			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			go.AddComponent<T>().horizontalSpeed = 1f;
+			return go;
+		}
+
+		/// <summary>An enemy's model in the graphics set: the animated model, with the projectile it shoots.</summary>
+		static GameObject EnemyModel(string name)
+		{
+			GameObject go = CharacterModel(name, null).gameObject;
+			ProjectilePrefab projectile = go.AddComponent<ProjectilePrefab>();
+			projectile.prefab = Prefab(name + " Projectile", typeof(SpriteRenderer), typeof(Projectile));
+			projectile.prefab.tag = "Projectile";
+			projectile.hitEffectPrefab = Prefab(name + " Hit", typeof(SpriteRenderer));
+			return Engine.Prefab(go);
+		}
+
 		static GameObject Enemy()
 		{
 			var go = new GameObject("Patrolling Enemy");
@@ -227,10 +380,10 @@ namespace Host
 		}
 
 		/// <summary>The level's end: its Update runs only while the player stands in it, so it starts disabled.</summary>
-		static GameObject Gate()
+		static GameObject Gate<T>(string name = "End Game Gate") where T : EndGameGate
 		{
-			GameObject go = Piece<EndGameGate>("End Game Gate", "Area Effect");
-			go.GetComponent<EndGameGate>().enabled = false;
+			GameObject go = Piece<T>(name, "Area Effect");
+			go.GetComponent<T>().enabled = false;
 			return go;
 		}
 
@@ -260,13 +413,15 @@ namespace Host
 			set.groundPrefabs = new[] { Graphic(GroundType.GasTrap), Graphic(GroundType.FireTrap), Graphic(GroundType.ProjectileTrap), Graphic(GroundType.PunchTrigger), Graphic(GroundType.CipherToggle), Graphic(GroundType.CipherGate), Graphic(GroundType.FluidOutflowTrigger) };
 			set.fallingGroundObjects = new GraphicsSet.FallingGroundPrefab[0];
 			set.suspendedBridges = new GameObject[0];
-			set.objectSprites = new[] { SpawnableObjectType.Coin, SpawnableObjectType.Chest, SpawnableObjectType.Scarab, SpawnableObjectType.Hearth, SpawnableObjectType.Ladder }
+			set.objectSprites = System.Enum.GetValues(typeof(SpawnableObjectType)).Cast<SpawnableObjectType>()
 				.Select(t => new GraphicsSet.ObjectImage { type = t, sprite = Make.Sprite(area + " " + t) }).ToArray();
 			set.endGameGate = GateGraphic();
-			set.teleportStyles = new GameObject[0];
+			set.teleportStyles = new[] { Prefab("Teleport Style", typeof(SpriteRenderer)) };
 			set.accessories = new GameObject[0];
-			set.enemies = new GraphicsSet.Enemies { longRange = new GameObject[0], pushing = new GameObject[0] };
-			set.trophiesCreator = new Sprite[0];
+			set.enemies = new GraphicsSet.Enemies { stun = EnemyModel("Stun Enemy Model"), longRange = new[] { EnemyModel("Long Range Enemy Model") }, pushing = new[] { EnemyModel("Pushing Enemy Model") } };
+			// The trophies' styles, numbered from 1: the game's meshes and the creator's sprites.
+			set.trophies = new GraphicsSet.Trophies { texture = new Texture2D(1, 1), meshes = Enumerable.Range(1, 3).Select(i => new GraphicsSet.TrophyMeshes { main = new Mesh(), glow = new Mesh() }).ToArray() };
+			set.trophiesCreator = Enumerable.Range(1, 3).Select(i => Make.Sprite(area + " Trophy " + i)).ToArray();
 			set.miscImages = new Sprite[0];
 			set.miscPrefabs = new GameObject[0];
 			set.questSprites = new[] { QuestType.CollectChests, QuestType.DisableTraps, QuestType.KillEnemies }
