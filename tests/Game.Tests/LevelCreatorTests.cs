@@ -109,6 +109,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALevelWithAScarabALoopholeAndDynamitePlaysWithEachBuilt()
+		{
+			Program.Execute("type LevelNumber 99");
+			Program.Execute("click Load");
+			Program.Execute("click Ground Palette/Undestructable");
+			for (int x = 0; x <= 5; x++)
+				Program.Tap(new Vector2(x, 0));
+			foreach (var (ground, x) in new[] { ("Regular", 5), ("Loophole", 3), ("Dynamite", 4) })
+			{
+				Program.Execute("click Ground Palette/" + ground);
+				Program.Tap(new Vector2(x, 1));
+			}
+			foreach (var (item, x, y) in new[] { ("Player", 0, 1), ("LevelEnd", 5, 2), ("Scarab", 2, 3), ("Dynamite", 4, 2) })
+			{
+				Program.Execute("click Object Palette/" + item);
+				Program.Tap(new Vector2(x, y));
+			}
+			Program.Execute("click Play");
+			Engine.Run(1);
+
+			Assert.Equal("Game LC", SceneManager.GetActiveScene().name);
+			Assert.False(Level.Ground(3, 1).IsDigable);
+			Assert.NotNull(Level.Ground(4, 1));
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Dynamite>());
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<ActiveObject>(), o => o.Type == SpawnableObjectType.Scarab);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType<Player>());
+		}
+
+		[Fact]
 		public void ALevelWithoutPlayerShowsTheErrorsAndIsNotPlayed()
 		{
 			string before = File.ReadAllText(LevelCreator.GetPath(1));

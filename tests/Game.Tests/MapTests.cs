@@ -35,6 +35,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void OfflineConnectInALevelsDetailsShowsNoInternet()
+		{
+			System.Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+			ToMenu();
+			OpenMap();
+			Program.Execute("click Level 1");
+			Program.Execute("click Connect");
+			Engine.Run(1);
+			Assert.NotNull(Program.Find("CloseNoInternet"));
+			Assert.False(MapReferences.Instance.loading.activeSelf);
+		}
+
+		[Fact]
 		public void PlayingALevelFromTheMapSpendsEnergyAndLoadsIt()
 		{
 			ToMenu();

@@ -116,7 +116,31 @@ namespace Game.Tests
 			Tap(4, 4);
 			Assert.True(RunUntil(() => Player.instance.IsDead, 5));
 			Assert.Equal(4, Player.instance.Location.y);
+			Assert.Equal(PlayerSpriteStates.GasSit09.ToString(), Player.instance.mainAnimator.GetComponent<ModelSprites>().activeSpriteState.name);
 			Assert.True(RunUntil(() => GameManager.instance.GameOver));
+		}
+
+		[Fact]
+		public void TheQuestLogListsTheLevelsQuestsWithTheirCounts()
+		{
+			Play(2);
+			Host.Program.Execute("click Quest Log");
+			string screen = Host.Program.Screen();
+			Assert.Contains("Quest Count: 1x", screen);
+			Assert.Contains("Quest Text: " + ApplicationManager.Instance.CurrentLevel.quests[1].ShortDescriptionString, screen);
+			Host.Program.Execute("click Start Digging");
+			Assert.DoesNotContain("Quest Count", Host.Program.Screen());
+		}
+
+		[Fact]
+		public void CreditsOpenFromALevelsSettingsAndPauseIt()
+		{
+			Play(2);
+			Host.Program.Execute("click Credits");
+			Assert.NotNull(Host.Program.Find("CloseCredits"));
+			Assert.Equal(0, Time.timeScale);
+			Host.Program.Execute("click CloseCredits");
+			Assert.Equal(1, Time.timeScale);
 		}
 
 		[Fact]

@@ -38,13 +38,16 @@ namespace Game.Tests
 
 			Host.Program.Execute("click Hint");
 			Assert.Equal(hints - 1, HintsLeft());
-			// The level loads again with the hints of its file: at 2 s play stops at the hinted tile (3,4).
+			// The level loads again with the hints of its file: play stops at each hinted tile in turn, (3,4) then (2,4), to the gate.
 			Assert.True(RunUntil(() => ApplicationManager.TimesPlayedThisLevel == 2));
 			Assert.True(RunUntil(() => Time.timeScale == 0, 5));
 			Assert.True(Level.Ground(0, 4).DigAttempt() == false);
 			Host.Program.Tap(new Vector2(3, 4));
 			Assert.Null(Level.Ground(3, 4));
 			Assert.Equal(1, Time.timeScale);
+			Assert.True(RunUntil(() => Time.timeScale == 0, 5));
+			Host.Program.Tap(new Vector2(2, 4));
+			Assert.True(RunUntil(() => Player.instance.isCelebrating, 5));
 		}
 
 		[Fact]
