@@ -79,7 +79,8 @@ namespace Host
 			Presentation.AddBehaviour(animator, shown, "Open");
 		}
 
-		static GameObject AddCredits(Transform canvas)
+		/// <summary>The credits popup, as the Menu, the Map and the Game scene hold it.</summary>
+		public static GameObject AddCredits(Transform canvas)
 		{
 			Credits credits = Make.Add<Credits>("CreditsPopup", canvas);
 			Make.PopupAnimator(credits.gameObject);
@@ -102,7 +103,8 @@ namespace Host
 			return logOut.gameObject;
 		}
 
-		static GameObject AddNoInternet(Transform canvas)
+		/// <summary>The no-internet popup, as the Menu, the Map and the Game scene hold it.</summary>
+		public static GameObject AddNoInternet(Transform canvas)
 		{
 			NoInternet noInternet = Make.Add<NoInternet>("NoInternetPopup", canvas);
 			Make.PopupAnimator(noInternet.gameObject);
