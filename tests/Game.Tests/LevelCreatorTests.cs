@@ -99,7 +99,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALevelWithAScarabALoopholeAndDynamitePlaysWithEachBuilt()
 		{
-			Program.Execute("type LevelNumber 99");
+			Program.Execute("type LevelNumber 999");
 			Program.Execute("click Load");
 			Program.Execute("click Ground Palette/Undestructable");
 			for (int x = 0; x <= 5; x++)

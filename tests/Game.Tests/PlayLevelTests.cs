@@ -144,6 +144,7 @@ namespace Game.Tests
 		public void CreditsOpenFromALevelsSettingsAndPauseIt()
 		{
 			Play(2);
+			Host.Program.Execute("click Settings");
 			Host.Program.Execute("click Credits");
 			Assert.NotNull(Host.Program.Find("CloseCredits"));
 			Assert.Equal(0, Time.timeScale);

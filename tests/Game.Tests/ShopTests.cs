@@ -85,7 +85,8 @@ namespace Game.Tests
 			{
 				OpenMap();
 				Click("Add Gold Bars");
-				Engine.Run(0.1f);
+				// The offer file comes over loopback: its answer may take a few frames.
+				RunUntil(() => Program.Screen().Contains("text Amount: x100"));
 				int goldBars = GoldBars.Current, hints = Hints.Current, timeStops = TimeStop.Current;
 
 				string screen = Program.Screen();
