@@ -187,6 +187,20 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>The accessory a pickup hands the player: its active and passive poses, blank meshes.</summary>
+		static GameObject CarriedAccessory(Accessory.Type type)
+		{
+			var go = new GameObject(type + " Accessory");
+			Accessory accessory = go.AddComponent<Accessory>();
+			accessory.type = type;
+			accessory.activeState = new Accessory.State { lerpMaterial = new Material((Shader)null) { name = type + " Fading" } };
+			accessory.passiveState = new Accessory.State { lerpMaterial = accessory.activeState.lerpMaterial };
+			accessory.disappearEffect = Prefab(type + " Disappear", typeof(SpriteRenderer));
+			foreach (string pose in new[] { "Active", "Passive" })
+				Make.Add<MeshRenderer>(pose, go.transform).material = new Material((Shader)null) { name = type + " " + pose };
+			return Engine.Prefab(go);
+		}
+
 		/// <summary>A pickup that hands the player an accessory of that type.</summary>
 		static GameObject AccessoryPickup<T>(string name, Accessory.Type type) where T : AccessoryPickup
 		{
@@ -349,7 +363,9 @@ namespace Host
 			player.horizontalSpeed = 1.5f;
 			player.climbingSettings = new ClimbingCharacterComponent.Settings { climbSpeed = 2f };
 			player.groundSmashingSettings = new GroundSmashingCharacterComponent.Settings();
-			player.accessoryCarryingSettings = new Accessory.Settings[0];
+			// Every accessory is held by the model, in both poses.
+			player.accessoryCarryingSettings = System.Enum.GetValues(typeof(Accessory.Type)).Cast<Accessory.Type>()
+				.Select(t => new Accessory.Settings { type = t, activeParent = main.transform, passiveParent = main.transform }).ToArray();
 			return go;
 		}
 
@@ -424,7 +440,7 @@ namespace Host
 				.Select(t => new GraphicsSet.ObjectImage { type = t, sprite = Make.Sprite(area + " " + t) }).ToArray();
 			set.endGameGate = GateGraphic();
 			set.teleportStyles = new[] { Prefab("Teleport Style", typeof(SpriteRenderer)) };
-			set.accessories = new GameObject[0];
+			set.accessories = System.Enum.GetValues(typeof(Accessory.Type)).Cast<Accessory.Type>().Select(CarriedAccessory).ToArray();
 			set.enemies = new GraphicsSet.Enemies { stun = EnemyModel("Stun Enemy Model"), longRange = new[] { EnemyModel("Long Range Enemy Model") }, pushing = new[] { EnemyModel("Pushing Enemy Model") } };
 			// The trophies' styles, numbered from 1: the game's meshes and the creator's sprites.
 			set.trophies = new GraphicsSet.Trophies { texture = new Texture2D(1, 1), meshes = Enumerable.Range(1, 3).Select(i => new GraphicsSet.TrophyMeshes { main = new Mesh(), glow = new Mesh() }).ToArray() };

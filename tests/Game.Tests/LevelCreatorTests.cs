@@ -126,6 +126,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHammerPickedUpInACreatorLevelIsCarried()
+		{
+			Program.Execute("type LevelNumber 999");
+			Program.Execute("click Load");
+			Program.Execute("click Ground Palette/Undestructable");
+			for (int x = 0; x <= 5; x++)
+				Program.Tap(new Vector2(x, 0));
+			Program.Execute("click Ground Palette/Regular");
+			Program.Tap(new Vector2(3, 1));
+			foreach (var (item, x) in new[] { ("PickUpHammer", 1), ("Player", 0), ("LevelEnd", 5) })
+			{
+				Program.Execute("click Object Palette/" + item);
+				Program.Tap(new Vector2(x, 1));
+			}
+			Program.Execute("click Object Tab");
+			Program.Execute("click Inspect");
+			Program.Tap(new Vector2(0, 1));
+			Program.Execute("type Value1 1");
+			Program.Execute("click Confirm");
+			Program.Execute("click Play");
+
+			Assert.True(RunUntil(() => Player.instance != null && Player.instance.Carrying.ItemIs(Accessory.Type.Hammer)));
+		}
+
+		[Fact]
 		public void ALevelWithoutPlayerShowsTheErrorsAndIsNotPlayed()
 		{
 			string before = File.ReadAllText(LevelCreator.GetPath(1));
