@@ -392,6 +392,9 @@ public class UIManager : MonoBehaviour
         {
             GameReferences.Instance.uiAnimator.SetBool(Strings.AnimatorParameters.ScrollingComplete, true);
             GameManager.instance.DidGameStart = true;
+
+            if (CutsceneManager.ShouldPlay(CutsceneOld.Timing.OnSceneLoaded))
+                CutsceneManager.Play();
         }
     }
 

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -8,43 +6,17 @@ namespace Game.Tests
 {
 	public class CutsceneTests : GameTest
 	{
-		/// <summary>A level shaped as the level 1 tutorial's controller expects: the player on the row 13 it first lets dig
-		/// ((1,13), (2,13)), and the enemy the tutorial holds still.</summary>
-		const string TutorialLevel = @"<?xml version=""1.0"" encoding=""utf-8""?>
-<Level xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
-  <Grounds>
-    <Regular><location><x>0</x><y>13</y></location></Regular><Undestructable><location><x>0</x><y>12</y></location></Undestructable>
-    <Regular><location><x>1</x><y>13</y></location></Regular><Undestructable><location><x>1</x><y>14</y></location></Undestructable><Undestructable><location><x>1</x><y>11</y></location></Undestructable>
-    <Regular><location><x>2</x><y>13</y></location></Regular><Undestructable><location><x>2</x><y>11</y></location></Undestructable>
-    <Regular><location><x>3</x><y>13</y></location></Regular><Undestructable><location><x>3</x><y>12</y></location></Undestructable>
-    <Regular><location><x>4</x><y>13</y></location></Regular><Undestructable><location><x>4</x><y>12</y></location></Undestructable>
-    <Regular><location><x>5</x><y>13</y></location></Regular><Undestructable><location><x>5</x><y>12</y></location></Undestructable>
-  </Grounds>
-  <Objects>
-    <Player><location><x>0</x><y>14</y></location><toRight>1</toRight></Player>
-    <PatrollingEnemy><location><x>5</x><y>14</y></location><style>0</style><toLeft>1</toLeft></PatrollingEnemy>
-    <EndGameGate><location><x>4</x><y>14</y></location></EndGameGate>
-  </Objects>
-  <FrontImages /><StaticImages />
-  <Quests><KillEnemies task=""1"" /></Quests>
-  <Hint /><HintLC /><Prefabs /><MaxScore>0</MaxScore>
-</Level>";
-
-		/// <summary>Level 1 (the tutorial's level) opened from the menu; then what nothing in the game's scripts does: the scene's
-		/// cutscene asked to play on load, and the dialogue panel's controller entering its "Shown" state.</summary>
+		/// <summary>Level 1 (the tutorial's level) opened from the menu: the Game scene starts its cutscene as play begins; then
+		/// the dialogue panel's controller (absent here) entering its "Shown" state, played as its stand-in.</summary>
 		static CutsceneDialogues StartTutorial()
 		{
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
-			var level = (Model.Level) new System.Xml.Serialization.XmlSerializer(typeof(Model.Level)).Deserialize(new StringReader(TutorialLevel));
-			ApplicationManager.Instance.PlayLevel(level, 1);
+			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
 			SceneLoader.Load("Game");
 			RunUntil(() => Engine.ActiveSceneName == "Game");
-			Engine.Run(1);
-
-			Assert.True(CutsceneManager.ShouldPlay(CutsceneOld.Timing.OnSceneLoaded));
-			CutsceneManager.Play();
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneGameTutorial, 2));
 			Engine.Frame();
 			CutsceneDialogues dialogue = CutsceneManager.Instance.ActiveCutscene.Dialogue;
 			Object.FindObjectOfType<CutsceneDialogueWindow>().mainPanel.Play("Shown");
@@ -61,9 +33,9 @@ namespace Game.Tests
 			Engine.Run(1);
 			Assert.True(dialogue.IsOnIndex(0));
 
-			Tap(3, 13);
+			Tap(5, 8);
 			Engine.Run(0.5f);
-			Assert.NotNull(Level.Ground(3, 13));
+			Assert.NotNull(Level.Ground(5, 8));
 			Tap(1, 13);
 			Engine.Run(0.5f);
 			Assert.Null(Level.Ground(1, 13));

@@ -70,7 +70,7 @@ namespace Game.Tests
 			Model.Level saved = ApplicationManager.GetLevelEditor(99);
 			Assert.Contains(saved.ground, g => g.Type == GroundType.Regular && g.location == new Coordinates(1, top));
 			Assert.Contains(saved.objects, o => o.Type == SpawnableObjectType.Coin && o.location == new Coordinates(2, top));
-			Assert.Equal(2, saved.objects.OfType<Model.PatrollingEnemy>().Single().style);
+			Assert.Equal(2, saved.objects.OfType<Model.PatrollingEnemy>().Single(e => e.location == new Coordinates(3, top)).style);
 			Assert.Equal(level.objects.Length + 2, saved.objects.Length);
 			Assert.Equal(level.quests.Select(q => q.Type).Append(QuestType.KillEnemies).OrderBy(t => t), saved.quests.Select(q => q.Type).OrderBy(t => t));
 		}

@@ -30,7 +30,7 @@ namespace Game.Tests
 			// The mansion opens once levels have been played (the choice is also handed to the last level's prefabs).
 			OpenMansion(() =>
 			{
-				ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
+				ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(4)), 2);
 				SceneLoader.Load("Game");
 				Engine.Run(2f);
 			});
@@ -58,7 +58,7 @@ namespace Game.Tests
 			Assert.Equal("Map", Engine.ActiveSceneName);
 
 			// The level reads the choice when it wakes.
-			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
+			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(4)), 2);
 			SceneLoader.Load("Game");
 			Engine.Run(2f);
 			Assert.Equal("Game", Engine.ActiveSceneName);

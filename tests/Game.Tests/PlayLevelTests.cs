@@ -11,12 +11,16 @@ namespace Game.Tests
 	public class PlayLevelTests : GameTest
 	{
 		/// <summary>Starts the game, waits for the menu, then opens level n as the map does: the level handed over, then the Game scene.</summary>
-		static void Play(int n)
+		static void Play(int n) => Play(n, n);
+
+		/// <summary>Level file n in level index's place. Level 1 is the tutorial's; its former shape (coins, a chest, the gate) is
+		/// level 4's file, played in level 2's place, where play starts without the quests panel.</summary>
+		static void Play(int n, int index)
 		{
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
-			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(n)), n);
+			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(n)), index);
 			SceneLoader.Load("Game");
 			RunUntil(() => Engine.ActiveSceneName == "Game");
 			// The fade in ends before a tap can dig.
@@ -28,8 +32,8 @@ namespace Game.Tests
 			Host.Program.Tap(new Vector2(x, y));
 		}
 
-		/// <summary>Level 1's way down: into the pit at column 1, then onto the corridor's floor, then along it to the gate.</summary>
-		static void WalkLevel1ToTheGate()
+		/// <summary>Level 4's way down: into the pit at column 1, then onto the corridor's floor, then along it to the gate.</summary>
+		static void WalkLevel4ToTheGate()
 		{
 			Tap(1, 4);
 			Assert.True(RunUntil(() => Player.instance.Location.y == 4));
@@ -53,8 +57,8 @@ namespace Game.Tests
 		[Fact]
 		public void WinningALevelStoresScoreAndStarsAndNextGoesToTheMap()
 		{
-			Play(1);
-			WalkLevel1ToTheGate();
+			Play(4, 2);
+			WalkLevel4ToTheGate();
 			// Three digs, two coins and the chest; completing the chest quest doubles the score.
 			Assert.Equal(2, Level.Instance.coins.Value);
 			Assert.Equal((2 * 10 + 2 * 100 + 300) * 2, Level.Instance.score.Value);
@@ -69,8 +73,8 @@ namespace Game.Tests
 			// The popup counts up to the score, a second per star.
 			Engine.Run(2);
 			Assert.Contains("text Passed Score: " + score, Host.Program.Screen());
-			Assert.Equal(score, StoredScore(1));
-			Assert.Equal(1, StoredStars(1));
+			Assert.Equal(score, StoredScore(2));
+			Assert.Equal(1, StoredStars(2));
 
 			Host.Program.Execute("click Next");
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map"));
@@ -79,21 +83,21 @@ namespace Game.Tests
 		[Fact]
 		public void AWorseReplayKeepsTheBetterScoreAndStars()
 		{
-			Play(1);
-			StoreResult(1, 10000000, 3);
-			WalkLevel1ToTheGate();
+			Play(4, 2);
+			StoreResult(2, 10000000, 3);
+			WalkLevel4ToTheGate();
 			ControllerReachesEnterGate();
 
 			Assert.True(UIManager.Instance.levelSuccess.activeSelf);
 			Assert.True(GameManager.instance.ShowLevelPassedButtons);
-			Assert.Equal(10000000, StoredScore(1));
-			Assert.Equal(3, StoredStars(1));
+			Assert.Equal(10000000, StoredScore(2));
+			Assert.Equal(3, StoredStars(2));
 		}
 
 		[Fact]
 		public void FallingTwoRowsKillsThePlayerAndTheLevelRestarts()
 		{
-			Play(1);
+			Play(4, 2);
 			// The corridor lies under column 2: the player drops two rows at once.
 			Tap(2, 4);
 			Assert.True(RunUntil(() => Player.instance.IsDead));

@@ -51,7 +51,7 @@ namespace Game.Tests
 		public void TheTimeStopSpendsOneFreezesPlayAndIgnoresTaps()
 		{
 			PressForTimeStop._shouldSubtractOne = true;
-			Play(1);
+			Play(4);
 			int stops = TimeStopsLeft();
 			Vector3 at = Player.instance.transform.position;
 
@@ -72,7 +72,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheBombDigsTheTilesAroundWhereItIsDropped()
 		{
-			Play(1);
+			Play(4);
 			Host.Program.Drag(new Vector2(4, 9), new Vector2(4, 4));
 			Engine.Run(0.5f);
 			Assert.Null(Level.Ground(3, 4));
@@ -84,7 +84,7 @@ namespace Game.Tests
 		/// <summary>With none left, the power up's button opens the shop at its section; then one pack is bought.</summary>
 		static void BuyWithNoneLeft(string button, string section, string pack, int goldBars)
 		{
-			Play(1, () => SetCounts(0, 0, goldBars));
+			Play(4, () => SetCounts(0, 0, goldBars));
 			Host.Program.Execute("click " + button);
 			Engine.Run(0.1f);
 			Assert.Equal(0, Time.timeScale);
