@@ -112,7 +112,7 @@ namespace Host
 			RoomControls(petRoomUI.transform, petSwipe, ui, audio, circlePrefab);
 
 			references.petPopup = Make.Object("Pet Popup", canvas, false);
-			references.petPopup.AddComponent<Animator>();
+			Make.PopupAnimator(references.petPopup);
 			PetRoomPopup popup = references.petPopup.AddComponent<PetRoomPopup>();
 			Make.Button("Close", references.petPopup.transform, popup.Close);
 
@@ -166,6 +166,7 @@ namespace Host
 			button.toggleGroup = toggleGroup;
 			button.type = type;
 			button.price = Price(type);
+			button.prefabs = GameAssets.AllPrefabs;
 			button.buyButton = Make.Button("Buy " + type, button.transform);
 			button.priceText = Make.Text("Price", button.buyButton.transform);
 			button.useToggle = Make.Toggle("Use " + type, button.transform);

@@ -38,15 +38,6 @@ namespace Game.Tests
 		{
 		}
 
-		static void RightClick(float x, float y)
-		{
-			InputState.Mouse(Camera.main.WorldToScreenPoint(new Vector3(x, y)));
-			InputState.MouseButton(1, true);
-			Engine.Frame();
-			InputState.MouseButton(1, false);
-			Engine.Frame();
-		}
-
 		[Fact]
 		public void LoadEditAndSaveKeepsTheNewItems()
 		{
@@ -78,7 +69,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewLevelIsPlayTestedAndTheEditorComesBack()
 		{
-			Program.Execute("type LevelNumber 99");
+			Program.Execute("type LevelNumber 999");
 			Program.Execute("click Load");
 			Program.Execute("click Ground Palette/Undestructable");
 			for (int x = 0; x <= 5; x++)
@@ -100,12 +91,9 @@ namespace Game.Tests
 			Assert.Equal("Game LC", SceneManager.GetActiveScene().name);
 			Assert.Equal(7, Level.Instance.model.ground.Length);
 			Assert.Equal(1, Level.Instance.model.objects.OfType<Model.Player>().Single().toRight);
+			// Through the dug square to the gate: the won level returns to the editor.
 			Program.Tap(new Vector2(2, 1));
-			Engine.Run(5);
-			Assert.True(UnityEngine.Object.FindObjectOfType<Player>().transform.position.x > 4);
-			Assert.False(GameManager.instance.DidGameStart);
-			Program.Execute("click Go Back");
-			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
+			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Level Creation"));
 		}
 
 		[Fact]
@@ -114,7 +102,7 @@ namespace Game.Tests
 			string before = File.ReadAllText(LevelCreator.GetPath(1));
 			Coordinates player = ApplicationManager.GetLevelEditor(1).objects.OfType<Model.Player>().Single().location;
 			Program.Execute("click Object Tab");
-			RightClick(player.x, player.y);
+			Program.Execute("rightclick " + player.x + " " + player.y);
 			Program.Execute("click Play");
 
 			Assert.Equal("Level Creation", SceneManager.GetActiveScene().name);
@@ -128,7 +116,7 @@ namespace Game.Tests
 			Model.Level level = ApplicationManager.GetLevelEditor(1);
 			Coordinates regular = level.ground.First(g => g.Type == GroundType.Regular).location;
 			Program.Execute("click Ground Tab");
-			RightClick(regular.x, regular.y);
+			Program.Execute("rightclick " + regular.x + " " + regular.y);
 			Program.Execute("type LevelNumber 1");
 			Program.Execute("click Save");
 
