@@ -22,8 +22,10 @@ namespace Game.Tests
 
 		static void Tap(int x, int y) => Host.Program.Tap(new Vector2(x, y));
 
+		/// <summary>Its dialogue and hand, the squares it allows one at a time, then its way to the gate: the drop, the falling
+		/// block, the gas trap and its quest star, the ladder and the block dropped on the enemy.</summary>
 		[Fact]
-		public void Level1TutorialShowsItsDialogueAndLetsOnlyItsSquaresBeDug()
+		public void Level1TutorialLetsOnlyItsSquaresBeDugAndIsPlayedToTheGate()
 		{
 			CutsceneDialogues dialogue = StartTutorial();
 			Assert.Contains("Tap the ground beside you to dig it.", Host.Program.Screen());
@@ -36,6 +38,20 @@ namespace Game.Tests
 			Tap(1, 13);
 			Engine.Run(0.5f);
 			Assert.Null(Level.Ground(1, 13));
+			Assert.NotNull(Object.FindObjectOfType<CutsceneGameTutorial>().hand);
+
+			Tap(2, 13);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(2), 10));
+			// A tap moves the dialogue on while the player walks to the falling block.
+			Tap(0, 14);
+			Assert.True(RunUntil(() => Player.instance.Location == new Coordinates(5, 10) && dialogue.IsOnIndex(4), 10));
+			Tap(5, 8);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(6), 10));
+			Tap(1, 9);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(11), 40));
+			Assert.Equal(new Coordinates(1, 4), Player.instance.Location);
+			Tap(4, 5);
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf, 20));
 		}
 
 		[Fact]
