@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -8,63 +6,52 @@ namespace Game.Tests
 {
 	public class CutsceneTests : GameTest
 	{
-		/// <summary>A level shaped as the level 1 tutorial's controller expects: the player on the row 13 it first lets dig
-		/// ((1,13), (2,13)), and the enemy the tutorial holds still.</summary>
-		const string TutorialLevel = @"<?xml version=""1.0"" encoding=""utf-8""?>
-<Level xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" xmlns:xsd=""http://www.w3.org/2001/XMLSchema"">
-  <Grounds>
-    <Regular><location><x>0</x><y>13</y></location></Regular><Undestructable><location><x>0</x><y>12</y></location></Undestructable>
-    <Regular><location><x>1</x><y>13</y></location></Regular><Undestructable><location><x>1</x><y>14</y></location></Undestructable><Undestructable><location><x>1</x><y>11</y></location></Undestructable>
-    <Regular><location><x>2</x><y>13</y></location></Regular><Undestructable><location><x>2</x><y>11</y></location></Undestructable>
-    <Regular><location><x>3</x><y>13</y></location></Regular><Undestructable><location><x>3</x><y>12</y></location></Undestructable>
-    <Regular><location><x>4</x><y>13</y></location></Regular><Undestructable><location><x>4</x><y>12</y></location></Undestructable>
-    <Regular><location><x>5</x><y>13</y></location></Regular><Undestructable><location><x>5</x><y>12</y></location></Undestructable>
-  </Grounds>
-  <Objects>
-    <Player><location><x>0</x><y>14</y></location><toRight>1</toRight></Player>
-    <PatrollingEnemy><location><x>5</x><y>14</y></location><style>0</style><toLeft>1</toLeft></PatrollingEnemy>
-    <EndGameGate><location><x>4</x><y>14</y></location></EndGameGate>
-  </Objects>
-  <FrontImages /><StaticImages />
-  <Quests><KillEnemies task=""1"" /></Quests>
-  <Hint /><HintLC /><Prefabs /><MaxScore>0</MaxScore>
-</Level>";
-
-		/// <summary>Level 1 (the tutorial's level) opened from the menu; then what nothing in the game's scripts does: the scene's
-		/// cutscene asked to play on load.</summary>
+		/// <summary>Level 1 (the tutorial's level) opened from the menu: the Game scene starts its cutscene as play begins.</summary>
 		static CutsceneDialogues StartTutorial()
 		{
 			Host.Program.Start();
 			RunUntil(() => Engine.ActiveSceneName == "Menu");
 			Engine.Run(0.5f);
-			var level = (Model.Level) new System.Xml.Serialization.XmlSerializer(typeof(Model.Level)).Deserialize(new StringReader(TutorialLevel));
-			ApplicationManager.Instance.PlayLevel(level, 1);
+			ApplicationManager.Instance.PlayLevel(ApplicationManager.GetLevel(ApplicationManager.LoadLevelXML(1)), 1);
 			SceneLoader.Load("Game");
 			RunUntil(() => Engine.ActiveSceneName == "Game");
-			Engine.Run(1);
-
-			Assert.True(CutsceneManager.ShouldPlay(CutsceneOld.Timing.OnSceneLoaded));
-			CutsceneManager.Play();
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneGameTutorial, 2));
 			Engine.Frame();
 			return CutsceneManager.Instance.ActiveCutscene.Dialogue;
 		}
 
 		static void Tap(int x, int y) => Host.Program.Tap(new Vector2(x, y));
 
+		/// <summary>Its dialogue and hand, the squares it allows one at a time, then its way to the gate: the drop, the falling
+		/// block, the gas trap and its quest star, the ladder and the block dropped on the enemy.</summary>
 		[Fact]
-		public void Level1TutorialShowsItsDialogueAndLetsOnlyItsSquaresBeDug()
+		public void Level1TutorialLetsOnlyItsSquaresBeDugAndIsPlayedToTheGate()
 		{
 			CutsceneDialogues dialogue = StartTutorial();
 			Assert.Contains("Tap the ground beside you to dig it.", Host.Program.Screen());
 			Engine.Run(1);
 			Assert.True(dialogue.IsOnIndex(0));
 
-			Tap(3, 13);
+			Tap(5, 8);
 			Engine.Run(0.5f);
-			Assert.NotNull(Level.Ground(3, 13));
+			Assert.NotNull(Level.Ground(5, 8));
 			Tap(1, 13);
 			Engine.Run(0.5f);
 			Assert.Null(Level.Ground(1, 13));
+			Assert.NotNull(Object.FindObjectOfType<CutsceneGameTutorial>().hand);
+
+			Tap(2, 13);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(2), 10));
+			// A tap moves the dialogue on while the player walks to the falling block.
+			Tap(0, 14);
+			Assert.True(RunUntil(() => Player.instance.Location == new Coordinates(5, 10) && dialogue.IsOnIndex(4), 10));
+			Tap(5, 8);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(6), 10));
+			Tap(1, 9);
+			Assert.True(RunUntil(() => dialogue.IsOnIndex(11), 40));
+			Assert.Equal(new Coordinates(1, 4), Player.instance.Location);
+			Tap(4, 5);
+			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf, 20));
 		}
 
 		[Fact]
