@@ -66,25 +66,36 @@ namespace Game.Tests
 			Assert.Equal(level.quests.Select(q => q.Type).Append(QuestType.KillEnemies).OrderBy(t => t), saved.quests.Select(q => q.Type).OrderBy(t => t));
 		}
 
-		[Fact]
-		public void ANewLevelIsPlayTestedAndTheEditorComesBack()
+		/// <summary>Level 999, new, on an undiggable floor (row 0, columns 0-5), with these palette items placed.</summary>
+		static void NewLevel(params (string item, int x, int y)[] items)
 		{
 			Program.Execute("type LevelNumber 999");
 			Program.Execute("click Load");
 			Program.Execute("click Ground Palette/Undestructable");
 			for (int x = 0; x <= 5; x++)
 				Program.Tap(new Vector2(x, 0));
-			Program.Execute("click Ground Palette/Regular");
-			Program.Tap(new Vector2(2, 1));
-			Program.Execute("click Object Palette/Player");
-			Program.Tap(new Vector2(0, 1));
-			Program.Execute("click Object Palette/LevelEnd");
-			Program.Tap(new Vector2(5, 1));
+			foreach (var (item, x, y) in items)
+			{
+				Program.Execute("click " + item);
+				Program.Tap(new Vector2(x, y));
+			}
+		}
+
+		/// <summary>The player at (0,1) turned to the right in the inspector.</summary>
+		static void PlayerFacesRight()
+		{
 			Program.Execute("click Object Tab");
 			Program.Execute("click Inspect");
 			Program.Tap(new Vector2(0, 1));
 			Program.Execute("type Value1 1");
 			Program.Execute("click Confirm");
+		}
+
+		[Fact]
+		public void ANewLevelIsPlayTestedAndTheEditorComesBack()
+		{
+			NewLevel(("Ground Palette/Regular", 2, 1), ("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 1));
+			PlayerFacesRight();
 			Program.Execute("click Play");
 			Engine.Run(1);
 
@@ -99,21 +110,8 @@ namespace Game.Tests
 		[Fact]
 		public void ALevelWithAScarabALoopholeAndDynamitePlaysWithEachBuilt()
 		{
-			Program.Execute("type LevelNumber 999");
-			Program.Execute("click Load");
-			Program.Execute("click Ground Palette/Undestructable");
-			for (int x = 0; x <= 5; x++)
-				Program.Tap(new Vector2(x, 0));
-			foreach (var (ground, x) in new[] { ("Regular", 5), ("Loophole", 3), ("Dynamite", 4) })
-			{
-				Program.Execute("click Ground Palette/" + ground);
-				Program.Tap(new Vector2(x, 1));
-			}
-			foreach (var (item, x, y) in new[] { ("Player", 0, 1), ("LevelEnd", 5, 2), ("Scarab", 2, 3), ("Dynamite", 4, 2) })
-			{
-				Program.Execute("click Object Palette/" + item);
-				Program.Tap(new Vector2(x, y));
-			}
+			NewLevel(("Ground Palette/Regular", 5, 1), ("Ground Palette/Loophole", 3, 1), ("Ground Palette/Dynamite", 4, 1),
+				("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 2), ("Object Palette/Scarab", 2, 3), ("Object Palette/Dynamite", 4, 2));
 			Program.Execute("click Play");
 			Engine.Run(1);
 
@@ -128,23 +126,8 @@ namespace Game.Tests
 		[Fact]
 		public void AHammerPickedUpInACreatorLevelIsCarried()
 		{
-			Program.Execute("type LevelNumber 999");
-			Program.Execute("click Load");
-			Program.Execute("click Ground Palette/Undestructable");
-			for (int x = 0; x <= 5; x++)
-				Program.Tap(new Vector2(x, 0));
-			Program.Execute("click Ground Palette/Regular");
-			Program.Tap(new Vector2(3, 1));
-			foreach (var (item, x) in new[] { ("PickUpHammer", 1), ("Player", 0), ("LevelEnd", 5) })
-			{
-				Program.Execute("click Object Palette/" + item);
-				Program.Tap(new Vector2(x, 1));
-			}
-			Program.Execute("click Object Tab");
-			Program.Execute("click Inspect");
-			Program.Tap(new Vector2(0, 1));
-			Program.Execute("type Value1 1");
-			Program.Execute("click Confirm");
+			NewLevel(("Ground Palette/Regular", 3, 1), ("Object Palette/PickUpHammer", 1, 1), ("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 1));
+			PlayerFacesRight();
 			Program.Execute("click Play");
 
 			Assert.True(RunUntil(() => Player.instance != null && Player.instance.Carrying.ItemIs(Accessory.Type.Hammer)));
