@@ -375,6 +375,8 @@ namespace Host
 			var go = new GameObject(name);
 			go.tag = "Enemy";
 			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			// The body a falling block's collision squashes, as the player's.
+			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<T>().horizontalSpeed = 1f;
 			return go;
 		}
@@ -396,6 +398,8 @@ namespace Host
 			Animator main = CharacterModel("Model", go.transform);
 			go.tag = "Enemy";
 			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			// The body a falling block's collision squashes, as the player's.
+			go.AddComponent<Rigidbody2D>();
 			PatrollingEnemy enemy = go.AddComponent<PatrollingEnemy>();
 			enemy.mainAnimator = main;
 			enemy.horizontalSpeed = 1f;

@@ -52,6 +52,8 @@ namespace Game.Tests
 			Assert.Equal(new Coordinates(1, 4), Player.instance.Location);
 			Tap(4, 5);
 			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf, 20));
+			// The block dropped on the enemy squashes it: both quests are done.
+			Assert.True(System.Array.TrueForAll(ApplicationManager.Instance.CurrentLevel.quests, q => q.IsComplete));
 		}
 
 		[Fact]
