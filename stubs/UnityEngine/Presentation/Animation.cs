@@ -114,7 +114,7 @@ namespace UnityEngine
 			var info = new AnimatorStateInfo(stateNameHash, normalizedTime > 0f ? normalizedTime : 0f);
 			_states[layer] = info;
 			if (layer == 0) { _stateTime = 0f; _eventSent = false; }
-			State entered = states.Find(st => StringToHash(st.name) == stateNameHash);
+			State entered = StateOf(stateNameHash);
 			if (entered != null) foreach (string c in entered.curves) SetBool(c, false);
 			foreach (var b in Behaviours())
 			{
@@ -151,7 +151,7 @@ namespace UnityEngine
 			if (states.Count == 0) return;
 			AnimatorStateInfo info;
 			if (!_states.TryGetValue(0, out info)) { Play(states[0].name); return; }
-			State state = states.Find(st => StringToHash(st.name) == info.shortNameHash);
+			State state = StateOf(info.shortNameHash);
 			_stateTime += Time.deltaTime;
 			bool ended = state == null || _stateTime >= state.length;
 			_states[0] = new AnimatorStateInfo(info.shortNameHash, state == null || state.length <= 0f ? 1f : _stateTime / state.length);
@@ -171,6 +171,11 @@ namespace UnityEngine
 				Play(t.to);
 				return;
 			}
+		}
+
+		State StateOf(int hash)
+		{
+			return states.Find(st => StringToHash(st.name) == hash);
 		}
 
 		bool Holds(string condition, bool ended)
