@@ -369,14 +369,20 @@ namespace Host
 			return go;
 		}
 
-		/// <summary>An enemy whose model (with its projectile) comes from the graphics set.</summary>
-		static GameObject Enemy<T>(string name) where T : Enemy
+		/// <summary>An enemy's object: its tag, its box and the body a falling block's collision squashes, as the player's.</summary>
+		static GameObject EnemyBody(string name)
 		{
 			var go = new GameObject(name);
 			go.tag = "Enemy";
 			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
-			// The body a falling block's collision squashes, as the player's.
 			go.AddComponent<Rigidbody2D>();
+			return go;
+		}
+
+		/// <summary>An enemy whose model (with its projectile) comes from the graphics set.</summary>
+		static GameObject Enemy<T>(string name) where T : Enemy
+		{
+			GameObject go = EnemyBody(name);
 			go.AddComponent<T>().horizontalSpeed = 1f;
 			return go;
 		}
@@ -394,12 +400,8 @@ namespace Host
 
 		static GameObject Enemy()
 		{
-			var go = new GameObject("Patrolling Enemy");
+			GameObject go = EnemyBody("Patrolling Enemy");
 			Animator main = CharacterModel("Model", go.transform);
-			go.tag = "Enemy";
-			go.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
-			// The body a falling block's collision squashes, as the player's.
-			go.AddComponent<Rigidbody2D>();
 			PatrollingEnemy enemy = go.AddComponent<PatrollingEnemy>();
 			enemy.mainAnimator = main;
 			enemy.horizontalSpeed = 1f;
