@@ -62,7 +62,8 @@ public class CutsceneGameTutorial : CutsceneOld, DialogueScenario.IOwner, ICutsc
         // when no setting matches both level and timing.
         Active = settings.FirstOrDefault(cs => cs.level == level && cs.timing == timing);
 
-        if (base.ShouldPlay(timing, level))
+        bool shouldPlay = base.ShouldPlay(timing, level);
+        if (shouldPlay)
         {
             SetupInputEventHolders();
 
@@ -72,7 +73,7 @@ public class CutsceneGameTutorial : CutsceneOld, DialogueScenario.IOwner, ICutsc
                 GameObject.FindObjectOfType<Enemy>().externalMoveControllerConstraint = true;
         }
 
-        return Active != null;
+        return shouldPlay;
     }
 
     public override void Setup()

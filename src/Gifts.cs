@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Makes gift records for friends. Each friend can be sent one gift a day; the day of the last
-/// sending is kept per friend in PlayerPrefs.
+/// sending is kept per sender and friend in PlayerPrefs.
 /// </summary>
 public static class Gifts
 {
@@ -45,7 +45,7 @@ public static class Gifts
 
     public static bool IsSendingPossible(string facebookId)
     {
-        return PlayerPrefs.GetString(PP_LAST_SENDING + facebookId, string.Empty) != Today;
+        return PlayerPrefs.GetString(LastSendingKey(facebookId), string.Empty) != Today;
     }
 
     public static bool IsSendingToAnyonePossible
@@ -55,6 +55,11 @@ public static class Gifts
 
     public static void RecordSending(string facebookId)
     {
-        PlayerPrefs.SetString(PP_LAST_SENDING + facebookId, Today);
+        PlayerPrefs.SetString(LastSendingKey(facebookId), Today);
+    }
+
+    private static string LastSendingKey(string facebookId)
+    {
+        return PP_LAST_SENDING + AmazonManager.FacebookManager.ThisUser.ID + "_" + facebookId;
     }
 }

@@ -10,6 +10,7 @@ public class WatchAnAd : MonoBehaviour
     /// </summary>
     public const int REWARD = 5;
     public TextMeshProUGUI rewardText;
+    private bool musicWasOn, soundWasOn;
     
     void OnEnable()
     {
@@ -20,7 +21,9 @@ public class WatchAnAd : MonoBehaviour
     {
         // Subscribe before starting. The handler removes itself on its first callback.
         FyberManager.RewardedVideoAdFinished += RewardedVideoAdFinished;
-        // Audio is switched back on in the handler, whatever the ad's outcome.
+        // Audio is put back as it was in the handler, whatever the ad's outcome.
+        musicWasOn = CognitoWrapper.MusicState == Audio.AudioState.On;
+        soundWasOn = CognitoWrapper.SoundState == Audio.AudioState.On;
         SettingsUIManager.Instance.ToggleMusic(false);
         SettingsUIManager.Instance.ToggleSound(false);
         FyberManager.RewardedVideo.Start();
@@ -48,8 +51,8 @@ public class WatchAnAd : MonoBehaviour
             AnalyticsManager.SendWatchedAdForGoldBars();
         }
 
-        SettingsUIManager.Instance.ToggleMusic(true);
-        SettingsUIManager.Instance.ToggleSound(true);
+        SettingsUIManager.Instance.ToggleMusic(musicWasOn);
+        SettingsUIManager.Instance.ToggleSound(soundWasOn);
 
         if (SettingsUIManager.Instance == null)
         {

@@ -93,6 +93,7 @@ namespace Host
 
 			LevelCreatorUIManager ui = Make.Add<LevelCreatorUIManager>("LevelCreatorUIManager", canvas);
 			ui.prefabs = prefabs;
+			ui.cellOverlay = Engine.Prefab(Make.Add<SpriteRenderer>("Cell Overlay").gameObject);
 			ui.groundUISelection = Make.Add<RectTransform>("Ground Palette", canvas);
 			ui.objectsSelection = Make.Add<RectTransform>("Object Palette", canvas);
 			Make.Button("Ground Tab", canvas, () => ui.SelectionTabChanged(0));

@@ -92,7 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void PromptVideoAdAddsItsRewardOnce()
 		{
-			ShopTests.OpenMap(Yesterday);
+			OpenMapMusicOff(Yesterday);
 			VideoReady();
 			int goldBars = GoldBars.Current;
 
@@ -101,6 +101,7 @@ namespace Game.Tests
 
 			Assert.Equal(goldBars + WatchAnAd.REWARD, GoldBars.Current);
 			Assert.Null(Program.Find("Watch Video"));
+			AssertAudioAsTheUserHadIt();
 		}
 	}
 }

@@ -102,9 +102,25 @@ namespace Game.Tests
 			Assert.Equal("Game LC", SceneManager.GetActiveScene().name);
 			Assert.Equal(7, Level.Instance.model.ground.Length);
 			Assert.Equal(1, Level.Instance.model.objects.OfType<Model.Player>().Single().toRight);
+			// The creator plays as level 1, but the tutorial's setting is the Game scene's.
+			Assert.Null(CutsceneManager.Instance.ActiveCutscene);
 			// Through the dug square to the gate: the won level returns to the editor.
 			Program.Tap(new Vector2(2, 1));
 			Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "Level Creation"));
+		}
+
+		[Fact]
+		public void TheDynamitesInspectorDrawsItsRange()
+		{
+			NewLevel(("Object Palette/Dynamite", 2, 1));
+			Program.Execute("click Object Tab");
+			Program.Execute("click Inspect");
+			Program.Tap(new Vector2(2, 1));
+			Program.Execute("type Value1 2");
+			Engine.Run(0.1f);
+
+			Assert.NotNull(GameObject.Find("Overlay(4, 1)"));
+			Assert.Null(GameObject.Find("Overlay(4, 2)"));
 		}
 
 		[Fact]

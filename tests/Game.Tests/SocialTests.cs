@@ -103,6 +103,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AGiftSentByOnePlayerOfTheDeviceLeavesTheOtherFreeToSendTheSameFriendOne()
+		{
+			MapTests.ToMenu();
+			Connect(Bob, Ann + ",3:Cid Fox");
+			Grade.SetScoreAndStars(1, 700, 2);
+			Engine.Run(1);
+			LogOutFromMenu();
+			Connect(Ann, Bob);
+			MapTests.OpenMap();
+			MapTests.WaitForInput();
+			OpenLevel(1);
+			Program.Execute("click Send Gift");
+			Engine.Run(1);
+			BackToMenu();
+			LogOutFromMenu();
+
+			Connect("3:Cid Fox", Bob);
+			MapTests.OpenMap();
+			OpenLevel(1);
+			Program.Execute("click Send Gift");
+			Engine.Run(1);
+
+			Assert.False(Gifts.IsSendingPossible("2"));
+			BackToMenu();
+			LogOutFromMenu();
+			Connect(Bob, Ann + ",3:Cid Fox");
+			MapTests.OpenMap();
+			Engine.Run(1);
+			Assert.Equal(new[] { "1", "3" }, DynamoDBWrapper.PendingGifts.Select(g => g.SenderFacebookID).OrderBy(id => id));
+		}
+
+		[Fact]
 		public void LogOutResetsTheDeviceAndTheNextLoginMergesItWithTheCloud()
 		{
 			MapTests.ToMenu();
