@@ -40,6 +40,7 @@ public class MapArea : MonoBehaviour
         if (specialPortal != null)
             specialPortal.gameObject.SetActive(CutsceneHalloweenIntro.RequirementMet);
         gates.ForEach(g => g.Initialize(area));
+        gates.ForEach(g => g.SetUnlockState());
         for (var i = 0; i < buttonsParent.childCount; i++)
         {
             var button = buttonsParent.GetChild(i).GetComponent<MapLevelButton>();

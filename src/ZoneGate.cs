@@ -21,4 +21,22 @@ public class ZoneGate : PortalGate
         get { return outTo; }
         set { outTo = value; }
     }
+
+    /// <summary>
+    /// A zone exit opens the first area of the zone it leads to.
+    /// </summary>
+    public override Area.Type Area
+    {
+        get { return Type == Types.ZoneExit ? MapZone.GetFromAsset(outTo).areas[0] : base.Area; }
+    }
+
+    /// <summary>
+    /// A zone exit's area lies on the next zone's map, so nothing opens here: the exit stays the
+    /// active gate, and the walk's end saves the unlock through it.
+    /// </summary>
+    protected override void Activate()
+    {
+        if (Type != Types.ZoneExit)
+            base.Activate();
+    }
 }

@@ -204,10 +204,11 @@ namespace Host
 			lockGate.villainPortal = Make.Object("Villain Portal", villain.transform, false);
 			Portal(lockGate.villainPortal.AddComponent<Animator>());
 			DialogueScenario threat = Dialogue("Lock Gate", DialogueScenario.Type.Talk, (DialogueAvatar.Speaker.Elza, "This gate stays shut!", false, false));
-			// Passing an area's last level (20, 40, ...) locks the gate of the area after it (Templars, China, ...).
-			lockGate.settings = System.Linq.Enumerable.Range(1, 5).Select(i => new CutsceneMapLockGate.Settings
+			// Passing the last level before an area gate (20, 40, ...) locks that gate (Templars, China, ...); the zone exits
+			// (after levels 120 and 220) and the world's end (300) are no gates.
+			lockGate.settings = new[] { 0, 1, 2, 3, 4, 6, 7, 8, 9, 11, 12, 13 }.Select(i => new CutsceneMapLockGate.Settings
 			{
-				name = (CutsceneMapLockGate.ID)(i - 1) + "", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, level = 20 * i, id = (CutsceneMapLockGate.ID)(i - 1), dialogue = threat
+				name = (CutsceneMapLockGate.ID)i + "", scene = SceneName.Map, timing = CutsceneOld.Timing.OnLevelPassed, level = 20 * (i + 1), id = (CutsceneMapLockGate.ID)i, dialogue = threat
 			}).ToArray();
 			lockGate.cutsceneActors = new[] { Actor("Map Camera", camera.gameObject, ActorOld.Role.LockGateMapCamera, true), Actor("Villain", villain, ActorOld.Role.LockGateMapVillain) };
 		}

@@ -97,9 +97,6 @@ namespace Host
 			}
 			if (exitTo != Zone.Type.None)
 				Balloon(Portal(go.transform, "Zone Exit", PortalGate.Types.ZoneExit, exitTo, AreaHeight - 1f));
-			// The world's last area ends at a portal to the zones still to come.
-			if (area.IsWorldEnd())
-				Portal(go.transform, "World End", PortalGate.Types.ZoneExit, Zone.Type.None, AreaHeight - 1f);
 			MapArea mapArea = go.AddComponent<MapArea>();
 			mapArea.area = area;
 			mapArea.buttonsParent = buttons;

@@ -226,8 +226,8 @@ namespace Game.Tests
 		[Fact]
 		public void PassingAnAreasLastLevelBringsTheVillainWhoLocksTheNextGate()
 		{
-			PassLevelsAndOpenMap(20);
-			Assert.IsType<CutsceneMapLockGate>(CutsceneManager.Instance.ActiveCutscene);
+			LevelFilesTests.PassAfterThePanel(140);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapLockGate));
 			// She comes out of her portal, speaks, locks the gate and goes back in.
 			GameObject portal = Object.FindObjectOfType<CutsceneMapLockGate>().villainPortal;
 			Assert.True(RunUntil(() => portal.activeSelf, 10));
@@ -236,26 +236,16 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Object.FindObjectOfType<ParticleSystem>() != null));
 			Assert.True(RunUntil(() => portal.activeSelf, 10));
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene == null, 20));
-			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.TemplarsGateLock));
+			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.LockGate, (int) CutsceneMapLockGate.ID.VikingsGateLock));
 			Engine.Run(0.5f);
-			Assert.Equal("Level 20", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+			Assert.Equal("Level 140", Host.Program.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 		}
 
-		/// <summary>A stand-in: the zone exit made the active gate (Gate.SetUnlockState and a gate's click set it; nothing
-		/// calls the first here and the exit has no button).</summary>
 		[Fact]
 		public void AtTheZoneExitTheBalloonRisesAndTakesThePlayerToTheNextZone()
 		{
-			MapTests.ToMenu();
-			for (int level = 1; level <= 120; level++)
-				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
-			CognitoWrapper.SetAreaUnlocked(Area.Type.Champa);
-			Zone.SetStoredInfo(Zone.Type.Zone1, 120);
-			ApplicationManager.Instance.StarsChanged = new LevelStarsChanged(0, 3, 120);
-			ApplicationManager.Instance.ShowLevelDetailsInMap(120);
-			MapTests.OpenMap();
-			Gate.Active = Host.Program.Find("Zone Exit").GetComponent<ZoneGate>();
-			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapWalkPlayer, 5));
+			LevelFilesTests.PassAfterThePanel(120);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapWalkPlayer, 10));
 
 			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapZoneExitBalloon, 10));
 			Assert.Contains("All aboard the balloon!", Host.Program.Screen());
@@ -266,23 +256,19 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Engine.ActiveSceneName == "TravelLog", 15));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.MapZoneExitBalloon, (int) CutsceneMapZoneExitBalloon.ID.Zone1Exit));
 			Assert.Equal(Zone.Type.Zone2, Zone.Loaded);
+			Assert.True(Area.Type.Goldmine.WasUnlocked());
 		}
 
 		[Fact]
 		public void PassingTheWorldsLastAreaCongratulatesThenTellsThatNoMoreLevelsAreOut()
 		{
-			MapTests.ToMenu();
-			for (int level = 1; level <= 320; level++)
-				CognitoWrapper.SetLevelScoreAndStars(level, 1000, 3);
-			Zone.SetStoredInfo(Zone.Type.Zone3, 320);
-			Zone.Loaded = Map.GetLastZone();
-			MapTests.OpenMap();
-			Assert.IsType<CutsceneMapWorldEndNoMoreLevelsMessage>(CutsceneManager.Instance.ActiveCutscene);
+			LevelFilesTests.PassAfterThePanel(300);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapWorldEndNoMoreLevelsMessage));
 
 			// The message (closable after 2 s) opens the end popup; closing that brings the professor.
 			Engine.Run(2.5f);
 			Host.Program.Execute("click Congratulations Message");
-			Assert.Contains("Congratulations on completing 320 levels.", Host.Program.Screen());
+			Assert.Contains("Congratulations on completing 300 levels.", Host.Program.Screen());
 			// The message's end plays the dialogue itself, not as the manager's active cutscene.
 			var dialogue = Object.FindObjectOfType<CutsceneMapWorldEndNoMoreLevelsDialogue>();
 			Host.Program.Execute("click Close End Message");
@@ -291,6 +277,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => dialogue.Active == null));
 			Assert.True(StoredCutscene.WasPlayed(CutsceneOld.ScenarioOld.WorldEndNoMoreLevelsDialogue, (int) CutsceneMapWorldEndNoMoreLevelsDialogue.ID.WorldEnd));
 			Assert.True(MapReferences.Instance.eventSystem.activeSelf);
+			Assert.False(Area.Type.RapaNui.WasUnlocked());
 		}
 
 		/// <summary>A Halloween build (the start option GAME_EDITION sets its ApplicationManager's edition, as the build's scene holds it).</summary>

@@ -85,6 +85,7 @@ namespace Game.Tests
 			GoldBars.Current = 150;
 			OpenMap();
 			Assert.False(LevelButton(21).interactable);
+			Assert.True(GameObject.Find("Pointing Hand(Clone)").transform.IsChildOf(Program.Find("Gate Templars").transform.parent));
 
 			Program.Execute("click Gate Templars");
 			Assert.True(Program.Find("Not Enough Stars").activeInHierarchy);
@@ -94,6 +95,20 @@ namespace Game.Tests
 			Assert.True(Area.Type.Templars.WasUnlocked());
 			Assert.True(LevelButton(21).interactable);
 			Assert.False(LevelButton(22).interactable);
+		}
+
+		[Fact]
+		public void APassThatMeetsTheNextAreasRequirementWalksThroughItsGate()
+		{
+			LevelFilesTests.PassAfterThePanel(20, 3, 4, 3, 3);
+			Assert.True(RunUntil(() => CutsceneManager.Instance.ActiveCutscene is CutsceneMapLockGate));
+			WaitForInput();
+			LevelFilesTests.PlayToTheGate(3, 4, 3, 3);
+			LevelFilesTests.Next();
+
+			Assert.True(RunUntil(() => Engine.ActiveSceneName == "Map" && Program.Find("Title")?.GetComponent<TMPro.TextMeshProUGUI>().text == "Level 21", 30));
+			Assert.True(Area.Type.Templars.WasUnlocked());
+			Assert.True(Vector2.Distance(Program.Find("Character").transform.position, LevelButton(21).transform.position) < 0.06f);
 		}
 
 		[Fact]

@@ -132,13 +132,13 @@ namespace UnityEngine
 				f.SetValue(target, CopyValue(f.GetValue(source), map, depth));
 		}
 
-		// References into the copied hierarchy point to the copies; plain serializable classes, arrays and lists are copied.
+		// References into the copied hierarchy point to the copies; plain serializable classes and structs, arrays and lists are copied.
 		static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
 		{
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
 			Type t = v.GetType();
-			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType || depth > 10) return v;
+			if (t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && (IsStandIn(t) || !Serializable(t))) || depth > 10) return v;
 			if (v is UnityEventBase e) return CopyEvent(e, map);
 			if (v is Array a)
 			{
