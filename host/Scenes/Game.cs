@@ -68,7 +68,6 @@ namespace Host
 			ui.scoreText = Make.Text("Score", canvas, "0");
 			ui.stars = new[] { Make.Image("Star 1", canvas).gameObject, Make.Image("Star 2", canvas).gameObject, Make.Image("Star 3", canvas).gameObject };
 			ui.skipButton = Make.Button("Skip", canvas).gameObject;
-			ui.trophyFoundPopup = Make.Object("Trophy Found", canvas, false);
 
 			Button hint = Make.Button("Hint", canvas, hints.ActivateHintSystem);
 			references.HintsAnimator = hint.gameObject.AddComponent<Animator>();
@@ -99,6 +98,7 @@ namespace Host
 			Make.Popups(references.uiAnimator, (Strings.AnimatorParameters.Quests, ui.questsMenu));
 			Button closeQuests = Make.Button("Start Digging", ui.questsMenu.transform, ui.CloseQuestsMenu);
 			Tutorial(cutscenes, Make.Button("Quest Log", canvas, ui.OpenQuestsMenuClick), closeQuests);
+			PowerUpIntroductions(canvas, references.uiAnimator, ui);
 
 			references.loading = Make.Object("Loading", canvas, false);
 			references.noInternet = MenuBuilder.AddNoInternet(canvas);
@@ -109,6 +109,7 @@ namespace Host
 
 			ui.levelSuccess = LevelPassed(canvas, ui);
 			ui.levelSuccessLeaderboard = ui.levelSuccess.GetComponentInChildren<FriendsLeaderboard>(true).gameObject;
+			ui.trophyFoundPopup = TrophyFound(canvas, ui);
 			LevelFailed(canvas);
 
 			references.fadeEffect = Make.Image("Fade", canvas).gameObject;
@@ -250,6 +251,36 @@ namespace Host
 
 			passed.gameObject.SetActive(false);
 			return passed.gameObject;
+		}
+
+		/// <summary>The power ups' introductions, shown while the ui animator's int "Introduce Power Up" is 1 (the hint's) or
+		/// 2 (the time stop's); their button starts the game.</summary>
+		static void PowerUpIntroductions(Transform canvas, Animator animator, UIManager ui)
+		{
+			foreach ((string name, int page) in new[] { ("Hint Introduction", 1), ("Time Stop Introduction", 2) })
+			{
+				GameObject introduction = Make.Object(name, canvas, false);
+				Make.Text("Introduction Title", introduction.transform, name);
+				Make.Button("Continue", introduction.transform, ui.ClosePowerUpIntroduction);
+				var shown = ScriptableObject.CreateInstance<Make.ShownInState>();
+				shown.panel = introduction;
+				Presentation.AddState(animator, name);
+				Presentation.AddTransition(animator, null, name, "Introduce Power Up==" + page);
+				Presentation.AddTransition(animator, name, "Idle", "Introduce Power Up==0");
+				Presentation.AddBehaviour(animator, shown, name);
+			}
+		}
+
+		/// <summary>The trophy found popup: the found trophy's statue name; its close button hides it and leaves the level.</summary>
+		static GameObject TrophyFound(Transform canvas, UIManager ui)
+		{
+			TrophyFoundPopup popup = Make.Add<TrophyFoundPopup>("Trophy Found", canvas);
+			Make.PopupAnimator(popup.gameObject);
+			popup.nameField = Make.Text("Statue Name", popup.transform);
+			Animator animator = popup.GetComponent<Animator>();
+			Make.Button("CloseTrophyFound", popup.transform, () => animator.SetTrigger(Strings.AnimatorParameters.Hide)).onClick.AddListener(ui.HandleLevelExitDelayed);
+			popup.gameObject.SetActive(false);
+			return popup.gameObject;
 		}
 
 		static void LevelFailed(Transform canvas)

@@ -9,8 +9,8 @@ namespace Host
 	/// <summary>The Game scene's assets: the Level's AllPrefabs, the areas' graphics sets and the small prefabs, blank art.</summary>
 	public static class GameAssets
 	{
-		/// <summary>The areas whose graphics set is registered as Resources "Graphic Sets/&lt;area&gt;".</summary>
-		public static readonly Area.Type[] Areas = { Area.Type.Egypt, Area.Type.Templars };
+		/// <summary>The areas whose graphics set is registered as Resources "Graphic Sets/&lt;area&gt;": every area that has levels.</summary>
+		public static readonly Area.Type[] Areas = Area.LevelRanges.Keys.ToArray();
 
 		public static AllPrefabs AllPrefabs;
 		public static GameObject HolePrefab, PlaytimeScorePrefab, DigEffectPrefab, HintIndicatorPrefab;
@@ -449,8 +449,8 @@ namespace Host
 			set.accessories = System.Enum.GetValues(typeof(Accessory.Type)).Cast<Accessory.Type>().Select(CarriedAccessory).ToArray();
 			set.enemies = new GraphicsSet.Enemies { stun = EnemyModel("Stun Enemy Model"), longRange = new[] { EnemyModel("Long Range Enemy Model") }, pushing = new[] { EnemyModel("Pushing Enemy Model") } };
 			// The trophies' styles, numbered from 1: the game's meshes and the creator's sprites.
-			set.trophies = new GraphicsSet.Trophies { texture = new Texture2D(1, 1), meshes = Enumerable.Range(1, 3).Select(i => new GraphicsSet.TrophyMeshes { main = new Mesh(), glow = new Mesh() }).ToArray() };
-			set.trophiesCreator = Enumerable.Range(1, 3).Select(i => Make.Sprite(area + " Trophy " + i)).ToArray();
+			set.trophies = new GraphicsSet.Trophies { texture = new Texture2D(1, 1), meshes = Enumerable.Range(1, 5).Select(i => new GraphicsSet.TrophyMeshes { main = new Mesh(), glow = new Mesh() }).ToArray() };
+			set.trophiesCreator = Enumerable.Range(1, 5).Select(i => Make.Sprite(area + " Trophy " + i)).ToArray();
 			set.miscImages = new Sprite[0];
 			set.miscPrefabs = new GameObject[0];
 			set.questSprites = new[] { QuestType.CollectChests, QuestType.DisableTraps, QuestType.KillEnemies }

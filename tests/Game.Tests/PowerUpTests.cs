@@ -51,6 +51,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Level9sFirstPlayIntroducesTheHintWhoseButtonStartsTheGame()
+		{
+			LevelFilesTests.StartFromTheMap(9);
+			Assert.Contains("text Introduction Title: Hint Introduction", Host.Program.Screen());
+			Host.Program.Tap(new Vector2(3, 4));
+			Assert.NotNull(Level.Ground(3, 4));
+
+			Host.Program.Execute("click Continue");
+			Assert.DoesNotContain("Introduction", Host.Program.Screen());
+			Host.Program.Tap(new Vector2(3, 4));
+			Assert.Null(Level.Ground(3, 4));
+		}
+
+		[Fact]
 		public void TheTimeStopSpendsOneFreezesPlayAndIgnoresTaps()
 		{
 			PressForTimeStop._shouldSubtractOne = true;

@@ -46,13 +46,13 @@ namespace Game.Tests
 			CognitoWrapper.SetAreaUnlocked(Area.Type.Goldmine);
 		}
 
-		static Statue StatueOf(Area.Type area)
+		internal static Statue StatueOf(Area.Type area)
 		{
 			return Object.FindObjectsOfType<Statue>().Single(s => s.name.StartsWith("Statue " + area));
 		}
 
 		/// <summary>Lit pieces keep their own colour; the others share the statue's dark tint.</summary>
-		static bool[] Lit(Statue statue)
+		internal static bool[] Lit(Statue statue)
 		{
 			return statue.pieces.Select(p => p.components.main.GetComponent<Renderer>().material.GetColor("_TintColor") == Color.white).ToArray();
 		}
