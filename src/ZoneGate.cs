@@ -25,9 +25,9 @@ public class ZoneGate : PortalGate
     /// <summary>
     /// A zone exit opens the first area of the zone it leads to.
     /// </summary>
-    public override Area.Type Area
+    internal override void Initialize(Area.Type area)
     {
-        get { return Type == Types.ZoneExit ? MapZone.GetFromAsset(outTo).areas[0] : base.Area; }
+        base.Initialize(Type == Types.ZoneExit ? MapZone.GetFromAsset(outTo).areas[0] : area);
     }
 
     /// <summary>

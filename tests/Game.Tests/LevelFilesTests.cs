@@ -18,8 +18,8 @@ namespace Game.Tests
 			Program.Execute("click Start Digging");
 		}
 
-		/// <summary>From the start, the developers' panel passes the levels before n; level n is played from the map.</summary>
-		internal static void StartFromTheMap(int n)
+		/// <summary>From the start, the developers' panel passes the levels before n; the map opens level n's details.</summary>
+		static void OpenFromTheMap(int n)
 		{
 			Program.Start();
 			Engine.Run(5);
@@ -28,6 +28,12 @@ namespace Game.Tests
 			MapTests.OpenMap();
 			MapTests.WaitForInput();
 			Program.Execute("click Level " + n);
+		}
+
+		/// <summary>From the start, the developers' panel passes the levels before n; level n is played from the map.</summary>
+		internal static void StartFromTheMap(int n)
+		{
+			OpenFromTheMap(n);
 			StartDigging();
 		}
 
@@ -72,14 +78,8 @@ namespace Game.Tests
 		[Fact]
 		public void Level21OpensFromTheMapAndIsPlayedToItsGate()
 		{
-			Program.Start();
-			Engine.Run(5);
 			// The developers' panel passes Egypt, which unlocks Templars.
-			Program.Execute("type LevelNumber 20");
-			Program.Execute("click UnlockLevels");
-			MapTests.OpenMap();
-			MapTests.WaitForInput();
-			Program.Execute("click Level 21");
+			OpenFromTheMap(21);
 			Assert.Equal("Level 21", Title());
 			PlayToTheGate();
 			Assert.Equal(21, ApplicationManager.Instance.selectedLevelIndex);
@@ -93,9 +93,7 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => TrophyManager.IsCurrentPickedUp));
 			Engine.Run(2);
 			Program.Tap(new Vector2(3, 3));
-			Assert.True(RunUntil(() => UIManager.Instance.levelSuccess.activeSelf));
-			Engine.Run(3);
-			Program.Execute("click Next");
+			Next();
 			Assert.Contains("text Statue Name: Luxor's Ankh", Program.Screen());
 			Program.Execute("click CloseTrophyFound");
 			Engine.Run(0.5f);
