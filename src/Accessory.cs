@@ -39,7 +39,12 @@ public class Accessory : MonoBehaviour
                     if (Item is ICountable) (Item as ICountable).IncreaseCount();
                     return;
                 }
-                else Destroy(Item.gameObject);
+                else
+                {
+                    Destroy(Item.activeState.obj);
+                    Destroy(Item.passiveState.obj);
+                    Destroy(Item.gameObject);
+                }
             }
 
             // First throws if no accessory prefab in the graphics set has this type.
@@ -58,9 +63,9 @@ public class Accessory : MonoBehaviour
         {
             if (Item != null)
             {
-                // Shows or hides both poses without touching the phase.
-                Item.activeState.obj.SetActive(enable);
-                Item.passiveState.obj.SetActive(enable);
+                // Shows the current pose or hides both poses without touching the phase.
+                Item.activeState.obj.SetActive(enable && Item.CurrentState == Item.activeState);
+                Item.passiveState.obj.SetActive(enable && Item.CurrentState == Item.passiveState);
             }
         }
     }
