@@ -83,8 +83,8 @@ public class ActorComponentPortal : ActorComponent
         if (_orientation == dir) { return; }
         var pos = animator.transform.localPosition;
         var scale = animator.transform.localScale;
-        scale.x = dir == Orientation.Right ? -scale.x : scale.x;
-        pos.x = dir == Orientation.Right ? -pos.x : pos.x;
+        scale.x = dir == Orientation.Right || _orientation == Orientation.Right ? -scale.x : scale.x;
+        pos.x = dir == Orientation.Right || _orientation == Orientation.Right ? -pos.x : pos.x;
         animator.transform.localScale = scale;
         animator.transform.localPosition = pos;
         _orientation = dir;
