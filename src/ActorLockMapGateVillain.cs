@@ -105,13 +105,14 @@ public class ActorLockMapGateVillain : ActorCharacter, ActorComponentPortal.IOwn
                 if (Time.time >= idleTime)
                 {
                     // Dialogue comes first. If there is none, the villain summons only when a next
-                    // gate exists; otherwise she stays put in None.
+                    // gate exists; otherwise she leaves straight away.
                     if (mngr.HasDialogue) 
                     {
                         sm.SetState(States.Speaking);
                     } else if (mngr.NextGate != null) {
                         sm.SetState(States.Summon);
                     } else {
+                        Portal.DisappearInto();
                         sm.SetState(States.None);
                     }
                 }
