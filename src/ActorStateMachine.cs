@@ -12,6 +12,7 @@ public class ActorStateMachine
     public event Action<ActorOld> OnStateChange;
     private StateMachine<int> _machine;
     public int PreviousState;
+    private bool hasState;
 
     public ActorStateMachine(ActorOld actor)
     {
@@ -53,6 +54,9 @@ public class ActorStateMachine
         get { return _machine.CurrentState; }
         set
         {
+            if (hasState)
+                PreviousState = _machine.CurrentState;
+            hasState = true;
             _machine.CurrentState = value;
             if (OnStateChange != null)
                 OnStateChange(actor);
