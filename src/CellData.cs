@@ -46,8 +46,9 @@ public class CellData : MonoBehaviour
     #region Event handling    
     private void OnDataInsertComplete(DataInsertPurpose purpose, ActionResult result)
     {
-        // Removed on the first completion of any purpose. A completion for another purpose
-        // consumes it without re-enabling the buttons.
+        // Removed on the first gift-send completion. Completions for other purposes are ignored.
+        if (purpose != DataInsertPurpose.SendGift)
+            return;
         CommonModelObject.DataInsertComplete.RemoveListener(OnDataInsertComplete);
 
         if (purpose == DataInsertPurpose.SendGift)
