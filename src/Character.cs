@@ -32,11 +32,19 @@ public abstract class Character : ActiveObject, Blockade.IBlockadeDependant
 		FindGroundBelow();
         GetAndAlertSurroundingFields();
 
-        Level.Instance.OnLevelChange.AddListener((g, initiator) => LevelChanged(g, initiator));
+        Level.Instance.OnLevelChange.AddListener(LevelChanged);
         var newPos = transform.position;
         newPos.y = GroundY;
         transform.position = newPos;
         _isGrounded = true;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (Level.Instance != null)
+        {
+            Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+        }
     }
     
     public virtual void UpdatePosition( Vector3 newPos )
