@@ -33,9 +33,9 @@ public class ChristmasMapLights : MonoBehaviour
 		{
 			oldActiveLights = activeLights;
 			oldActiveLights.SetActive(false);
-			// Redraws until a different group is picked; with only one child group this never
-			// ends.
-			for (activeLights = lightGroups[Random.Range(0, lightGroups.Length)]; activeLights == oldActiveLights; activeLights = lightGroups[Random.Range(0, lightGroups.Length)])
+			// Redraws until a different group is picked; with only one child group that group
+			// is kept.
+			for (activeLights = lightGroups[Random.Range(0, lightGroups.Length)]; activeLights == oldActiveLights && lightGroups.Length > 1; activeLights = lightGroups[Random.Range(0, lightGroups.Length)])
 			{
 			}
 			activeLights.SetActive(true);
