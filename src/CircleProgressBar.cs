@@ -26,9 +26,9 @@ public class CircleProgressBar : MonoBehaviour
             // Fill drains from 1 to 0 over maxTime, e.g. 2.5 of 5 seconds gives 0.5; it stops
             // updating once it reaches zero.
             progressBar.fillAmount = (1 - (doneTime / maxTime));
-            // Advances by the fixed step every rendered frame, so drain speed depends on frame
-            // rate rather than elapsed time.
-            doneTime += Time.fixedDeltaTime;
+            // Advances by the frame's elapsed time, so drain speed is independent of frame
+            // rate.
+            doneTime += Time.deltaTime;
         }
     }
 }
