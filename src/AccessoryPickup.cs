@@ -27,6 +27,12 @@ public class AccessoryPickup : PickUpItem {
         UpdateLayerOrder();
     }
 
+    private void OnDestroy() {
+        if (Level.Instance != null) {
+            Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+        }
+    }
+
     public override void OnPickUp(Character picker, Vector3 position) {
         // Non-owners still get the sound and the base pickup.
         if (picker is Accessory.IOwner) {

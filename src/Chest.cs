@@ -46,6 +46,14 @@ public class Chest : PickUpItem
         UpdateLayerOrder();
     }
 
+    void OnDestroy()
+    {
+        if (Level.Instance != null)
+        {
+            Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+        }
+    }
+
     /// <summary>
     /// Reacts only while unsupported or when its own ground tile changed; then it re-reads the
     /// ground at its stored location.

@@ -59,6 +59,14 @@ public class Coin : PickUpItem
         UpdateLayerOrder();
     }
 
+    void OnDestroy()
+    {
+        if (Level.Instance != null)
+        {
+            Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+        }
+    }
+
     /// <summary>
     /// Only re-evaluates when unsupported or when its own tile is the one that changed.
     /// </summary>

@@ -33,6 +33,14 @@ public class Detonator : PickUpItem
         UpdateLayerOrder();
     }
 
+    void OnDestroy()
+    {
+        if (Level.Instance != null)
+        {
+            Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+        }
+    }
+
     public override void OnAreaEnter(Character c)
     {
         if (CanPickUp(c))
