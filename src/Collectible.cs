@@ -59,6 +59,17 @@ public class Collectible : PickUpItem
 	}
 
 	/// <summary>
+	/// Called when the collectible is destroyed; stops listening for level changes.
+	/// </summary>
+	private void OnDestroy()
+	{
+		if (Level.Instance != null)
+		{
+			Level.Instance.OnLevelChange.RemoveListener(LevelChanged);
+		}
+	}
+
+	/// <summary>
 	/// Initializes the level object and renders it appropriately. Called right after instantiation.
 	/// </summary>
 	/// <param name="myModel"> The model upon which this collectible is based from. </param>
