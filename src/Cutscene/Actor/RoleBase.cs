@@ -31,6 +31,8 @@ namespace Cutscene.Actor
 
 		protected StateMachine<TStates> sm;
 
+		private bool stopping;
+
 		void Awake()
 		{
 			if (!typeof(TStates).IsEnum)
@@ -50,7 +52,7 @@ namespace Cutscene.Actor
 
 		protected virtual void SetupStateMachine()
 		{
-			// Entering Finished calls Stop, which sets the same state again.
+			// Entering Finished calls Stop; when Stop itself entered Finished, its guard ends that call.
 			sm.AddState(Finished, delegate
 			{ 
 				Stop();
@@ -64,7 +66,17 @@ namespace Cutscene.Actor
 
 		public override void Stop()
 		{
-			sm.CurrentState = Finished;
+			if (stopping)
+				return;
+			stopping = true;
+			try
+			{
+				sm.CurrentState = Finished;
+			}
+			finally
+			{
+				stopping = false;
+			}
 		}
 
 		protected virtual void Update()
