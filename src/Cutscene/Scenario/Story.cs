@@ -24,12 +24,12 @@ namespace Cutscene.Scenario
 
 			var param = GetSettings();
 
-			// Active is only ever set here, never cleared; a previous scenario left active also
-			// makes this return true.
+			// Active is only ever set here, never cleared; the result depends only on whether
+			// this scenario has settings that may play.
 			if (param != null)
 				ScenarioBase.Active = this;
 
-			return ScenarioBase.Active != null;
+			return param != null;
 		}
 
 		protected virtual TSettings GetSettings()
