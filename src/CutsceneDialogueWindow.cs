@@ -30,6 +30,7 @@ public class CutsceneDialogueWindow : MonoBehaviour
 		// IsHidden is cleared on close so the next Open does not start hidden.
 		mainPanel.SetBool(Strings.AnimatorParameters.IsHidden, false);
 		mainPanel.SetBool(Strings.AnimatorParameters.CutsceneDialogue, false);
+		isHidden = false;
 	}
 
 	public void Hide()
