@@ -154,7 +154,7 @@ public class CutsceneGameTutorial : CutsceneOld, DialogueScenario.IOwner, ICutsc
 
     /// <summary>
     /// Returns true when no cutscene, or a cutscene of another type, is active. Otherwise the first
-    /// actor role implementing ActorOld.IGroundDig decides.
+    /// actor role implementing ActorOld.IGroundDig decides, or true when there is no such role.
     /// </summary>
     public static bool CanDig(Ground g)
     {
@@ -166,7 +166,7 @@ public class CutsceneGameTutorial : CutsceneOld, DialogueScenario.IOwner, ICutsc
 
         var role = CutsceneManager.Instance.ActiveCutscene.actorRoles.FirstOrDefault(a => a is ActorOld.IGroundDig);
 
-        return (role as ActorOld.IGroundDig).CanDig(g);
+        return role == null || (role as ActorOld.IGroundDig).CanDig(g);
     }
 
     #endregion
