@@ -222,6 +222,9 @@ public class CutsceneOld : MonoBehaviour
 
         ActorOld initiator = null;
 
+        // Actors from an earlier run were stopped already; start this run with a fresh list.
+        actorRoles.Clear();
+
         //Create actors and setup them know about theirself and about other actors (listen for their state of playing)
         for (int i = 0; i < cutsceneActors.Length; i++)
         {
