@@ -101,10 +101,10 @@ public class CutsceneTrophyRoomIntroMap : StoredCutscene, DialogueScenario.IOwne
     }
 
     /// <summary>
-    /// Checks the MansionIntroOnMap scenario key with this class's id.
+    /// Checks the TrophyRoomIntroOnMap scenario key with this class's id.
     /// </summary>
     public static bool IsStored()
     {
-        return WasPlayed(ScenarioOld.MansionIntroOnMap, (int)ID.TrophyRoomIntroMap);
+        return WasPlayed(ScenarioOld.TrophyRoomIntroOnMap, (int)ID.TrophyRoomIntroMap);
     }
 }
