@@ -152,7 +152,7 @@ public partial class CycleScroll : MonoBehaviour
 		// Requires an EventSystem in the scene; without one this throws.
 		eventSystem = FindObjectOfType<EventSystem>().gameObject;
 		scroll = GetComponentInChildren<ScrollRect>(true);
-		// Wrapping and focus run on every scroll value change, not once per frame.
+		// Wrapping and focus run on every scroll value change, and each frame while released and still.
 		scroll.onValueChanged.AddListener(UpdateItems);
 		defaultFocusDelay = focusDelay;
 	}
@@ -212,6 +212,11 @@ public partial class CycleScroll : MonoBehaviour
 		else if (HasReleasedInput)
 		{
 			OnRelease();
+		}
+		else if (InputState == InputStates.Released && Stationary)
+		{
+			// A still scroll raises no value changes, so the countdown and focus are driven here.
+			UpdateItems(default(Vector2));
 		}
 	}
 

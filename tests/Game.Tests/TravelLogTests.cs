@@ -94,6 +94,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFingerStoppingTheGlideStillCentresACard()
+		{
+			OpenTravelLog(Zone.Type.Zone2, Zone.Type.Zone3);
+			Host.Program.Execute("drag 0 0 -2.6 0");
+			Engine.Run(0.1f);
+			// Pressed and released on the spot: the carousel stops between two cards.
+			Host.Program.Execute("drag 0 0 0 0");
+			Engine.Run(3);
+			Assert.Equal("Zone 2", Centred());
+		}
+
+		[Fact]
 		public void ALockedCardCannotBeVisited()
 		{
 			OpenTravelLog();
