@@ -3,13 +3,17 @@ using UnityEngine;
 public class DeactivateIfCurrentAreaUnlocked : MonoBehaviour
 {
 	/// <summary>
-	/// Same check as the activate variant but it sets the object active when the area is locked.
+	/// Same check as the activate variant, the other way round: the object is deactivated when the area is unlocked.
 	/// </summary>
 	private void Awake()
 	{
 		if (!GetComponentInParent<MapArea>().IsUnlocked)
 		{
 			gameObject.SetActive(true);
+		}
+		else
+		{
+			gameObject.SetActive(false);
 		}
 	}
 }
