@@ -39,7 +39,7 @@ public class DragForBomb : MonoBehaviour
 	{
 		if (GameTutorialManager.CanUsePowerUp (PowerUpType.Bomb))
 		{
-			// A pointerId of -1 is the left mouse button. Any other value is taken as a touch.
+			// A negative pointerId is a mouse button (-1 left, -2 right, -3 middle). Any other value is a touch fingerId.
 			fingerID = data.pointerId;
 			isDragging = true;
 			bombRadiusUI.gameObject.SetActive (true);
@@ -51,19 +51,25 @@ public class DragForBomb : MonoBehaviour
 		if (isDragging)
 		{
 			Vector2 position = Input.mousePosition;
-			if (fingerID != -1)
+			if (fingerID >= 0)
 			{
-				Touch touch = Input.GetTouch (fingerID);
-				position = touch.position;
-				switch (touch.phase)
+				for (int i = 0; i < Input.touchCount; i++)
 				{
-					case TouchPhase.Ended:
-					case TouchPhase.Canceled:
-						DragEnded ();
-						break;
+					Touch touch = Input.GetTouch (i);
+					if (touch.fingerId != fingerID)
+						continue;
+					position = touch.position;
+					switch (touch.phase)
+					{
+						case TouchPhase.Ended:
+						case TouchPhase.Canceled:
+							DragEnded ();
+							break;
+					}
+					break;
 				}
 			}
-			else if (Input.GetMouseButtonUp (0))
+			else if (Input.GetMouseButtonUp (-fingerID - 1))
 			{
 				DragEnded ();
 			}
