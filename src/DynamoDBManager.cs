@@ -196,6 +196,17 @@ public class DynamoDBManager
         if(result.Exception != null)
         {
             Debug.Log("Error while scanning. " + result.Exception.Message);
+            // The waiting caller still gets its table's completion, with no items.
+            if (result.Request.TableName.Equals("DiggyLoot_Users"))
+            {
+                DynamoDBWrapper.UserTableScanResult = new List<CommonModelObject>();
+                UsersScanComplete.Invoke();
+            }
+            else if (result.Request.TableName.Equals("DiggyLoot_Gifts"))
+            {
+                DynamoDBWrapper.GiftsTableScanResult = new List<CommonModelObject>();
+                GiftsScanComplete.Invoke();
+            }
         }
         else
         {
