@@ -359,8 +359,8 @@ public class FacebookManager
 	}
 
 	/// <summary>
-	/// Loads the cached file if present, otherwise downloads and saves it. A failed or textureless
-	/// download never counts, so ProfilePicturesAdded fires only if every friend's picture arrives.
+	/// Loads the cached file if present, otherwise downloads and saves it. A failed download still
+	/// counts so loading can finish; a textureless one never counts.
 	/// </summary>
 	void GetProfilePicture(FacebookUser user)
 	{
@@ -397,6 +397,12 @@ public class FacebookManager
 			{
 				if (result.Error != null)
 				{
+					if (user.ID != AmazonManager.FacebookManager.ThisUser.ID)
+					{
+						_pictureCounter++;
+
+						if (_pictureCounter == Friends.Count) ProfilePicturesAdded.Invoke();
+					}
 					return;
 				}
 
@@ -436,8 +442,18 @@ public class FacebookManager
 		if (max < TEXTURE_DIMENSION)
 		{
 			float scale = (TEXTURE_DIMENSION + 2) / (float)max;
-			texture.Resize((int)(texture.width * scale), (int)(texture.height * scale));
-			texture.Apply();
+			int width = (int)(texture.width * scale);
+			int height = (int)(texture.height * scale);
+			RenderTexture rt = RenderTexture.GetTemporary(width, height);
+			Graphics.Blit(texture, rt);
+			RenderTexture previous = RenderTexture.active;
+			RenderTexture.active = rt;
+			Texture2D scaled = new Texture2D(width, height);
+			scaled.ReadPixels(new Rect(0, 0, width, height), 0, 0);
+			scaled.Apply();
+			RenderTexture.active = previous;
+			RenderTexture.ReleaseTemporary(rt);
+			texture = scaled;
 		}
 
 		return texture;
@@ -455,7 +471,7 @@ public class FacebookManager
 
 	public void SendNotification(string facebookID, string notificationText)
 	{
-		string title = "Calbevan sent you a gift!";
+		string title = notificationText;
 		List<string> friends = new List<string>();
 		friends.Add(facebookID);
 

@@ -36,6 +36,24 @@ namespace UnityEngine
 			this.height = height;
 			return true;
 		}
+
+		// Pixels are not kept, so reading from the active render texture changes nothing.
+		public void ReadPixels(Rect source, int destX, int destY) { }
+	}
+
+	public sealed class RenderTexture : Texture
+	{
+		public static RenderTexture active { get; set; }
+
+		public static RenderTexture GetTemporary(int width, int height) => new RenderTexture { width = width, height = height };
+
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	// No renderer runs, so a blit copies nothing.
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
 	}
 
 	public sealed class Sprite : Object
