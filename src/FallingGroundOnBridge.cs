@@ -6,6 +6,7 @@ public class FallingGroundOnBridge : SuspendedBridgeFollow
 {
     internal FallingGround falling;
     public int blockHeight = 1;
+    MovingGround countedGroundAbove;
 
     /// <summary>
     /// The container falls back from the enclosing SpecialGroundGraphics to the direct parent, and
@@ -55,10 +56,10 @@ public class FallingGroundOnBridge : SuspendedBridgeFollow
         }
         else if (IsFollowing)
         {
-            if (falling.HasGroundDirectlyAbove && falling.GroundAbove is MovingGround)
+            if (falling.HasGroundDirectlyAbove && falling.GroundAbove is MovingGround && (falling.GroundAbove as MovingGround) != countedGroundAbove)
             {
-                // This runs every frame while a moving ground sits on top, so the bridge's weight
-                // grows per frame rather than per block.
+                // A moving ground sitting on top adds to the bridge's weight once per block.
+                countedGroundAbove = falling.GroundAbove as MovingGround;
                 bridge.stackWeight++;
             }
         }
