@@ -122,7 +122,17 @@ public class FilterBuilder
 
         filters.ForEach((f) =>
         {
-            if (f.Values != null)
+            f.Parameters.Clear();
+            if (f.Values != null && (f.Type == PropertyType.StringSet || f.Type == PropertyType.NumberSet))
+            {
+                // A set is sent whole through a single placeholder.
+                if (f.Values.Count > 0)
+                {
+                    f.Parameters.Add(":val" + parameterNumber);
+                    parameterNumber++;
+                }
+            }
+            else if (f.Values != null)
             {
                 f.Values.ForEach((v) =>
                 {
@@ -160,6 +170,14 @@ public class FilterBuilder
 
                     case PropertyType.StringSet:
                         attribute = new AttributeValue { SS = f.Values};
+                        break;
+
+                    case PropertyType.NumberSet:
+                        attribute = new AttributeValue { NS = f.Values };
+                        break;
+
+                    case PropertyType.Bool:
+                        attribute = new AttributeValue { BOOL = bool.Parse(f.Values[i]) };
                         break;
                 }
 
