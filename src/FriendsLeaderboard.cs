@@ -125,7 +125,7 @@ public class FriendsLeaderboard : MonoBehaviour
 
             if (cell != null)
             {
-                cell.sendGiftButton.interactable = true;
+                cell.sendGiftButton.interactable = false;
             }
         }
 
@@ -326,6 +326,7 @@ public class FriendsLeaderboard : MonoBehaviour
                     break;
                 case ActionResult.Failure:
                     Debug.Log("Gifts sending failed");
+                    EnableAllSendButtons();
                     break;
             }
         }
