@@ -66,6 +66,8 @@ public class FyberService : AdProviderService
     FyberManager.InterstitialAdFinished -= InterstitialAdCallback;
 
     _interstitialAdCompleted.Invoke();
+
+    _audio.SetAudio(true);
   }
   
   public void VideoAdCallback(FyberPlugin.AdResult result)
