@@ -23,6 +23,12 @@ public class GameSideBars : MonoBehaviour
 		UpdateTimeStopsNumber ();
 	}
 
+	void OnDestroy ()
+	{
+		Hints.ValueChanged.RemoveListener (UpdateHintsNumber);
+		TimeStop.ValueChanged.RemoveListener (UpdateTimeStopsNumber);
+	}
+
 
 	/// <summary>
 	/// The event argument is ignored and the current count is read instead.
