@@ -38,6 +38,12 @@ public class GameTutorialManager : MonoBehaviour
         isTimeStopped = false;
     }
 
+    void Start()
+    {
+        // The scale that a released stop eases back to: the game's own, as PressForTimeStop takes it.
+        actualGameTimeScale = GameManager.instance.gameTimeScale;
+    }
+
     #endregion
 
     #region BUTTONS
