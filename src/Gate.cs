@@ -143,7 +143,7 @@ public class Gate : MonoBehaviour {
     public void IndicatorToggle(bool enable) {
         if (enable) {
             // Reuses the existing hand instead of making a second one.
-            _gateIndicator = _gateIndicator ?? Instantiate(MapAnimator.instance.pointingHandPrefab, hotspots.gateIndicator);
+            _gateIndicator = _gateIndicator != null ? _gateIndicator : Instantiate(MapAnimator.instance.pointingHandPrefab, hotspots.gateIndicator);
             _gateIndicator.transform.localScale = Vector3.one * 120f;
 
             var p = _gateIndicator.transform.position;
