@@ -77,6 +77,7 @@ public class GroundSmashingCharacterComponent : CharacterComponent {
             
             if (dlgt.ShouldSmash)
             {
+                smashingGround = null;
                 if (Character.ToLeft && dlgt.ThorsGroundLeft != null)
                 {
                     smashingGround = dlgt.ThorsGroundLeft;
