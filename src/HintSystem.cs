@@ -56,7 +56,7 @@ public class HintSystem : MonoBehaviour
 
 				// A hint is charged only on or past an introduction level that has a score, or in
 				// a special area. So a first play of the introduction level (score -1) is free.
-				if ((ApplicationManager.Instance.selectedLevelIndex >= IntroductionLevel && CognitoWrapper.GetLevelScore (IntroductionLevel) != -1) || Area.IsSpecial (Level.Instance.graphicsSet.area)) {
+				if (Hints.Current > 0 && ((ApplicationManager.Instance.selectedLevelIndex >= IntroductionLevel && CognitoWrapper.GetLevelScore (IntroductionLevel) != -1) || Area.IsSpecial (Level.Instance.graphicsSet.area))) {
 					Hints.Current--;
 				}
 
@@ -204,7 +204,7 @@ public class HintSystem : MonoBehaviour
 
 	void LevelChanged (Ground g, DigInitiator initiator)
 	{
-		if (initiator == DigInitiator.Player) {
+		if (initiator == DigInitiator.Player && hintsEnabled) {
 			if (g.Type == GroundType.Regular || g.Type == GroundType.Cracked) {
 				// The dug tile must be in the current bunch, or First throws.
 				Model.Level.TimedHints ithint = _hintBunches [0].First (h => h.Coordinates == g.Location);
@@ -229,7 +229,7 @@ public class HintSystem : MonoBehaviour
 					UnityStopwatch.Instance.Run ();
 				}
 
-				if (_timedHints.Count == 0) {
+				if (_hintBunches.Count == 0) {
 					hintsEnabled = false;
 				}
 			}

@@ -51,6 +51,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AfterTheLastHintedTileAnyTileDigsAgain()
+		{
+			Play(9);
+			Host.Program.Execute("click Hint");
+			Assert.True(RunUntil(() => ApplicationManager.TimesPlayedThisLevel == 2));
+			Assert.True(RunUntil(() => Time.timeScale == 0, 5));
+			Host.Program.Tap(new Vector2(3, 4));
+			Assert.True(RunUntil(() => Time.timeScale == 0, 5));
+			Host.Program.Tap(new Vector2(2, 4));
+			Host.Program.Tap(new Vector2(4, 4));
+			Assert.Null(Level.Ground(4, 4));
+		}
+
+		[Fact]
 		public void Level9sFirstPlayIntroducesTheHintWhoseButtonStartsTheGame()
 		{
 			LevelFilesTests.StartFromTheMap(9);
