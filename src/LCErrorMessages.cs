@@ -269,7 +269,7 @@ public class LCErrorMessages : MonoBehaviour {
 			});
 			IGrouping<int, Coordinates>[] bridgeHeightGroups = bridgeCellCoordinates.GroupBy(bc => bc.y).ToArray();
 			for (int b = 0; b < bridgeHeightGroups.Count(); b++) {
-				var gm = bridgeHeightGroups[b].ToList();
+				var gm = bridgeHeightGroups[b].OrderByDescending(bc => bc.x).ToList();
 				gm.Reverse();
 				var segmentsOfBridgeGroup = new List<List<Coordinates>>();
 				segmentsOfBridgeGroup.Add(new List<Coordinates>());
@@ -633,7 +633,7 @@ public class LCErrorMessages : MonoBehaviour {
 		});
 		var allCellsByRow = allCells.GroupBy(bc => bc.x).ToArray();
 		for (int i = 0; i < allCellsByRow.Count(); i++) {
-			var groupsBasedOnHeight = allCellsByRow[i].ToList();
+			var groupsBasedOnHeight = allCellsByRow[i].OrderByDescending(bc => bc.y).ToList();
 			groupsBasedOnHeight.Reverse();
 			var groupsOfLadders = new List<List<Coordinates>>() { new List<Coordinates>() };
 			if (groupsBasedOnHeight.Count > 1) {

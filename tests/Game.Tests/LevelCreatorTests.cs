@@ -164,6 +164,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoBridgesOnARowEachBetweenAnchorsShowNoBridgeError()
+		{
+			NewLevel(("Ground Palette/Undestructable", 0, 1), ("Ground Palette/SuspendedBridge", 1, 1), ("Ground Palette/SuspendedBridge", 2, 1),
+				("Ground Palette/Undestructable", 3, 1), ("Ground Palette/SuspendedBridge", 4, 1), ("Ground Palette/SuspendedBridge", 5, 1));
+			Program.Execute("click Play");
+
+			string screen = Program.Screen();
+			Assert.Contains("Missing Player Character", screen);
+			Assert.DoesNotContain("Bridge missing", screen);
+		}
+
+		[Fact]
 		public void RightClickRemovesAGroundFromTheSavedLevel()
 		{
 			Model.Level level = ApplicationManager.GetLevelEditor(1);
