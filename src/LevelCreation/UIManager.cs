@@ -34,9 +34,9 @@ namespace LevelCreation
                 filenameField.text = string.Empty + LevelCreator.LoadedLevel;
                 buttonPressedTime = Time.time;
             }
-            else
+            else if (filenameField.isFocused && buttonPressedTime < fileNameUpdatedTime)
             {
-                fileNameUpdatedTime = Time.deltaTime;
+                fileNameUpdatedTime = Time.time;
             }
         }
 
