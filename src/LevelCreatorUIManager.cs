@@ -137,7 +137,7 @@ public class LevelCreatorUIManager : MonoBehaviour, CreatorManager
                     Selection.PrefabPlaced(oldCoords);
                 }
             }
-            else
+            else if(!LevelCreator.MouseOutOfBounds)
             {
                 // While inspecting, a left click inspects the cell under the cursor instead of
                 // placing.
