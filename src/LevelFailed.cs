@@ -18,12 +18,10 @@ public class LevelFailed : GamePopup
 	public void ConnectToFacebook ()
 	{
 		loading.SetActive (true);
-		// A new listener is added on every call. The spinner hides when startup completes,
+		// A single listener is kept registered. The spinner hides when startup completes,
 		// whatever the result.
-		AmazonManager.StartUpCompleted.AddListener (delegate (ActionResult action)
-		{
-			loading.SetActive (false);
-		});
+		AmazonManager.StartUpCompleted.RemoveListener (OnStartUpCompleted);
+		AmazonManager.StartUpCompleted.AddListener (OnStartUpCompleted);
 
 		AmazonManager.FacebookManager.HandleLogIn ();
 
@@ -32,5 +30,15 @@ public class LevelFailed : GamePopup
 	public void RestartLevel ()
 	{
 		SceneLoader.Load ("Game", true);
+	}
+
+	private void OnStartUpCompleted (ActionResult action)
+	{
+		loading.SetActive (false);
+	}
+
+	void OnDestroy ()
+	{
+		AmazonManager.StartUpCompleted.RemoveListener (OnStartUpCompleted);
 	}
 }
