@@ -408,6 +408,7 @@ public class LevelImagesUIManager : MonoBehaviour, CreatorManager
         {
             SpriteRendererData.Color = oldColor;
             SpriteRendererData.LayerOrder = oldValues.layerOrderIndex;
+            SpriteRendererData.Layer = oldValues.sortingLayerID;
         }
         
         // TransformData must be non-null, so cancel is only valid while inspecting. Colour and

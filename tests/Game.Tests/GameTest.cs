@@ -43,6 +43,7 @@ namespace Game.Tests
 			DynamoDBWrapper.PendingGifts?.Clear();
 			LevelCreator.isCreating = false;
 			LevelImages.isCreating = false;
+			LevelImagesUIManager.lastSortingLayerID = 0;
 			HintSystem.shouldShowHints = false;
 		}
 

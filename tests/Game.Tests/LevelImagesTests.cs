@@ -40,6 +40,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CancelRestoresTheImagesSortingLayer()
+		{
+			Program.Execute("click Front Images/Palm");
+			Program.Tap(new Vector2(2, 7));
+			Program.Execute("type Layer Behind Player");
+			Program.Execute("click Cancel");
+			Program.Execute("click Save");
+
+			Model.MiscImage image = ApplicationManager.GetLevelEditor(1).frontImages.Single();
+			Assert.Equal("Front Ground", SortingLayer.IDToName(image.sortingLayerID));
+		}
+
+		[Fact]
 		public void DeletingAnImageLeavesItOutOfTheSavedLevel()
 		{
 			Program.Execute("click Static Images Tab");
