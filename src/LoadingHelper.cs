@@ -72,6 +72,11 @@ public class LoadingHelper : MonoBehaviour {
 		// Unsubscribing first stops the resets below from firing this handler again.
 		LoadingSteps.Updated -= OnLoadingStepStateChanged;
 
+		if(loadMenuDelayedRoutine != null) {
+			StopCoroutine(loadMenuDelayedRoutine);
+			loadMenuDelayedRoutine = null;
+		}
+
 		var scene = SceneLoader.CurrentScene;
 		if(scene.Equals("Loading")) {
 			LoadingScene.Instance.LoadScene("Menu");
@@ -125,6 +130,8 @@ public class LoadingHelper : MonoBehaviour {
 	#region Loading Timeout
 		private delegate void LoadingDelegate();
 
+		private Coroutine loadMenuDelayedRoutine;
+
 		/// <summary>
 		/// Loads the menu delayed.
 		/// </summary>
@@ -139,7 +146,7 @@ public class LoadingHelper : MonoBehaviour {
 
 			// If the current scene matches none of the names, the delegate stays null and the call
 			// after the wait fails.
-			StartCoroutine(LoadMenuDelayedCoroutine(handleLoading));
+			loadMenuDelayedRoutine = StartCoroutine(LoadMenuDelayedCoroutine(handleLoading));
 		}
 
 		IEnumerator LoadMenuDelayedCoroutine(LoadingDelegate handleLoading) {
