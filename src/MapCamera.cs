@@ -117,6 +117,7 @@ public class MapCamera : MonoBehaviour
     public void StopFollowing()
     {
         followTarget = null;
+        CancelInvoke("StartFollowCoroutine");
         // This stops every coroutine on this component, not only the follow loop.
         StopAllCoroutines();
     }
