@@ -30,7 +30,7 @@ public class MapCanvasTouch : MonoBehaviour
                 }
             }
 
-            if (touch.phase == TouchPhase.Moved)
+            if (touch.phase == TouchPhase.Moved && isDragging)
             {
                 Vector3 screenPosToWorld = MapCamera.Instance.Cam.ScreenToWorldPoint(touchStartPos) - MapCamera.Instance.Cam.ScreenToWorldPoint(touch.position);
                 float startPos = MapCamera.Instance.transform.position.y;
