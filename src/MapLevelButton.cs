@@ -48,6 +48,7 @@ public class MapLevelButton : MonoBehaviour
     private void OnDestroy()
     {
         DynamoDBWrapper.FriendsScoresLoaded.RemoveListener(HandleFriendPicture);
+        Area.Unlocked.RemoveListener(EnableButtonAfterUnlock);
     }
 
     internal void Initialize(Area.Type area, int level)
