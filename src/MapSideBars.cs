@@ -16,10 +16,7 @@ public class MapSideBars : MonoBehaviour
         messagesButton.interactable = false;
         DynamoDBWrapper.GiftsLoaded.AddListener(ToggleMessagesButton);
 
-        AmazonManager.FacebookManager.Disconnected.AddListener(() =>
-        {
-            messagesButton.interactable = false;
-        });
+        AmazonManager.FacebookManager.Disconnected.AddListener(DisableMessagesButton);
 
         AmazonManager.StartUpCompleted.AddListener(SetAmounts);
 
@@ -27,6 +24,19 @@ public class MapSideBars : MonoBehaviour
         {
             ToggleMessagesButton();
         }
+    }
+
+    private void OnDestroy()
+    {
+        GoldBars.ValueChanged.RemoveListener(PlayGoldBarAnimation);
+        DynamoDBWrapper.GiftsLoaded.RemoveListener(ToggleMessagesButton);
+        AmazonManager.FacebookManager.Disconnected.RemoveListener(DisableMessagesButton);
+        AmazonManager.StartUpCompleted.RemoveListener(SetAmounts);
+    }
+
+    private void DisableMessagesButton()
+    {
+        messagesButton.interactable = false;
     }
 
     private void SetAmounts(ActionResult result)

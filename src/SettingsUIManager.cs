@@ -97,6 +97,8 @@ public class SettingsUIManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        AmazonManager.FacebookManager.LoggedIn.RemoveListener(SetFacebookDisconnectButtonState);
+        AmazonManager.FacebookManager.Disconnected.RemoveListener(SetFacebookDisconnectButtonState);
         if (Instance != null)
         {
             Instance = null;
