@@ -49,8 +49,6 @@ public class MapToGameLoader : SceneLoader
                 // area name, and the Resources path uses that same name.
                 if (ApplicationManager.Instance.LevelGraphics == null || !ApplicationManager.Instance.LevelGraphics.name.Equals(areaToLoad.ToString()))
                 {
-                    yield return StartCoroutine(base.BeforeLoad());
-
                     if (ApplicationManager.Instance.LevelGraphics == null || !ApplicationManager.Instance.LevelGraphics.name.Equals(areaToLoad.ToString()))
                     {
                         if (areaToLoad != Area.Type.None)
