@@ -122,13 +122,15 @@ public class MapUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Energy, GoldBars and Facebook logout events are static and outlive this scene, so these handlers are removed
+    /// Energy, GoldBars, gifts and Facebook logout events are static and outlive this scene, so these handlers are removed
     /// here.
     /// </summary>
     public void OnDestroy()
     {
         Energy.ValueChanged.RemoveListener(UpdateEnergyDisplay);
+        Energy.ValueIncreased.RemoveListener(PlayEnergyAnimation);
         GoldBars.ValueChanged.RemoveListener(UpdateGoldBarDisplay);
+        DynamoDBWrapper.GiftsLoaded.RemoveListener(SetNotificationIcon);
         AmazonManager.FacebookManager.Disconnected.RemoveListener(OnFacebookLogout);
         Instance = null;
     }
