@@ -167,8 +167,9 @@ namespace Model
                     deepestGround = item.location.y;
             }
             // Only Coin objects add to MaxScore; Scarab and Chest values are not counted here.
-            // Twelve coins give 12 × 100 = 1200. The sum adds onto the current MaxScore, so each
-            // run of this method adds the coins again.
+            // Twelve coins give 12 × 100 = 1200. MaxScore is reset first, so the sum counts only
+            // the coins.
+            this.MaxScore = 0;
             foreach (var item in objects)
             {
                 if (item is Player)
