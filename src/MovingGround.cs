@@ -281,7 +281,7 @@ public abstract class MovingGround : UndestructableGround, BlockingManager.Deleg
                     // The overshoot seeds the next cell so a continuous fall keeps its pace.
                     StartFalling(move - excess);
                 }
-                else
+                else if (!IsMovingVerticaly)
                 {
                     if (IsFalling)
                     {
@@ -351,8 +351,8 @@ public abstract class MovingGround : UndestructableGround, BlockingManager.Deleg
     public bool PusherShouldSquashPlayer(Orientation dir)
     {
         bool player_on_same_altitude = Location.y == Player.instance.Location.y;
-        bool has_left_clearance = dir == Orientation.Left && !(Location.x - 1 > Player.instance.Location.x);
-        bool has_right_clearance = dir == Orientation.Right && !(Location.x + 1 < Player.instance.Location.x);
+        bool has_left_clearance = dir == Orientation.Left && Player.instance.Location.x < Location.x && !(Location.x - 1 > Player.instance.Location.x);
+        bool has_right_clearance = dir == Orientation.Right && Player.instance.Location.x > Location.x && !(Location.x + 1 < Player.instance.Location.x);
 
         switch (dir)
         {
