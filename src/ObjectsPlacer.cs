@@ -97,10 +97,15 @@ public class ObjectsPlacer : MonoBehaviour {
         }
         j++;
       }
+
+      if (curr != null) {
+        specialBlocks.Add(curr);
+        curr = null;
+      }
     }
 
-    // A block still open at the end of the last column is added here; blocks in earlier columns
-    // end at that column's top gap or continue into the next column.
+    // A block still open at the end of a column is added when that column ends, so blocks never
+    // continue into the next column.
     if (curr != null) {
       specialBlocks.Add(curr);
     }
