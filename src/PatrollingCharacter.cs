@@ -246,7 +246,7 @@ public class PatrollingCharacter : Character
                 // height.
                 SetBridgeComponentsProperties(rollingBlock.onBridge.bridge, 0.9f);
                 ToggleAllBridgeComponents(true);
-                StartAllBridgeComponentsFollowing(0.8f);
+                StartAllBridgeComponentsFollowing(0.9f);
             }
         }
         else if (currentGround is FallingGround)
