@@ -38,7 +38,7 @@ public class PlayTimeScore : MonoBehaviour
         var ss = scoreSettings.First(s => s.type == type);
         var text = GetComponentInChildren<TextMeshPro>();
         text.colorGradientPreset = ss.gradient;
-        // The shown number includes the bonus, but only the base score is added to the level score
+        // The shown number includes the bonus, and the same total is added to the level score
         // below.
         text.text = $"+{ss.score + bonus}";
 
@@ -55,7 +55,7 @@ public class PlayTimeScore : MonoBehaviour
                 break;
         }
 
-        Level.Instance.score.Value += ss.score;
+        Level.Instance.score.Value += ss.score + bonus;
 
         _initialColor = text.color;
         _initialPosition = transform.position;

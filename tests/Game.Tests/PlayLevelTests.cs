@@ -72,6 +72,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACoinThatMakesFiveAddsItsBonusToTheScore()
+		{
+			Play(4, 2);
+			// Three coins already taken: the level's second coin makes five.
+			Level.Instance.coins.Value = 3;
+			WalkLevel4ToTheGate();
+			Assert.Equal(5, Level.Instance.coins.Value);
+			// Its 100 and the 500 bonus that its popup shows, before the chest quest doubles the score.
+			Assert.Equal((2 * 10 + 2 * 100 + 500 + 300) * 2, Level.Instance.score.Value);
+		}
+
+		[Fact]
 		public void PassingLevel3AnimatesItsStarsOnTheMapAndOpensTheNextLevel()
 		{
 			Play(3);
