@@ -848,7 +848,7 @@ public class Player : PatrollingCharacter, IShieldedCharacter, IClimbingCharacte
 		sMachine.AddState(States.GameLost, 
 			() =>
 			{
-				endTime += Time.time + 1.5f;
+				endTime = Time.time + 1.5f;
 			},
 			() =>
 			{
