@@ -71,6 +71,11 @@ public class PressForTimeStop : MonoBehaviour
             _shouldSubtractOne = true;
         }
     }
+
+    private void OnDestroy()
+    {
+        TimeStop.ValueIncreased.RemoveListener(OnTimeStopsBought);
+    }
     
     private void Update()
     {

@@ -32,6 +32,18 @@ public class Quantities : MonoBehaviour
         TimeStop.ValueIncreased.AddListener(PlayTimeStopAnimation);
     }
 
+    private void OnDestroy()
+    {
+        GoldBars.ValueChanged.RemoveListener(SetGoldBarsQuantity);
+        GoldBars.ValueIncreased.RemoveListener(PlayGoldBarsAnimation);
+
+        Hints.ValueChanged.RemoveListener(SetHintsQuantity);
+        Hints.ValueIncreased.RemoveListener(PlayHintAnimation);
+
+        TimeStop.ValueChanged.RemoveListener(SetTimeStopsQuantity);
+        TimeStop.ValueIncreased.RemoveListener(PlayTimeStopAnimation);
+    }
+
     private void SetGoldBarsQuantity(int value)
     {
         goldBarsQuantity.text = value.ToString();
