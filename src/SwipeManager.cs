@@ -65,7 +65,7 @@ public class SwipeManager : MonoBehaviour
     
     private void OnEnable()
     {
-        if (gameObject.name.Equals("Pet Room") && CognitoWrapper.AreAllPetsOwned())
+        if (gameObject.name.Equals("Pet Room") && CognitoWrapper.AreAllPetsOwned() && targets.Count == pagesParent.childCount)
             targets.RemoveAt(targets.Count - 1);
         
         CanSwipe = true;

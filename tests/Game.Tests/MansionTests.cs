@@ -73,6 +73,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EveryPetPageStaysWhenThePetRoomReopensWithAllPetsOwned()
+		{
+			OpenMansion(() =>
+			{
+				for (PetType pet = PetType.Butterfly; pet <= PetType.Dog; pet++)
+					CognitoWrapper.SetPetOwned(pet);
+			});
+			// The bundle page goes once; leaving and reopening the room keeps the rest.
+			for (int i = 0; i < 2; i++)
+			{
+				Program.Execute("click Pets");
+				Engine.Run(1f);
+				Program.Execute("click Back");
+				Engine.Run(1f);
+			}
+			Program.Execute("click Pets");
+			Program.Execute("click Left");
+			Engine.Run(2f);
+
+			Assert.NotNull(Program.Find("Pets 4"));
+		}
+
+		[Fact]
 		public void TooFewGoldBarsOpenTheShopInsteadOfBuying()
 		{
 			OpenMansion();
