@@ -65,6 +65,7 @@ public class TUsers : CommonModelObject
 		FacebookID = resultDictionary.ContainsKey(FACEBOOK_ID) ? resultDictionary[FACEBOOK_ID].S : null;
 		FirstName = resultDictionary.ContainsKey(FIRST_NAME) ? resultDictionary[FIRST_NAME].S : null;
 		LastName = resultDictionary.ContainsKey(LAST_NAME) ? resultDictionary[LAST_NAME].S : null;
+		EMail = resultDictionary.ContainsKey(EMAIL) ? resultDictionary[EMAIL].S : null;
 		// Each nested score is read through S, so scores must be stored as strings.
 		LevelScores = resultDictionary.ContainsKey(LEVEL_SCORES)
 			? resultDictionary[LEVEL_SCORES].M.ToDictionary(kvp => kvp.Key, kvp => kvp.Value.S)
