@@ -94,8 +94,8 @@ public class TrophyManager : MonoBehaviour {
 	}
 
 	public static bool IsTrophyCollected (string area, int style) {
-		// Looks up the current trophy's area; the area argument plays no part.
-		return CognitoWrapper.WasTrophyCollected(Current.area, style);
+		// Looks up the given area by its enum name.
+		return CognitoWrapper.WasTrophyCollected((Area.Type) System.Enum.Parse(typeof(Area.Type), area), style);
 
 	}
 }
