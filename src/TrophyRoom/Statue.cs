@@ -284,12 +284,13 @@ namespace TrophyRoom
                     }
                     else
                     {
+                        assembledPiecesCount = 0;
+
                         for (int i = 0; i < pieces.Length; i++)
                         {
                             pieces[i].Update();
 
-                            // Counted on every frame in which a piece is Final, not once per
-                            // piece.
+                            // Counts the pieces that are Final in this frame.
                             if (pieces[i].status == Status.Final)
                             {
                                 assembledPiecesCount++;
