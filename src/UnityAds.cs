@@ -107,9 +107,13 @@ public class UnityAds : MonoBehaviour
 		{
 			if (isPlayable)
 			{
-				// The stored value is a short date string, so it is parsed with the current
-				// culture's format; only the date part is compared.
-				var date = Convert.ToDateTime(PlayerPrefs.GetString(WATCH_AN_AD_PREF));
+				// The stored value is a short date string, parsed with the current culture's format;
+				// one that no longer parses counts as an earlier day. Only the date part is compared.
+				DateTime date;
+				if (!DateTime.TryParse(PlayerPrefs.GetString(WATCH_AN_AD_PREF), out date))
+				{
+					date = DateTime.MinValue;
+				}
 				var today = UnbiasedTime.Now;
 
 				if (today.Date > date.Date)
