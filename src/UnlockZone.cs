@@ -19,8 +19,8 @@ public class UnlockZone : MonoBehaviour {
 		// The same literal 112 is charged in UnlockWithGoldBars, so the label and the price must
 		// change together.
 		unlockWithGoldBarsText.text = 112.ToString();
-		// The level check wins over the star check; when both requirements are met, neither branch
-		// runs and the panels keep their previous state.
+		// The level check wins over the star check; when both requirements are met, the fulfilled
+		// panel and the unlock button are shown.
 		if (Area.WasLevelRequirementMet(Gate.Active.Area) == false) {
 			notAllLevelsPassed.SetActive(true);
 			notEnoughStars.SetActive(false);
@@ -36,6 +36,12 @@ public class UnlockZone : MonoBehaviour {
 			numberOfStars.text = (Area.Info.RequiredStars[Gate.Active.Area] - Stars.Total).ToString();
 			unlockWithGoldBarsButton.gameObject.SetActive(true);
 			unlockButton.gameObject.SetActive(false);
+		} else {
+			conditionsFulfilled.SetActive(true);
+			notEnoughStars.SetActive(false);
+			notAllLevelsPassed.SetActive(false);
+			unlockButton.gameObject.SetActive(true);
+			unlockWithGoldBarsButton.gameObject.SetActive(false);
 		}
 
 		Gate.Active.TapIndicatorShown = false;
