@@ -106,7 +106,7 @@ public class LevelDetails : MonoBehaviour
             // The button is disabled so repeated taps cannot start the level again during the
             // delay.
             playButton.interactable = false;
-            Zone.ReturnTo = Zone.Active.info.type;
+            Zone.ReturnTo = Zone.Active.type;
 
             StartCoroutine(PlayCoroutine());
         }

@@ -106,7 +106,7 @@ public static class Zone
             set 
             { 
                 // Saved to cloud data first, then mirrored in the local copy.
-                SetStoredInfo(info.type, value); 
+                SetStoredInfo(type, value); 
                 info.level = value; 
             }
         }
