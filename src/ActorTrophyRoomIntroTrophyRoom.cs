@@ -27,7 +27,7 @@ public class ActorTrophyRoomIntroTrophyRoom : ActorOld
 	{
 		// Only the first instance registers itself; a later duplicate leaves Instance pointing at
 		// the first.
-		if ((UnityEngine.Object)Instance == (UnityEngine.Object)null)
+		if (Instance == null)
 		{
 			Instance = this;
 		}

@@ -296,10 +296,10 @@ namespace DiggyPurchasing
 
 		public override void Purchased()
 		{
-			// Grants every pet type except value 0 and the Bundle entry itself.
+			// Grants every pet type except None and the Bundle entry itself.
 			foreach(PetType petType in Enum.GetValues(typeof(PetType)))
 			{
-				if((int) petType != 0 && petType != global::PetType.Bundle)
+				if(petType != global::PetType.None && petType != global::PetType.Bundle)
 				{
 					CognitoWrapper.SetPetOwned(petType);
 				}
