@@ -197,16 +197,7 @@ public class DynamoDBManager
         {
             Debug.Log("Error while scanning. " + result.Exception.Message);
             // The waiting caller still gets its table's completion, with no items.
-            if (result.Request.TableName.Equals("DiggyLoot_Users"))
-            {
-                DynamoDBWrapper.UserTableScanResult = new List<CommonModelObject>();
-                UsersScanComplete.Invoke();
-            }
-            else if (result.Request.TableName.Equals("DiggyLoot_Gifts"))
-            {
-                DynamoDBWrapper.GiftsTableScanResult = new List<CommonModelObject>();
-                GiftsScanComplete.Invoke();
-            }
+            CompleteScan(result.Request.TableName, new List<Dictionary<string, AttributeValue>>());
         }
         else
         {
@@ -242,22 +233,30 @@ public class DynamoDBManager
             else
             {
                 // Only the final page converts the accumulated items and raises the completion
-                // event for that table. Other table names are accumulated but raise nothing.
-                if (result.Request.TableName.Equals("DiggyLoot_Users"))
-                {
-                    DynamoDBWrapper.UserTableScanResult = GetScanResult("DiggyLoot_Users", dictionaryList);
-                    UsersScanComplete.Invoke();
-                }
-                else if (result.Request.TableName.Equals("DiggyLoot_Gifts"))
-                {
-                    DynamoDBWrapper.GiftsTableScanResult = GetScanResult("DiggyLoot_Gifts", dictionaryList);
-                    GiftsScanComplete.Invoke();
-                }
-                // The list is cleared after its items have been converted into model objects.
-                dictionaryList.Clear();
+                // event for that table.
+                CompleteScan(result.Request.TableName, dictionaryList);
             }
 
         }
+    }
+
+    /// <summary>
+    /// Other table names are accumulated but raise nothing.
+    /// </summary>
+    private void CompleteScan(string tableName, List<Dictionary<string, AttributeValue>> items)
+    {
+        if (tableName.Equals("DiggyLoot_Users"))
+        {
+            DynamoDBWrapper.UserTableScanResult = GetScanResult("DiggyLoot_Users", items);
+            UsersScanComplete.Invoke();
+        }
+        else if (tableName.Equals("DiggyLoot_Gifts"))
+        {
+            DynamoDBWrapper.GiftsTableScanResult = GetScanResult("DiggyLoot_Gifts", items);
+            GiftsScanComplete.Invoke();
+        }
+        // The list is cleared after its items have been converted into model objects.
+        items.Clear();
     }
 
     /// <summary>
