@@ -56,10 +56,10 @@ public class FallingGroundOnBridge : SuspendedBridgeFollow
         }
         else if (IsFollowing)
         {
-            if (falling.HasGroundDirectlyAbove && falling.GroundAbove is MovingGround && (falling.GroundAbove as MovingGround) != countedGroundAbove)
+            if (falling.HasGroundDirectlyAbove && falling.GroundAbove is MovingGround above && above != countedGroundAbove)
             {
                 // A moving ground sitting on top adds to the bridge's weight once per block.
-                countedGroundAbove = falling.GroundAbove as MovingGround;
+                countedGroundAbove = above;
                 bridge.stackWeight++;
             }
         }
