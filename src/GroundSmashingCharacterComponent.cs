@@ -91,8 +91,8 @@ public class GroundSmashingCharacterComponent : CharacterComponent {
                 if (smashingGround != null)
                 {
                     // Distances here are horizontal only. With distanceForSmashStart 1 and
-                    // insideMarginForSmash 0.2, a gap of 0.5 leads to Returning, 0.9 to
-                    // Approaching and 1.5 to Transitioning straight away.
+                    // insideMarginForSmash 0.2, a gap of 0.5 leads to Returning, 1.5 to
+                    // Approaching and 0.9 to Transitioning straight away.
                     if (IsGroundTooClose())
                     {
                         sMachine.CurrentState = State.Returning;
@@ -200,7 +200,7 @@ public class GroundSmashingCharacterComponent : CharacterComponent {
 
     private bool IsGroundTooFar()
     {
-        return Mathf.Abs(smashingGround.transform.position.x - Character.transform.position.x) < settings.distanceForSmashStart;
+        return Mathf.Abs(smashingGround.transform.position.x - Character.transform.position.x) > settings.distanceForSmashStart;
     }
 
     private bool IsGroundTooClose()

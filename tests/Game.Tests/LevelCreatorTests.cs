@@ -150,6 +150,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AHammerSmashBeginsWithinItsStartDistanceOfThorsGround()
+		{
+			NewLevel(("Ground Palette/Regular", 4, 3), ("Ground Palette/ThorsHammer", 3, 1), ("Object Palette/PickUpHammer", 1, 1),
+				("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 1));
+			PlayerFacesRight();
+			Program.Execute("click Play");
+
+			// The ground is first seen 1.5 away: the player walks up to 1 away (the start distance), then the smash eases in.
+			Assert.True(RunUntil(() => Player.instance != null && Player.instance.GroundSmashingComponent.IsGrounded));
+			Assert.InRange(3 - Player.instance.transform.position.x, 0.8f, 1f);
+		}
+
+		[Fact]
 		public void ALevelWithoutPlayerShowsTheErrorsAndIsNotPlayed()
 		{
 			string before = File.ReadAllText(LevelCreator.GetPath(1));
