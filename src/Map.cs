@@ -124,9 +124,8 @@ public static class Map
     {
         get
         {
-            // This is cached on first read. Nothing here clears it, so later changes to
-            // Zone.ReturnTo are not picked up.
-            if (zoneToReturnTo == null)
+            // Cached, and read again once Zone.ReturnTo names another zone.
+            if (zoneToReturnTo == null || zoneToReturnTo.type != Zone.ReturnTo)
             {
                 var mapZone = MapZone.GetFromAsset(Zone.ReturnTo);
                 zoneToReturnTo = mapZone.Info;
