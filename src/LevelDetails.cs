@@ -69,19 +69,32 @@ public class LevelDetails : MonoBehaviour
     {
         AnalyticsManager.SendPopupOpened(Popup.LevelDetails);
 
-        Energy.ValueChanged.AddListener(v =>
-        {
-            // Under unlimited energy the counter is blank instead of showing a number.
-            amount.text = Energy.IsUnlimited ? string.Empty : v.ToString();
-        });
+        Energy.ValueChanged.AddListener(OnEnergyChanged);
 
-        AmazonManager.StartUpCompleted.AddListener(r =>
+        AmazonManager.StartUpCompleted.AddListener(OnStartUpCompleted);
+    }
+
+    private void OnEnergyChanged(int v)
+    {
+        // Under unlimited energy the counter is blank instead of showing a number.
+        amount.text = Energy.IsUnlimited ? string.Empty : v.ToString();
+    }
+
+    private void OnStartUpCompleted(ActionResult r)
+    {
+        if (r == ActionResult.Success)
         {
-            if (r == ActionResult.Success)
-            {
-                amount.text = Energy.IsUnlimited ? string.Empty : Energy.Current.ToString();
-            }
-        });
+            amount.text = Energy.IsUnlimited ? string.Empty : Energy.Current.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The energy and start-up events are static and outlive this popup, so its handlers are removed here.
+    /// </summary>
+    private void OnDestroy()
+    {
+        Energy.ValueChanged.RemoveListener(OnEnergyChanged);
+        AmazonManager.StartUpCompleted.RemoveListener(OnStartUpCompleted);
     }
 
     private void OnEnable()
