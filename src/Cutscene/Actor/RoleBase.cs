@@ -1,5 +1,6 @@
 using Gamelogic.Extensions;
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace Cutscene.Actor
@@ -62,6 +63,17 @@ namespace Cutscene.Actor
 		public void Go()
 		{
 			sm.CurrentState = Starting;
+			// A role is a ScriptableObject, which the engine never updates: the scenario's frames run it until it finishes.
+			scenario.StartCoroutine(Updating());
+		}
+
+		IEnumerator Updating()
+		{
+			while (!sm.CurrentState.Equals(Finished))
+			{
+				Update();
+				yield return null;
+			}
 		}
 
 		public override void Stop()
