@@ -20,16 +20,25 @@ namespace Cutscene.Scenario.Stored
             Base
         }
 
+		Cutscene.Component.Stored stored;
+
 		protected override void Awake()
 		{
-			// Reads the single settings field, so it must be assigned even though Story picks from
-			// allSettings.
-			Components.Add(new Cutscene.Component.Stored(settings));
+			// The Stored component marks as played the settings that GetSettings picks from allSettings.
+			Components.Add(stored = new Cutscene.Component.Stored(settings));
             Components.Add(new Cutscene.Component.Actors());
 
-            // The scene-wide type is copied onto the settings asset, so its stored ID depends on
+            // The scene-wide type is copied onto each settings asset, so their stored IDs depend on
             // it.
-            settings.Type = type;
+            foreach (var s in allSettings)
+                s.Type = type;
+		}
+
+		protected override StoredBaseSettings GetSettings()
+		{
+			var chosen = base.GetSettings();
+			stored.owner = chosen;
+			return chosen;
 		}
 	}
 }
