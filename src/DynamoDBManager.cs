@@ -33,7 +33,7 @@ public class DynamoDBManager
 
     public UnityEvent DataReady { get; set; }
 
-    public UnityEvent UpdateComplete { get; set; }
+    public DynamoDBEvent UpdateComplete { get; set; }
 
     private Dictionary<string, List<Dictionary<string, AttributeValue>>> ScanResults { get; set; }
 
@@ -55,7 +55,7 @@ public class DynamoDBManager
         PutComplete = new DynamoDBEvent();
         UserDataInserted = new UnityEvent();
         DataReady = new UnityEvent();
-        UpdateComplete = new UnityEvent();
+        UpdateComplete = new DynamoDBEvent();
         // Tables are loaded only after the social sign-in raises LoggedIn, never from this
         // constructor.
         AmazonManager.FacebookManager.LoggedIn.AddListener(LoadTables);
@@ -331,10 +331,9 @@ public class DynamoDBManager
             UpdateExpression = updateExpression
         };
 
-        // Raised whether or not the update succeeded; listeners cannot tell which.
         Client.UpdateItemAsync(request, (AmazonServiceResult<UpdateItemRequest, UpdateItemResponse> result) =>
         {
-            UpdateComplete.Invoke();
+            UpdateComplete.Invoke(result.Exception != null ? ActionResult.Failure : ActionResult.Success);
         });
     }
 
