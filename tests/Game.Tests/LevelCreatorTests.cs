@@ -140,25 +140,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AHammerPickedUpInACreatorLevelIsCarried()
-		{
-			NewLevel(("Ground Palette/Regular", 3, 1), ("Object Palette/PickUpHammer", 1, 1), ("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 1));
-			PlayerFacesRight();
-			Program.Execute("click Play");
-
-			Assert.True(RunUntil(() => Player.instance != null && Player.instance.Carrying.ItemIs(Accessory.Type.Hammer)));
-		}
-
-		[Fact]
-		public void AHammerSmashBeginsWithinItsStartDistanceOfThorsGround()
+		public void AHammerPickedUpInACreatorLevelIsCarriedAndSmashesFromItsStartDistance()
 		{
 			NewLevel(("Ground Palette/Regular", 4, 3), ("Ground Palette/ThorsHammer", 3, 1), ("Object Palette/PickUpHammer", 1, 1),
 				("Object Palette/Player", 0, 1), ("Object Palette/LevelEnd", 5, 1));
 			PlayerFacesRight();
 			Program.Execute("click Play");
 
+			Assert.True(RunUntil(() => Player.instance != null && Player.instance.Carrying.ItemIs(Accessory.Type.Hammer)));
 			// The ground is first seen 1.5 away: the player walks up to 1 away (the start distance), then the smash eases in.
-			Assert.True(RunUntil(() => Player.instance != null && Player.instance.GroundSmashingComponent.IsGrounded));
+			Assert.True(RunUntil(() => Player.instance.GroundSmashingComponent.IsGrounded));
 			Assert.InRange(3 - Player.instance.transform.position.x, 0.8f, 1f);
 		}
 
